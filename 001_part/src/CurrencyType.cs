@@ -1,0 +1,9 @@
+/// <summary>
+/// Coin is zero and so the default currency.
+/// </summary>
+public enum CurrencyType
+{
+    Coin,
+    EmotionNegative,
+    EmotionPositive
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Empty is zero and so the default menu kind.
+/// </summary>
+public enum MenuType
+{
+    Empty,
+    Main,
+    Upgrade,
+    SubMenu
+}

@@ -1,0 +1,9 @@
+[System.Serializable]
+public enum TutorialType
+{
+    None = 0,
+    Attack,
+    Dodge,
+    Fire,
+    Parry
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// VenomDodge is zero and so the default.
+/// </summary>
+public enum UniqueAttackType
+{
+    VenomDodge
+}
