@@ -137,6 +137,16 @@ namespace UnityEngine
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
         }
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
+        public Quaternion normalized
+        {
+            get { float m = (float)Math.Sqrt(x * x + y * y + z * z + w * w); return m < 1e-6f ? identity : new Quaternion(x / m, y / m, z / m, w / m); }
+        }
+        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
+        {
+            Vector3 c = Vector3.Cross(from, to);
+            var q = new Quaternion(c.x, c.y, c.z, (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude) + Vector3.Dot(from, to));
+            return q.x == 0 && q.y == 0 && q.z == 0 && q.w < 1e-6f ? AngleAxis(180, Math.Abs(from.x) > 0.1f ? Vector3.forward : Vector3.right) : q.normalized;
+        }
 
         public Vector3 eulerAngles
         {
@@ -292,22 +302,18 @@ namespace UnityEngine
     [Serializable]
     public struct LayerMask
     {
-        static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+        // The project's layer table is not here: the names the game looks up, at the numbers its code
+        // compares with GameObject.layer (8 player, 11 enemy, 15 wall, 26 enemy trigger).
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+            "Player", "", "", "Enemy", "", "", "", "Wall", "", "", "", "", "", "", "", "", "", "", "EnemyTrigger" };
         public int value;
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-        // The project's layer table is not here: a name seen for the first time takes the next free user layer.
-        public static int NameToLayer(string name)
-        {
-            int i = names.IndexOf(name);
-            if (i < 0) { names.Add(name); i = names.Count - 1; }
-            return i;
-        }
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Count ? names[layer] : "";
+        public static int NameToLayer(string name) => string.IsNullOrEmpty(name) ? -1 : Array.IndexOf(names, name);
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;
-            foreach (var n in layerNames) m |= 1 << NameToLayer(n);
+            foreach (var n in layerNames) if (NameToLayer(n) >= 0) m |= 1 << NameToLayer(n);
             return m;
         }
     }

@@ -106,7 +106,7 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed = 1;
         public RuntimeAnimatorController runtimeAnimatorController;
-        public void SetBool(string n, bool v) => parameters[n] = v;
+        public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string n) => parameters.TryGetValue(n, out var v) && v is bool b && b;
         public void SetFloat(string n, float v) => parameters[n] = v;
         public float GetFloat(string n) => parameters.TryGetValue(n, out var v) && v is float f ? f : 0;

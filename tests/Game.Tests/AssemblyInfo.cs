@@ -1,0 +1,2 @@
+// The engine stand-in is one static world: tests run one after another.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
