@@ -47,11 +47,14 @@ public class CharacterSpriteRemnant : MonoBehaviour {
         spriteRemnantCo_exitGradually = true;
     }
     /// <summary>
-    /// Hides the renderers but leaves the coroutine and its list alone; the next frames re-enable
-    /// only those it adds.
+    /// Stops the trail and hides the renderers, so that the next start begins a new trail.
     /// </summary>
     public void Coroutine_SpriteRemnant_DisableInstantly() {
         spriteRemnantCo_exitGradually = false;
+        if (coroutine_SpriteRemnant != null) {
+            StopCoroutine(coroutine_SpriteRemnant);
+            coroutine_SpriteRemnant = null;
+        }
         foreach (SpriteRenderer sRenderer in listSrenderer) {
             sRenderer.gameObject.SetActive(false);
         }

@@ -141,7 +141,8 @@ public class HealthWarningEffect : MonoBehaviour
         Color newColor = effectImg.color;
         newColor.a = 0f;
         effectImg.color = newColor;
-        // Both images receive the same colour here, so the lines take on the main image's RGB.
+        newColor = imgLines.color;
+        newColor.a = 0f;
         imgLines.color = newColor;
 
         effectImg.gameObject.SetActive(false);

@@ -100,13 +100,12 @@ public class InputDeviceChange_UI : MonoBehaviour
         UpdateUI(inputType);
     }
     /// <summary>
-    /// Only a device named exactly Keyboard maps to keyboard here; any other device, including a
-    /// mouse, is treated as a gamepad.
+    /// A keyboard or a mouse maps to keyboard here; any other device is treated as a gamepad.
     /// </summary>
     public void UpdateUI(InputDevice inputDevice)
     {
         // Check which device is active and show the right UI
-        if (inputDevice.displayName == "Keyboard")
+        if (inputDevice.displayName == "Keyboard" || inputDevice.displayName == "Mouse")
         {
             // When locked to one input type, updates for the other type are dropped entirely, so
             // its events never fire.

@@ -88,6 +88,10 @@ public class Shield : MonoBehaviour
     void OnDisable()
     {
         CloseShield();
+
+        // A cooldown cannot run while inactive, so the shield is ready again when re-enabled.
+        shieldCooldownCoroutine = null;
+        canShieldAgain = true;
     }
 
     public void OpenShield()
@@ -133,8 +137,7 @@ public class Shield : MonoBehaviour
         if (shieldCooldownCoroutine != null)
             StopCoroutine(shieldCooldownCoroutine);
 
-        // StartCoroutine cannot run on an inactive object, so when disabled canShieldAgain stays
-        // false until the next close while active.
+        // StartCoroutine cannot run on an inactive object; OnDisable makes the shield ready instead.
         if (isActiveAndEnabled)
         {
             if (shieldCooldown > 0f)

@@ -140,11 +140,11 @@ public class ShieldAttackController : MonoBehaviour
     public void GivePlayer_AnomalyPower(SaveData_Equipment_Key equipment)
     {
         // Cache before SetInitials, because on a first call SetInitials reloads ownership from the
-        // save and would otherwise overwrite the true set here.
+        // save; SetInitials runs before SetPower so that the list exists.
         SaveSystem.Cache_Equipment(equipment, true);
+        SetInitials();
         SetPower(equipment, true);
 
-        SetInitials();
         BarFill_Full(equipment);
 
         if (equipment == SaveData_Equipment_Key.AnomalyPower_Gravity)
@@ -155,6 +155,7 @@ public class ShieldAttackController : MonoBehaviour
 
     public void SetData_FromSave(SaveData_Equipment_Key equipment)
     {
+        SetInitials();
         bool equipmentValue = SaveSystem.GetEquipmentResult(equipment);
         SetPower(equipment, equipmentValue);
 

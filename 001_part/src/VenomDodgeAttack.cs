@@ -32,10 +32,8 @@ public class VenomDodgeAttack : MonoBehaviour
     {
         SetInitials();
 
-        // The coroutine handle is never stored here, so this check does not stop a second
-        // coroutine from starting.
         if (coroutine_Attack == null)
-            StartCoroutine(Coroutine_Attack());
+            coroutine_Attack = StartCoroutine(Coroutine_Attack());
     }
 
     void OnDisable()
