@@ -18,14 +18,13 @@ public class BloodSpill_Custom : MonoBehaviour {
 
 
     /// <summary>
-    /// The sign of the world X scale gives the direction; Ceiling turns -1.0 into -1 and 0.5 into
-    /// 1.
+    /// The sign of the world X scale gives the direction: -0.5 gives -1 and 0.5 gives 1.
     /// </summary>
     public void CreateBloodSpill()
     {
         SetInitials();
 
         sceneController.bloodEffectController.CreateBloodSpill(transform.position, 
-            (int) System.Math.Ceiling(transform.lossyScale.x));
+            transform.lossyScale.x < 0 ? -1 : 1);
     }
 }

@@ -188,7 +188,7 @@ public class CheckpointController : MonoBehaviour
         {
             foreach(BreakableObj breakableObj in sceneController.listBreakableObjsInScene)
             {
-                if (breakableObj.mainParent.name != brokenObjParentName)
+                if (breakableObj == null || breakableObj.mainParent.name != brokenObjParentName)
                     continue;
 
                 breakableObj.BreakTheObj_SceneStart();
@@ -202,9 +202,11 @@ public class CheckpointController : MonoBehaviour
         }
 
         // Re-snapshots the restored scene into this controller's own data, then carries the loaded
-        // lists over. The lists are copied so that clearing the waiting lists does not empty
-        // _dynamicData's lists.
+        // lists and reached unordered checkpoints over. The lists are copied so that clearing the
+        // waiting lists does not empty _dynamicData's lists.
         UpdatePlayerData(curCheckpointIndex);
+        foreach (int unorderedIndex in _dynamicData.listUnorderCheckpointIndexes)
+            dynamicData.UnorderedCheckpointIndex_Add(unorderedIndex);
         listBrokenObj_WaitingSave = new List<string>(_dynamicData.listBrokenObj);
         BreakakleObj_SaveWaitingList();
 

@@ -37,8 +37,7 @@ public class CoinController : MonoBehaviour
 
     public void Coin_Increase(GameObject obj)
     {
-        // The coin methods do not call SetInitials, so sceneController must already be set by an
-        // earlier emotion or UI update.
+        SetInitials();
         if (sceneController.coinDropAllowed == false) { return; }
         // A base value of 3 before the upgrade multiplier is applied.
         var increaseValue = 3;
@@ -50,6 +49,7 @@ public class CoinController : MonoBehaviour
 
     public void Coin_Increase(Enemy enemy)
     {
+        SetInitials();
         if (sceneController.coinDropAllowed == false) { return; }
         int increaseValue = 0;
         // Non-boss enemies at level 1 or lower give 5 for the cheap types and 10 for the rest.
@@ -83,39 +83,35 @@ public class CoinController : MonoBehaviour
     }
 
     /// <summary>
-    /// Coin_Increase_Custom applies the drop multiplier again, so these fixed amounts are
-    /// multiplied twice.
+    /// Coin_Increase_Custom applies the drop multiplier to these fixed amounts.
     /// </summary>
     public void Coin_Increase_5(GameObject obj)
     {
         int increase = 5;
-        increase = sceneController.upgradeData.GetUpgradeValue_Coin_DropMultipliedValue(increase);
         Coin_Increase_Custom(obj, increase);
     }
 
     public void Coin_Increase_10(GameObject obj)
     {
         int increase = 10;
-        increase = sceneController.upgradeData.GetUpgradeValue_Coin_DropMultipliedValue(increase);
         Coin_Increase_Custom(obj, increase);
     }
 
     public void Coin_Increase_100(GameObject obj)
     {
         int increase = 100;
-        increase = sceneController.upgradeData.GetUpgradeValue_Coin_DropMultipliedValue(increase);
         Coin_Increase_Custom(obj, increase);
     }
 
     public void Coin_Increase_250(GameObject obj)
     {
         int increase = 250;
-        increase = sceneController.upgradeData.GetUpgradeValue_Coin_DropMultipliedValue(increase);
         Coin_Increase_Custom(obj, increase);   
     }
 
     public void Coin_Increase_Custom(GameObject obj, int increaseValue)
     {
+        SetInitials();
         increaseValue = sceneController.upgradeData.GetUpgradeValue_Coin_DropMultipliedValue(increaseValue);
         Coin_Increase(increaseValue);
         Create_CoinEffect(obj.transform.position, increaseValue);
@@ -123,6 +119,7 @@ public class CoinController : MonoBehaviour
 
     public void Coin_Increase(int increaseValue)
     {
+        SetInitials();
         var newVal = coins + increaseValue;
         Coin_Set(newVal);
         // The big coin sound plays for any single gain of 100 or more, after any multiplier.

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Forwards to the CoinController so scene objects can grant coins without holding a reference to
-/// it. The amounts it passes are also multiplied twice.
+/// it.
 /// </summary>
 public class Coin_Shortcut : MonoBehaviour
 {

@@ -54,9 +54,8 @@ public class FlashEffect : MonoBehaviour
 
     public void KillEffect()
     {
-        // takeHealth is never cleared here, so after a heal the kill and damage flashes keep the
-        // heal fade speed until it is reset elsewhere.
         takeDamage = false;
+        takeHealth = false;
         image.color = killColor;
         StartEffect();
     }
@@ -64,6 +63,7 @@ public class FlashEffect : MonoBehaviour
     public void TakeDamageEffect()
     {
         takeDamage = true;
+        takeHealth = false;
         image.color = takeDamageColor;
         StartEffect();
     }
@@ -71,6 +71,7 @@ public class FlashEffect : MonoBehaviour
     public void TakeHealthEffect()
     {
         takeHealth = true;
+        takeDamage = false;
         image.color = takeHealthColor;
         StartEffect();
     }

@@ -17,11 +17,13 @@ public class RandomizeObj : MonoBehaviour {
 		#region Functions
 		public void RandomlyActiveOneObj() {
 				GameObject newObj;
-				// The copy picks from the same items, so an object can still be chosen twice in a
-				// row, and latestIndex is never used.
+				// The latest object is left out of the copy, so it is not chosen twice in a row.
 				if (dontUseLatestObj == true) {
 						List<GameObject> listRandomizedObjs_Copy = new List<GameObject>(listRandomizedObjs);
+						if (latestIndex >= 0 && listRandomizedObjs_Copy.Count > 1)
+								listRandomizedObjs_Copy.RemoveAt(latestIndex);
 						newObj = listRandomizedObjs_Copy[UnityEngine.Random.Range(0, listRandomizedObjs_Copy.Count)];
+						latestIndex = listRandomizedObjs.IndexOf(newObj);
 				} else {
 						// An empty list throws here. All other objects are deactivated, and
 						// duplicate entries raise that object's chance of being picked.

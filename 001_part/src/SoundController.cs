@@ -398,10 +398,9 @@ public class SoundController : MonoBehaviour
             if (dicAmbientInstance[key].isValid())
             {
                 dicAmbientInstance[key].stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
-                // Only entries with a valid instance are removed. An entry with an invalid handle
-                // stays in the dictionary.
-                dicAmbientInstance.Remove(key);
             }
+            // Entries with an invalid handle are removed too, so that ambience can start again.
+            dicAmbientInstance.Remove(key);
         }
     }
 
@@ -436,13 +435,13 @@ public class SoundController : MonoBehaviour
 
     void PlayOneShot(EventReference eventRef, Vector3 pos)
     {
-        // Both controllers are initialised first because the camera read below must be available
-        // even when this runs early after a scene load.
-        SetInitials();
-        sceneScript.SetInitials();
-
         try
         {
+            // Both controllers are initialised first because the camera read below must be
+            // available even when this runs early after a scene load.
+            SetInitials();
+            sceneScript.SetInitials();
+
             // Depth is replaced with the camera's z, so only the x/y offset from the camera
             // affects spatialisation. For example, pos (3, 4, 0) with the camera at z = -10 plays
             // at (3, 4, -10).
@@ -670,13 +669,9 @@ public class SoundController : MonoBehaviour
         {
             if (listAmbientInScene.Contains(activeAmbientType) == false)
             {
-                FMOD.Studio.EventInstance activeAmbientSound = dicAmbientInstance[activeAmbientType];
-                // Only entries with a valid instance are stopped and removed. Others stay, and an
-                // entry left here makes the type count as playing on the ContainsKey check below.
-                if (activeAmbientSound.isValid())
-                {
-                    toRemove.Add(activeAmbientType);
-                }
+                // Entries with an invalid handle are removed too; one left here would make the type
+                // count as playing on the ContainsKey check below.
+                toRemove.Add(activeAmbientType);
             }
         }
 

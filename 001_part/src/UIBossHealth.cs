@@ -54,12 +54,9 @@ public class UIBossHealth : MonoBehaviour
     #endregion
 
     #region On Death
-    /// <summary>
-    /// Does not call SetInitials, so calling this before any Slider_ method dereferences a null
-    /// slider.
-    /// </summary>
     public void OnDeath()
     {
+        SetInitials();
         slider.value = 0;
     }
     #endregion

@@ -43,9 +43,9 @@ public class UITutorialText : MonoBehaviour
 	{
 		if (type != TutorialType.None && !tutorialCompleted)
 		{
-			// Baselines are taken at Start, so only moves made after the prompt appears count;
-			// fireCount keeps its default of zero.
+			// Baselines are taken at Start, so only moves made after the prompt appears count.
 			meleeCount = sceneScript.pScript.meleeCount;
+			fireCount = sceneScript.pScript.fireCount;
 			dodgeCount = sceneScript.pScript.dodgeCount;
 			parryCount = sceneScript.pScript.totalParryCount;
 			StartCoroutine(UpdateSlow());

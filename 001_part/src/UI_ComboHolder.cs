@@ -111,7 +111,7 @@ public class UI_ComboHolder : MonoBehaviour
 
             // Stops filling once the limit is reached, dropping the leftover fill.
             if (uiController.sceneScript.comboController.comboLimit > 0 &&
-                uiController.sceneScript.comboController.comboLimit <= (uiController.sceneScript.comboController.comboCoins + coinIncrease_Total) / coinIncrease_Total) {
+                uiController.sceneScript.comboController.comboLimit <= (uiController.sceneScript.comboController.comboCoins + coinIncrease_Total) / 5) {
                 tmpValue = 0;
                 break;
             }
