@@ -465,7 +465,7 @@ public class CinematicController : MonoBehaviour
 
                 // Japanese and Chinese text has no spaces to break on, so it skips the space-based
                 // wrapping and is split by position further down.
-                if (langName == "ja" || langName == "zh-CN")
+                if (langName == "ja" || langName == "zh-CN" || langName == "zh-TW")
                 {
                     startingLettersCount = 17;
                 }
@@ -545,7 +545,7 @@ public class CinematicController : MonoBehaviour
                     newLineText = newLineText.Insert(newLineText.Length, " ");
                 }
 
-                if(langName == "ja" || langName == "zh-CN")
+                if(langName == "ja" || langName == "zh-CN" || langName == "zh-TW")
                 {
                     // Runs only when no break was already present, so text with its own "<br>" is
                     // left as written.
@@ -691,7 +691,7 @@ public class CinematicController : MonoBehaviour
 
             // Each slot holds 0 for a positive reward, 1 for a negative one, and stays -1 when
             // that choice gives no reward.
-            List<int> listRewards = new List<int> { -1, -1 }; //indicates: 0 = positive emotion, 1= negative emotion
+            List<int> listRewards = new List<int> { -1, -1, -1 }; //indicates: 0 = positive emotion, 1= negative emotion
 
             // Only the first two buttons get reward events; with no choice functions every
             // button's event is cleared.
@@ -708,6 +708,9 @@ public class CinematicController : MonoBehaviour
             {
                 for (int i = 0; i < uiController.dialogueBoxButtonsScript.DialogueButtons.Count; i++)
                 {
+                    // A choice without an emotion keeps no earlier reward event.
+                    uiController.dialogueBoxButtonsScript.DialogueButtonsScript[i].SetEvent(null);
+
                     if (i == 0)
                     {
                         if (choiceFunctions.choice1_Emotion == CurrencyType.EmotionPositive)
@@ -864,7 +867,7 @@ public class CinematicController : MonoBehaviour
             cinematicTrigger.EndCinematicActions();
         }
 
-        if (cinematicTrigger.blackBarOn)
+        if (cinematicTrigger == null || cinematicTrigger.blackBarOn)
         {
             if (cinematicTrigger != null)
             {

@@ -55,9 +55,8 @@ public class UIMainMenu : UIMenu, IMenu
         if (transitionToGame)
             return;
 
-        // Advances to the next menu group. The check lets the index reach the list length, so the
-        // last group overflows.
-        if (menuGroupIndex < list_menuGroup.Count)
+        // Advances to the next menu group; the last group has no next one.
+        if (menuGroupIndex < list_menuGroup.Count - 1)
         {
             list_menuGroup[menuGroupIndex].gameObject.SetActive(false);
             menuGroupIndex++;

@@ -327,7 +327,7 @@ public class UIMenuGroup : MonoBehaviour
             // Option lists step once per press; they never auto-repeat.
             startHold = false;
         }
-        else if (navigationType == UI_NavigationType.TopToDown || navigationType == UI_NavigationType.OneColumn)
+        else if (navigationType == UI_NavigationType.TopToDown || navigationType == UI_NavigationType.OneRow)
         {
             GoUp(startHold);
         }
@@ -381,7 +381,7 @@ public class UIMenuGroup : MonoBehaviour
             Confirm_Right();
             startHold = false;
         }
-        else if (navigationType == UI_NavigationType.TopToDown || navigationType == UI_NavigationType.OneColumn)
+        else if (navigationType == UI_NavigationType.TopToDown || navigationType == UI_NavigationType.OneRow)
         {
             GoDown(startHold);
         }
@@ -409,7 +409,7 @@ public class UIMenuGroup : MonoBehaviour
         {
             return;
         }
-        else if (Get_SelectedMenuItems().Count < 0)
+        else if (Get_SelectedMenuItems().Count <= 0)
         {
             return;
         }

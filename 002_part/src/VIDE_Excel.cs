@@ -252,9 +252,9 @@ public class VIDE_Excel : MonoBehaviour
                         VIDE_Data.SerializeHelper.WriteToFile_Loc(jsonDataLoc, "LOC_" + itemName + ".json");
                         Debug.Log(itemName);
                     }
-
-                    w.Close();
                 }
+
+                w.Close();
             }
             else
             {
