@@ -28,7 +28,7 @@ public class Chest : MonoBehaviour
         sceneController = camParent.GetComponent<SceneController>();
 
         // Chests typed NULL are never persisted, so they appear closed on every load.
-        if (chestLevelType != ChestLevelType.NULL)
+        if (chestLevelType != ChestLevelType.Empty)
         {
             if (SaveSystem.Load_Upgrade().HasChestOpened(chestLevelType))
             {
@@ -69,7 +69,7 @@ public class Chest : MonoBehaviour
             sceneController.uiController.itemPopup.Chest_Set(this);
             sceneController.uiController.itemPopup.Activate(UpgradeItemType.Health_Piece);
 
-            if (chestLevelType != ChestLevelType.NULL)
+            if (chestLevelType != ChestLevelType.Empty)
                 SaveSystem.OpenChest(chestLevelType);
         }
         else if (coins > 0)
@@ -78,7 +78,7 @@ public class Chest : MonoBehaviour
             // The saved total is the stored coin count plus this chest's coins.
             SaveSystem.SaveCoinValue(SaveSystem.Load_Upgrade().coins + coins, false);
 
-            if (chestLevelType != ChestLevelType.NULL)
+            if (chestLevelType != ChestLevelType.Empty)
                 SaveSystem.OpenChest(chestLevelType);
         }
         

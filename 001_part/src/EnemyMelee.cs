@@ -115,7 +115,7 @@ public class EnemyMelee : MonoBehaviour
 
                 sceneScript.bloodEffectController.CreateBloodParticle(BloodEffectType.Particle180, (eScript.transform.localScale.x < 0 ? -1 : 1), _player.transform.position.x, _player.transform.position.y + 0.5f, _activeMeleeDamage);
 
-                if (eScript.bossType != EBossType.None)
+                if (eScript.bossType != BossType.None)
                 {
                     sceneScript.soundScript.Play_BossWrestler_HitToPlayer(sceneScript.player.transform.position);
                 }
@@ -156,7 +156,7 @@ public class EnemyMelee : MonoBehaviour
     {
         collidedWithShield = true;
 
-        eScript.animScript.SharpStop(EnumerationFlipbookStop.Animation);
+        eScript.animScript.SharpStop(0);
 
         eScript.ContactWithShield(sceneScript.pScript.shieldScript.CheckParryActive(), damage, sceneScript.pScript.shieldScript.staminaDamage);
     }

@@ -199,7 +199,7 @@ public class Explode : MonoBehaviour
 
 
         // Kept outside the else-if chain below, so the Normal sound is checked on its own.
-        if (soundOn && soundType == ExplodeSoundType.Normal)
+        if (soundOn && soundType == ExplodeSoundType.Default)
         {
             sceneController.soundScript.PlayEnemyExplode(transform.position);
         }

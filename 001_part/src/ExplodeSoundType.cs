@@ -11,5 +11,6 @@ public enum ExplodeSoundType
     GAnomaly,
     BombTarget,
     ExplodeWithoutBlood,
+    Single_1 = 6,
     NoSound = 99,
 }

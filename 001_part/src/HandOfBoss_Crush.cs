@@ -92,7 +92,7 @@ public class HandOfBoss_Crush : MonoBehaviour
         sceneController.SetInitials();
         // The portal is placed at an offset from the spawn position, with a fixed depth of 0.01
         // and a 90-degree rotation.
-        GameObject portalObj = sceneController.objectPool.GetObj_Effect(EffectType.PortalHand, 1, transform.position.x + portalPos.x, transform.position.y + portalPos.y, 0.01f, portalRotation);
+        GameObject portalObj = sceneController.objectPool.GetObj_Effect(EffectType.PortalHand, 1, transform.position.x + portalPos.x, transform.position.y + portalPos.y, 0.01f, portalRotation, 1);
         if (portalObj != null) 
         {
             portalAnim = portalObj.GetComponent<Animator>();

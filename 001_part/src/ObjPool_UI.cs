@@ -2,37 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum ObjPool_UIType
-{ 
-    Empty, 
-    KillText,
-    Shutdown,
-    ShutdownChain,
-    WrestlerChain,
-    DblKill,
-    MonsterKill,
-    UnderDog,
-    BottomBoi,
-    ComboBreaker,
-    HoldDowner,
-    SuperSoaker,
-    Planter,
-    GasLighter,
-    LubricantLover,
-    Blockador,
-    Biohazardous,
-    Clutch,
-    ClutchClubClutcher,
-    CaramityAverted,
-    GoingForDat,
-    MomentumMaster,
-    KCLCCGratification,
-    KCLCCPlaque,
-    MusicSheet_MainMenu,
-    TicketStub_CoinMadness,
-    TicketStub_LavaRun,
-};
-
 /// <summary>
 /// Pooled UI text that returns itself to the object pool. Objects flagged dontReturnToObjectPool,
 /// or typed Empty, are never returned.

@@ -631,7 +631,7 @@ public class ObjectPoolController : MonoBehaviour
 
 				// Only the Venom dodge attack has a return hook; other unique attack types are
 				// just dropped from tracking and stay wherever they are.
-				if (key == UniqueAttackType.Venom_DodgeAttack)
+				if (key == UniqueAttackType.VenomDodge)
 				{
 					VenomDodgeAttack b = obj.GetComponent<VenomDodgeAttack>();
 					if (b != null)

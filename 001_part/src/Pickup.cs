@@ -168,12 +168,12 @@ public class Pickup : MonoBehaviour
             Start_Coroutine_Destroy();
         }
 
-        if (pickupType == PickupTypes.HealthBag)
+        if (pickupType == PickupTypes.Health)
         {
             sceneScript.HealthPickupsInScene_Add(this);
         }
 
-        if (pickupType == PickupTypes.ThrowableObj && throwablePickupType != ThrowablePickupType.None)
+        if (pickupType == PickupTypes.ThrowableObj && throwablePickupType != ThrowablePickupType.Empty)
         {
             ThrowableObj_SetObj(throwablePickupType);
         }
@@ -363,9 +363,9 @@ public class Pickup : MonoBehaviour
                 int _ammo = ammoCount;
                 // For health bags the amount passed to TakePickup is the health value, not the
                 // ammo count.
-                if (pickupType == PickupTypes.HealthBag)   _ammo = health;
+                if (pickupType == PickupTypes.Health)   _ammo = health;
 
-                if (pickupType == PickupTypes.HealthBag
+                if (pickupType == PickupTypes.Health
                     || pickupType == PickupTypes.Pistol
                     || pickupType == PickupTypes.Shotgun
                     || pickupType == PickupTypes.Revolver
@@ -571,7 +571,7 @@ public class Pickup : MonoBehaviour
     {
         SetInitials();
 
-        if (pickupType == PickupTypes.HealthBag)
+        if (pickupType == PickupTypes.Health)
         {
             sceneScript.HealthPickupsInScene_Remove(this);
         }

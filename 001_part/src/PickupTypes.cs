@@ -15,6 +15,7 @@ public enum PickupTypes
     Keycard = 20,
     Upgrade = 30,
     AnomalyCoin = 40,
+    ItemBox = 50,
 
     Interact = 90,
     Empty = 99

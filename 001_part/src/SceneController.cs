@@ -357,7 +357,7 @@ public class SceneController : MonoBehaviour
             soundScript.PlayAmbientSounds(listAmbient);
 
             // Menu State
-            soundScript.UpdateVolume_MenuState();
+            soundScript.UpdateVolume_MenuState(false);
 
             // The HUD level number is the build index, not the scene name.
             uiController.txtLvlNo.text = scene.buildIndex.ToString();
@@ -478,7 +478,7 @@ public class SceneController : MonoBehaviour
             uiController.menuParent.DisableChildMenuControls();
         }
 
-        soundScript.UpdateVolume_MenuState();
+        soundScript.UpdateVolume_MenuState(true);
     }
 
     public void Scene_NextLevel()

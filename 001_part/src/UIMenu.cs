@@ -31,7 +31,7 @@ public abstract class UIMenu : MonoBehaviour
 
 
     [Header("Type")]
-    public MenuType menuType = MenuType.Unassigned;
+    public MenuType menuType = MenuType.Empty;
     [SerializeField]
     private bool disableControls;
     /// <summary>

@@ -83,7 +83,10 @@ public enum UpgradeItemType
     AP_Cooldown = 140,
     AP_GravityRange = 141,
     AP_WrestlerDamage = 142,
-    AP_CoinDamage = 143
+    AP_CoinDamage = 143,
+
+    Item = 200,
+    Equipment = 201
 
 
 }

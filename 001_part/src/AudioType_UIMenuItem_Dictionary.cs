@@ -1,0 +1,6 @@
+using System;
+
+[Serializable]
+public class AudioType_UIMenuItem_Dictionary : SerializableDictionary<AudioType, UIMenuItem>
+{
+}

@@ -1,0 +1,6 @@
+using System;
+
+[Serializable]
+public class BloodEffectType_ObjectPoolItem_Dictionary : SerializableDictionary<BloodEffectType, ObjectPoolItem>
+{
+}

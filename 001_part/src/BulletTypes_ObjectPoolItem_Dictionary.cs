@@ -1,0 +1,6 @@
+using System;
+
+[Serializable]
+public class BulletTypes_ObjectPoolItem_Dictionary : SerializableDictionary<BulletTypes, ObjectPoolItem>
+{
+}

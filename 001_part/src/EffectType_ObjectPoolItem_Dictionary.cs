@@ -1,0 +1,6 @@
+using System;
+
+[Serializable]
+public class EffectType_ObjectPoolItem_Dictionary : SerializableDictionary<EffectType, ObjectPoolItem>
+{
+}

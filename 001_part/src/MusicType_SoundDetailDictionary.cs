@@ -1,0 +1,6 @@
+using System;
+
+[Serializable]
+public class MusicType_SoundDetailDictionary : SerializableDictionary<MusicType, SoundDetail>
+{
+}

@@ -1,0 +1,6 @@
+using System;
+
+[Serializable]
+public class PickupTypes_ObjectPoolItem_Dictionary : SerializableDictionary<PickupTypes, ObjectPoolItem>
+{
+}

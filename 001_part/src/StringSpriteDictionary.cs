@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class StringSpriteDictionary : SerializableDictionary<string, Sprite>
+{
+}

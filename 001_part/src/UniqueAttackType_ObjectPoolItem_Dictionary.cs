@@ -1,0 +1,6 @@
+using System;
+
+[Serializable]
+public class UniqueAttackType_ObjectPoolItem_Dictionary : SerializableDictionary<UniqueAttackType, ObjectPoolItem>
+{
+}

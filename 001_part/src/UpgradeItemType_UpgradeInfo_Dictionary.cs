@@ -1,0 +1,6 @@
+using System;
+
+[Serializable]
+public class UpgradeItemType_UpgradeInfo_Dictionary : SerializableDictionary<UpgradeItemType, UpgradeInfo>
+{
+}
