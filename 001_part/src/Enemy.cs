@@ -2089,7 +2089,7 @@ public class Enemy : Character
     }
     IEnumerator Coroutine_PoisonGas(float waitTime = 0.15f)
     {
-        yield return new WaitForSeconds(0.15f);
+        yield return new WaitForSeconds(waitTime);
         sceneController.objectPool.GetObj_UniqueAttack(UniqueAttackType.VenomDodge, IsFacingRight() ? 1 : -1, transform.position.x, transform.position.y);
     }
     #endregion
@@ -2230,7 +2230,7 @@ public class Enemy : Character
 
         // Collisions are turned off only for the bullets in this list at the moment the dodge
         // starts. DodgeCancel turns them back on.
-        bulletListOnDodge = pScript.activeBulletList;
+        bulletListOnDodge = new ArrayList(pScript.activeBulletList);
         foreach (BoxCollider2D bullet in bulletListOnDodge)
         {
             if (bullet == null)
@@ -2397,10 +2397,8 @@ public class Enemy : Character
         col.offset = coll_duckOffset;
         col.size = coll_duckSize;
 
-        // The trigger collider takes the same duck box as the body collider. Its own duck fields
-        // are not used here.
-        triggerObjCol.offset = coll_duckOffset;
-        triggerObjCol.size = coll_duckSize;
+        triggerObjCol.offset = collTrigger_duckOffset;
+        triggerObjCol.size = collTrigger_duckSize;
     }
 
     public void GetUpFromDuck()
@@ -2967,7 +2965,8 @@ public class Enemy : Character
             eSound.Stop_AllSounds();
         }
         animScript.SpriteRemnant_StopInstantly();
-        sceneController.portalScript.RemoveFromEnemyList(this);
+        if (sceneController.portalScript != null)
+            sceneController.portalScript.RemoveFromEnemyList(this);
 
         // A respawning enemy gets control back and is sent to the spawner. A kept enemy loses its
         // attack and its trigger object instead.

@@ -322,6 +322,7 @@ public class EnemyAttackController : MonoBehaviour
         // Clearing any attack in progress first lets the cinematic attack start even mid-attack.
         DisableAttack();
 
+        activeComboDetailOnHold = null;
         foreach (var detail in listAttackDetail)
         {
             if (detail.attackID == customAttackID)
@@ -331,8 +332,7 @@ public class EnemyAttackController : MonoBehaviour
             }
         }
 
-        // activeComboDetailOnHold can still hold an earlier value, so this return happens only if
-        // no attack was ever put on hold.
+        // An ID that is not found puts no attack on hold.
         if (activeComboDetailOnHold == null)
             return;
 
@@ -341,7 +341,10 @@ public class EnemyAttackController : MonoBehaviour
         // If SetAttack did not start a coroutine, for example because canAttack is false, this
         // starts the melee directly with no preparation.
         if (!attackActive && !eScript.stunActive && coroutine_attack == null && coroutine_attackRecover == null)
+        {
+            activeAttackDetail = activeComboDetailOnHold;
             coroutine_attack = StartCoroutine(MeleeCoroutine(0f));
+        }
     }
 
     void Melee(float time)
@@ -663,7 +666,8 @@ public class EnemyAttackController : MonoBehaviour
             comboIndex = 0;
 
 
-        activeAttackDetail = GetAttackDetailFromID(activeComboDetail.comboList[comboIndex].attackID);
+        // An attack without a combo list is its own single step.
+        activeAttackDetail = activeComboDetail.comboList.Count > 0 ? GetAttackDetailFromID(activeComboDetail.comboList[comboIndex].attackID) : activeComboDetail;
 
         // On the final step the combo window is cleared so the next choice starts a fresh chain.
         if (comboIndex + 1 >= activeComboDetail.comboList.Count)

@@ -45,10 +45,10 @@ public class EnemyDailyTalk : Char_RandomTalk
                     break;
                 }
 
-                // Dialogue_Stop is called when a speaker has noticed the player.
+                // The talk ends when a speaker has noticed the player.
                 if (enemyBefore.eyeScript.seingPlayer || enemyBefore.eyeScript.searchingEnemy)
                 {
-                    Dialogue_Stop();
+                    break;
                 }
 
                 yield return new WaitForSeconds(waitAfterDialogueTime);
@@ -72,7 +72,7 @@ public class EnemyDailyTalk : Char_RandomTalk
 
             if (enemyCur.eyeScript.seingPlayer || enemyCur.eyeScript.searchingEnemy)
             {
-                Dialogue_Stop();
+                break;
             }
 
             if (enemyCur == null) { break; }
@@ -97,5 +97,6 @@ public class EnemyDailyTalk : Char_RandomTalk
         {
             enemyBefore.eCanvas.ClearEffect();
         }
+        coroutine_Dialogue = null;
     }
 }

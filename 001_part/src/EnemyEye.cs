@@ -118,7 +118,7 @@ public class EnemyEye : MonoBehaviour
             yield return new WaitForSeconds(searchEnemyTime);
         } while (alwaysSearchPlayer == true);
         
-        // searchCoroutine is not cleared when the search finishes on its own.
+        searchCoroutine = null;
         AlertMode_Stop();
     }
     public void SearchCoroutine_Stop()

@@ -233,9 +233,8 @@ public class EnemyMergeController : MonoBehaviour
             }
             else if (IsInRange(e1, e2) == true) // if enemies are close to each other
             {
-                // The yVelocity checks cannot be true (below 0.2 and above 0.2 at once), so only
-                // the attack checks can delay the merge.
-                if (e1.attackController.IsAnyAttackActiveWithoutRecover() || e2.attackController.IsAnyAttackActiveWithoutRecover() || ((e1.groundController.yVelocity < 0.2f && e1.groundController.yVelocity > 0.2f) || (e2.groundController.yVelocity < 0.2f && e2.groundController.yVelocity > 0.2f))) // still attacking?
+                // An attack or a vertical speed above 0.2 either way delays the merge.
+                if (e1.attackController.IsAnyAttackActiveWithoutRecover() || e2.attackController.IsAnyAttackActiveWithoutRecover() || ((e1.groundController.yVelocity < -0.2f || e1.groundController.yVelocity > 0.2f) || (e2.groundController.yVelocity < -0.2f || e2.groundController.yVelocity > 0.2f))) // still attacking?
                 {
                     yield return new WaitForFixedUpdate();
                 }
@@ -351,8 +350,9 @@ public class EnemyMergeController : MonoBehaviour
                     // setting shield
                     if (e1.eShield.GetHasShield() || e2.eShield.GetHasShield())
                     {
-                        float _shield1Per = e1.eShield.GetShieldHealth() * 100 / e1.eShield.GetShieldHealthMax();
-                        float _shield2Per = e2.eShield.GetShieldHealth() * 100 / e2.eShield.GetShieldHealthMax();
+                        // An unshielded partner counts as an empty shield.
+                        float _shield1Per = e1.eShield.GetHasShield() ? e1.eShield.GetShieldHealth() * 100 / e1.eShield.GetShieldHealthMax() : 0;
+                        float _shield2Per = e2.eShield.GetHasShield() ? e2.eShield.GetShieldHealth() * 100 / e2.eShield.GetShieldHealthMax() : 0;
 
                         float _newShieldPer = (_shield1Per + _shield2Per) / 2;
 
@@ -440,7 +440,7 @@ public class EnemyMergeController : MonoBehaviour
                     e1.event_AfterMerge?.Invoke();
                     e2.event_AfterMerge?.Invoke();
 
-                    if (_mergeEffect.GetSoundEffect().isValid())
+                    if (_mergeEffect != null && _mergeEffect.GetSoundEffect().isValid())
                     {
                         sceneScript.soundScript.StopEventInstance(_mergeEffect.GetSoundEffect());
                     }
@@ -543,7 +543,7 @@ public class EnemyMergeController : MonoBehaviour
             e2.MergeDisable();
             e2.shakeScript.ShakeStop();
         }
-        if(mergeEffect.GetSoundEffect().isValid())
+        if(mergeEffect != null && mergeEffect.GetSoundEffect().isValid())
         {
             sceneScript.soundScript.StopEventInstance(mergeEffect.GetSoundEffect());
         }

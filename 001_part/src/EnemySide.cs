@@ -186,7 +186,7 @@ public class EnemySide : MonoBehaviour
             {
                 // The activeInHierarchy check is needed because a coroutine cannot start on an
                 // inactive object.
-                StartCoroutine(CheckForEye());
+                checkForEyeCoroutine = StartCoroutine(CheckForEye());
             }
         }
         // Not seeing player

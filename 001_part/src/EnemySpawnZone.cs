@@ -43,6 +43,7 @@ public class EnemySpawnZone : MonoBehaviour
             // nothing to spawn.
             if (predetermined_Enemy != null) { tmpEnemyPrefab = predetermined_Enemy; }
         }
+        if (tmpEnemyPrefab == null) { return null; }
 
         Vector3 spawnPos = GetSpawnPos();
         spawnPos.z = tmpEnemyPrefab.transform.position.z;
@@ -61,6 +62,7 @@ public class EnemySpawnZone : MonoBehaviour
         }
 
         GameObject enemy = CreateEnemy(tmpEnemyPrefab);
+        if (enemy == null) { return; }
 
         // Each death spawns a replacement with the same prefab, so the loop lasts as long as its
         // enemies die.

@@ -143,8 +143,7 @@ public class EnemyTrigger : MonoBehaviour
                     if ((eScript.type == enemy.type && eScript.level == enemy.level)
                             || eScript.type != enemy.type)
                     {
-                        // Adds the direct parent, which may be the Holder rather than enemyObj.
-                        eScript.enemiesInRange.Add(_coll.transform.parent.gameObject);
+                        eScript.enemiesInRange.Add(enemyObj);
                         eScript.enemiesInRangeScript.Add(enemy);
                     }
                 }
@@ -191,12 +190,14 @@ public class EnemyTrigger : MonoBehaviour
         {
             if (eScript.hasUpperLevel)
             {
-                // The removal key must match the one added in OnTriggerEnter2D, the direct parent.
-                if (eScript.enemiesInRange.Contains(_coll.transform.parent.gameObject))
+                // The removal key must match the one added in OnTriggerEnter2D, the Enemy's object.
+                GameObject enemyObj = _coll.transform.parent.gameObject;
+                if (enemyObj.name == "Holder") { enemyObj = enemyObj.transform.parent.gameObject; }
+                if (eScript.enemiesInRange.Contains(enemyObj))
                 {
-                    Enemy enemyScript = _coll.transform.parent.GetComponent<Enemy>();
+                    Enemy enemyScript = enemyObj.GetComponent<Enemy>();
 
-                    eScript.enemiesInRange.Remove(_coll.transform.parent.gameObject);
+                    eScript.enemiesInRange.Remove(enemyObj);
                     eScript.enemiesInRangeScript.Remove(enemyScript);
                 }
             }
