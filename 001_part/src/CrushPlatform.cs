@@ -109,11 +109,11 @@ public class CrushPlatform : MonoBehaviour
 
         WallTrigger_SetActive(false);
 
-        // Rotations of about ±90 degrees move the platform on x, and the horizontal climb and glue
-        // objects are used instead.
+        // Rotations of about ±90 degrees (eulerAngles.z is 0-360, so -90 reads as 270) move the
+        // platform on x, and the horizontal climb and glue objects are used instead.
         if ((transform.eulerAngles.z > 80f && transform.eulerAngles.z < 100f)
-            || (transform.eulerAngles.z > -100f
-                && transform.eulerAngles.z < -80f))
+            || (transform.eulerAngles.z > 260f
+                && transform.eulerAngles.z < 280f))
         {
             horizontal = true;
 

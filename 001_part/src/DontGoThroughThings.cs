@@ -66,6 +66,7 @@ public class DontGoThroughThings : MonoBehaviour {
     public void Parry()
     {
         playerBullet = true;
+        bulletScript = GetComponent<Bullet>();
         layerMask = LayerMasks.Enemy;
     }
 
@@ -191,7 +192,7 @@ public class DontGoThroughThings : MonoBehaviour {
                             // hitting the target.
                             foreach (RaycastHit2D objHit in hitWalls)
                             {
-                                // bulletScript is set only when playerBullet was true at Awake;
+                                // bulletScript is set for player bullets, at Awake or on a parry;
                                 // hitWalls is filled only for player bullets.
                                 if (bulletScript.direction.x > 0 && hit.collider.transform.position.x > objHit.transform.position.x)
                                 {

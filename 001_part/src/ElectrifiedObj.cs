@@ -499,13 +499,7 @@ public class ElectrifiedObj : MonoBehaviour
             {
                 return;
             }
-
-            // This dodge check reads the player's dodge state even for enemies; enemies are
-            // checked again against their own flag below.
-            if (dodgeable == true && sceneController.pScript.dodgeMove == true)
-            {
-                return;
-            }
+            // Enemies are checked against their own dodge flag below.
         }
         else
         {

@@ -298,7 +298,7 @@ public class Elevator : MonoBehaviour
     {
         if (SetSoundParent() == false) { return; }
 
-        sceneController.soundScript.Play_Elevator_Start(soundParent.gameObject);
+        sceneController.soundScript.Play_Elevator_Stop(soundParent.gameObject);
 
         Sound_Stop_Move();
     }

@@ -215,6 +215,7 @@ public class HandOfBoss : MonoBehaviour
         {
             healthCur = 0;
             speedCur = 0;
+            speedDefault = 0;
             // Collider is disabled first so no further contacts register during the death
             // sequence.
             bColl.enabled = false;

@@ -97,7 +97,7 @@ public class HandOfBoss_Controller : MonoBehaviour
         {
             return;
         }
-        if (decrease <= 0f)
+        if (decrease <= 0f || healthCur <= 0f)
         {
             return;
         }
@@ -107,7 +107,7 @@ public class HandOfBoss_Controller : MonoBehaviour
         if (healthCur <= 0f)
         {
             // Clamped so the health bar never shows a negative value. The death event is raised
-            // again on every further hit, because health stays at zero rather than being guarded.
+            // once: a hit after death returns above.
             healthCur = 0f;
             //
             events_OnDeath?.Invoke();
@@ -173,7 +173,7 @@ public class HandOfBoss_Controller : MonoBehaviour
                         // the one this hand used last, is dropped from the copy.
                         index = UnityEngine.Random.Range(0, listTmp_PressurePlatformsFamilies.Count);
                         //
-                        if (listTmp_PressurePlatformsFamilies[index].occupied || (dontSpawnOnLastIndex && hand.lastPlatformIndex == index))
+                        if (listTmp_PressurePlatformsFamilies[index].occupied || (dontSpawnOnLastIndex && hand.lastPlatformIndex == listPressurePlatformsFamilies.IndexOf(listTmp_PressurePlatformsFamilies[index])))
                         {
                             listTmp_PressurePlatformsFamilies.RemoveAt(index);
                         }
@@ -228,7 +228,7 @@ public class HandOfBoss_Controller : MonoBehaviour
                         break;
                     }
                     //
-                    hand.lastPlatformIndex = index;
+                    hand.lastPlatformIndex = listPressurePlatformsFamilies.IndexOf(platformFamily);
                     //
                     float dis = 5.23f;
                     if (_platform.pressed)
@@ -272,7 +272,7 @@ public class HandOfBoss_Controller : MonoBehaviour
                     {
                         index = UnityEngine.Random.Range(0, listTmp_PlatformOnOff.Count);
                         //
-                        if (listTmp_PlatformOnOff[index].occupied || (dontSpawnOnLastIndex && hand.lastPlatformIndex == index))
+                        if (listTmp_PlatformOnOff[index].occupied || (dontSpawnOnLastIndex && hand.lastPlatformIndex == listPlatformsFamilies.IndexOf(listTmp_PlatformOnOff[index])))
                         {
                             listTmp_PlatformOnOff.RemoveAt(index);
                         }

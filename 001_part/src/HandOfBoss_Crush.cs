@@ -72,7 +72,7 @@ public class HandOfBoss_Crush : MonoBehaviour
         bColl = GetComponent<BoxCollider2D>();
         bColl_defaultOffset = bColl.offset; bColl_defaultSize = bColl.size;
         //
-        if ((transform.eulerAngles.z > 80f && transform.eulerAngles.z < 100f) || (transform.eulerAngles.z > -100f && transform.eulerAngles.z < -80f))
+        if ((transform.eulerAngles.z > 80f && transform.eulerAngles.z < 100f) || (transform.eulerAngles.z > 260f && transform.eulerAngles.z < 280f))
         {
             horizontal = true;
         }
@@ -273,7 +273,7 @@ public class HandOfBoss_Crush : MonoBehaviour
                     if (crushCount < consecutiveCrushes)
                     {
                         // consecutive
-                        yield return new WaitForSeconds(waitBeforeMoveBack_Consecutive);
+                        yield return new WaitForSeconds(waitBeforeCrush_Consecutive);
                         // Targets are cleared for each new slam so they can be hit again.
                         listHitsOnThisCrush.Clear();
                     }

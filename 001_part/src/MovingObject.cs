@@ -106,7 +106,7 @@ public class MovingObject : MonoBehaviour
         if (movePoints != Vector2.zero && arrowDirection != null)
         {
             arrowDirection.anim.SetBool("off", true);
-            arrowDirection2.anim.SetBool("off", true);
+            if (arrowDirection2 != null) arrowDirection2.anim.SetBool("off", true);
         }
         if (waitForTrigger) wait = true;
         posBeforeStop = transform.position;
@@ -119,7 +119,7 @@ public class MovingObject : MonoBehaviour
         {
             if (teleportAfterExit)
             {
-                objSides = teleportTarget.GetComponent<ObjectWithSides>();
+                objSides = GetComponent<ObjectWithSides>();
                 teleportTargetSides = teleportTarget.GetComponent<ObjectWithSides>();
             }
             StartCoroutine(UpdateSlow(0.25f));
@@ -712,7 +712,7 @@ public class MovingObject : MonoBehaviour
                 {
                     if (objSides == null)
                     {
-                        objSides = teleportTarget.GetComponent<ObjectWithSides>();
+                        objSides = GetComponent<ObjectWithSides>();
                     }
                     if (teleportTargetSides == null)
                     {

@@ -288,12 +288,9 @@ public class Portal : Trigger
         }
     }
 
-    /// <summary>
-    /// enemy.gameObject is read before the null check, so a null argument throws here.
-    /// </summary>
     public void RemoveFromEnemyList(Enemy enemy)
     {
-        if (enemyCheckList.Contains(enemy.gameObject))
+        if (enemy != null && enemyCheckList.Contains(enemy.gameObject))
         {
             enemyCheckList.Remove(enemy.gameObject);
         }

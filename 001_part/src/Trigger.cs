@@ -52,8 +52,7 @@ public class Trigger : MonoBehaviour
         // The object may be destroyed during the delay.
         if (obj == null) { yield break; }
 
-        // Substring throws for names shorter than five characters.
-        if (obj.name.Substring(0, 5) == "Enemy")
+        if (obj.name.StartsWith("Enemy"))
         {
             // The mask is looked up once, on first use, and then cached.
             if (layerMaskWall <= 0)
