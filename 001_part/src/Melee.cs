@@ -143,7 +143,7 @@ public class Melee : MonoBehaviour
         if (attackType.Contains("hammer"))
             sceneController.soundScript.Play_Hammer_HitEnemy(eScript.transform.position);
         else
-            sceneController.soundScript.PlayMeleePunch(pScript.meleeComboCount, eScript.transform.position);
+            sceneController.soundScript.PlayMeleePunch(pScript.meleeComboCount % 3 + 1, eScript.transform.position);
 
         sceneController.bloodEffectController.CreateBloodParticle(BloodEffectType.Particle180, playerFlip, eScript.transform.position.x, eScript.transform.position.y + 0.5f, (int)damage);
         sceneController.camShakeScript.ShakeIt(shakeDuration, shakeAmountUnit * damage, Vector2.zero);

@@ -287,6 +287,8 @@ public class Player : Character
 
         userInput = Singleton<UserInput>.Instance;
         userInput.Player_Set(this);
+        // The scene change before this level turned the controls off.
+        userInput.ControlsEnable(true);
 
         UpgradeMelee_Update();
         RangedWeapon_UpdateGuns();

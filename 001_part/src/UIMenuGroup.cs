@@ -409,7 +409,7 @@ public class UIMenuGroup : MonoBehaviour
         {
             return;
         }
-        else if (Get_SelectedMenuItems().Count <= 0)
+        else if (confirmOnly == false && Get_SelectedMenuItems().Count <= 0)
         {
             return;
         }

@@ -4,7 +4,7 @@ namespace UnityEngine.InputSystem
 {
     public class PlayerInput : MonoBehaviour
     {
-        private InputActionAsset m_Actions;
+        [SerializeField] private InputActionAsset m_Actions;
         private bool m_InputActive;
 
         /// <summary>Set by the scene (the engine's editor would); a new asset takes over active input.</summary>

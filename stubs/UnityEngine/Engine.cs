@@ -82,13 +82,12 @@ namespace UnityEngine
             objects.Add(go);
             if (deferred != null) { deferred.Add(go); go.building = true; }
         }
-        internal static IEnumerable<GameObject> SceneObjects() => objects.Where(o => !o.destroyed && !o.isAsset).ToArray();
+        internal static IEnumerable<GameObject> SceneObjects() => objects.Where(o => !o.destroyed && !o.transform.root.gameObject.isAsset).ToArray();
 
-        /// <summary>Marks an inactive object as a prefab: kept out of the scene, never found, never unloaded.</summary>
+        /// <summary>Makes an object a prefab: out of the scene, never awake, found or unloaded; its copies are live.</summary>
         public static GameObject MakePrefab(GameObject go)
         {
-            go.SetActive(false);
-            go.isAsset = true;
+            ChangeActivity(go, () => go.isAsset = true);
             return go;
         }
 
@@ -231,11 +230,16 @@ namespace UnityEngine
             if (obj == null) return;
             if (obj is GameObject go)
             {
-                foreach (var child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (var c in go.components.ToArray()) DestroyComponent(c);
+                // the whole tree is disabled before anything in it is destroyed
+                var tree = Tree(go).ToList();
+                foreach (var g in tree) if (g.activeInHierarchy) foreach (var c in g.components.ToArray()) Deactivate(c);
+                foreach (var g in tree)
+                {
+                    foreach (var c in g.components.ToArray()) DestroyComponent(c);
+                    g.destroyed = true;
+                    objects.Remove(g);
+                }
                 go.transform.SetParent(null, false);
-                go.destroyed = true;
-                objects.Remove(go);
             }
             else if (obj is Transform tr) DestroyNow(tr.gameObject);
             else if (obj is Component c)

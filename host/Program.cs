@@ -1,0 +1,53 @@
+// The start: does the engine host's part and no more. Registers the scenes, loads scene 0 and runs
+// frames at a fixed step; each line of standard input is one device action on the next frame:
+//   NAME           press and release the input action NAME ("jump", "melee", "menu.confirm"...)
+//   hold NAME [V]  hold it down (at value V: "hold move -1" walks left); release NAME lets it go
+//   wait S         run S seconds of frames
+// The run ends at the end of input or when the game quits. The log is the engine's console output.
+using System;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+    const float Step = 1f / 60f;
+
+    public static int Main()
+    {
+        Scenes.RegisterAll();
+        SceneManager.LoadScene(Scenes.Splash);
+        Frame();
+
+        string line;
+        while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#")) continue;
+            Console.WriteLine("> " + string.Join(" ", words));
+            if (words[0] == "wait" && words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+            {
+                for (float t = 0; t < seconds - 1e-4f && !Engine.quitRequested; t += Step) Frame();
+                continue;
+            }
+            float value = 1f;
+            bool hold = words[0] == "hold" && (words.Length == 2 || words.Length == 3 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out value));
+            bool release = words[0] == "release" && words.Length == 2;
+            int count = hold ? InputSystem.Hold(words[1], value) : release ? InputSystem.Release(words[1]) : InputSystem.Press(words[0]);
+            if (count == 0) Console.WriteLine("[host] no enabled action named " + words[hold || release ? 1 : 0]);
+            Frame();
+        }
+        Scene scene = SceneManager.GetActiveScene();
+        Console.WriteLine($"[host] end: scene {scene.buildIndex} '{scene.name}', {Engine.exceptions.Count} exception(s)");
+        return 0;
+    }
+
+    // one frame, then what the engine reports after it: contacts and the player's animation events
+    static void Frame()
+    {
+        Engine.RunFrame(Step);
+        Contacts.Step();
+        Clips.Step();
+    }
+}

@@ -1,0 +1,789 @@
+// The level scene, one layout for every level index: the camera parent with the scene's
+// controllers, the in-game canvas with the HUD and the menus, the world canvas, the player, a few
+// enemies, a checkpoint, a pickup, a chest, a door, a merchant and the portal to the next level, on a
+// floor. Along x: merchant -6, player 0, pickup 4, enemies 10 and 16, checkpoint 22, chest 26, door 30,
+// portal 40.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using UnityEngine.Video;
+
+public static partial class Scenes
+{
+    // layers the game's code compares with GameObject.layer
+    public const int LayerPlayer = 8, LayerEnemy = 11, LayerWall = 15, LayerPlayerTrigger = 25, LayerEnemyTrigger = 26, LayerShield = 28;
+
+    public static void BuildLevel()
+    {
+        var scene = CameraParent();
+        var ui = MainCanvas();
+        WorldCanvas();
+        Floor();
+        Player(new Vector3(0, 0, 0), ui.GetComponentInChildren<HealthWarningEffect>());
+        Enemies(new[] { 10f, 16f });
+        Pieces(scene);
+        ui.menuParent.upgradeMenu.upgradeData = scene.upgradeData;
+        ui.menuParent.upgradeMenu.equipmentData = scene.equipmentData;
+    }
+
+    // ---- camera parent: the scene's controllers ----
+
+    static SceneController CameraParent()
+    {
+        var go = Make.Obj("MainCameraParent", null, "MainCameraParent");
+        go.AddComponent<Animator>();
+        var sc = go.AddComponent<SceneController>();
+        go.AddComponent<CinematicController>();
+        go.AddComponent<CoinController>();
+        go.AddComponent<ComboController>();
+        var dialogueData = go.AddComponent<DialogueData>();
+        go.AddComponent<InputDeviceChangeHandler>();
+        Make.Set(go.GetComponent<CinematicController>(), "dialogueData", dialogueData);
+
+        sc.music = MusicType.Bar;
+        sc.coinDropAllowed = true;
+        Make.Set(sc, "lvlNextSoundOn", true);
+        sc.languagePrefab = Language(Make.Prefab("Language"));
+        sc.prefab_soundController = SoundController(Make.Prefab("SoundController"));
+        sc.prefab_lvlController = LevelController(Make.Prefab("LevelController"));
+        sc.prefab_ObjPool = ObjectPool(Make.Prefab("ObjectPool"));
+        sc.prefab_steamManager = SteamManager(Make.Prefab("SteamManager"));
+        sc.prefab_bloodEffectController = BloodEffectController(Make.Prefab("BloodEffectController"));
+        sc.prefab_rumbleController = Rumble(Make.Prefab("RumbleController"));
+        sc.prefab_userInput = UserInput(Make.Prefab("UserInput"));
+        sc.prefab_uiControllerGlobal = UIGlobal(Make.Prefab("MainCanvasGlobal"));
+        sc.spriteDiffuse = new Material { name = "SpriteDiffuse" };
+        sc.spriteDiffuseBleak = new Material { name = "SpriteDiffuseBleak" };
+        sc.spriteDiffuseBleakAlpha = new Material { name = "SpriteDiffuseBleakAlpha" };
+        sc.spriteDiffuseBleak2 = new Material { name = "SpriteDiffuseBleak2" };
+        sc.spriteDiffuseMask = new Material { name = "SpriteDiffuseMask" };
+        sc.spriteDefault = new Material { name = "SpriteDefault" };
+        sc.upgradeData = UpgradeData.Load();
+        sc.equipmentData = EquipmentData.Load();
+
+        var camObj = Make.Obj("Main Camera", go.transform, "MainCamera");
+        camObj.transform.localPosition = new Vector3(0, 0, -10);
+        camObj.AddComponent<Camera>();
+        camObj.AddComponent<Animator>();
+        camObj.AddComponent<Main>();
+        var shake = camObj.AddComponent<Shake>();
+        Make.Set(shake, "shakingTransform", camObj.transform);
+        var cc = camObj.AddComponent<CameraController>();
+        cc.uiCam = Make.Obj("UICamera", camObj.transform).AddComponent<Camera>();
+        cc.uiCam.gameObject.SetActive(false);
+        cc.speed = new Vector2(3, 3);
+        cc.flipSpeed = 2;
+        cc.flipToNormalSpeed = 2;
+        cc.canFlip = true;
+        cc.flipCool = 0.5f;
+        cc.camTargetDif = new Vector2(2, 1);
+        cc.maxDif = new Vector2(4, 3);
+        cc.minDif = new Vector2(-4, -3);
+        cc.maxVelocity = new Vector2(20, 20);
+        cc.defaultUnitSize = 8;
+        Make.Set(cc, "borderLeft", Marker("BorderLeft", go.transform, new Vector2(-50, 0)).transform);
+        Make.Set(cc, "borderRight", Marker("BorderRight", go.transform, new Vector2(200, 0)).transform);
+        Make.Set(cc, "borderUp", Marker("BorderUp", go.transform, new Vector2(0, 30)).transform);
+        Make.Set(cc, "borderBottom", Marker("BorderBottom", go.transform, new Vector2(0, -10)).transform);
+
+        var camTrigger = Make.Obj("CamTrigger", go.transform);
+        camTrigger.AddComponent<BoxCollider2D>().isTrigger = true;
+        camTrigger.AddComponent<CamTrigger>();
+        sc.camTriggerObj = camTrigger;
+        Make.Set(sc, "cam_LvlSetup", Make.Obj("Cam_LvlSetup", camObj.transform).AddComponent<Cam_LvlSetup>());
+        return sc;
+    }
+
+    // ---- the in-game canvas ----
+
+    static UIController MainCanvas()
+    {
+        var go = Make.UI("MainCanvas", null);
+        go.tag = "MainCanvas";
+        go.AddComponent<Canvas>();
+        var ui = go.AddComponent<UIController>();
+        var t = go.transform;
+        SpriteAssets(ui, "Xbox", "Keyboard", "Deck");
+
+        var hud = Make.UI("HUD", t);
+        Make.AddTo(ui, "listHud", hud);
+        ui.upperLeft = (RectTransform)Make.UI("UpperLeft", hud.transform).transform;
+        ui.compass = Make.UI("Compass", hud.transform, false);
+        ui.txtLvlNo = Make.Text(hud.transform, "LvlNo");
+        ui.timerText = Make.Text(hud.transform, "Timer");
+        ui.txtRestart = Make.Text(hud.transform, "Restart");
+        ui.txtRestart.gameObject.SetActive(false);
+        ui.txtTimerCountdown = Make.Text(hud.transform, "TimerCountdown");
+
+        ui.coinParent = CoinParent(hud.transform, "Coins", ui);
+        ui.coinEmotionPositive = CoinParent(hud.transform, "EmotionPositive", ui);
+        ui.coinEmotionNegative = CoinParent(hud.transform, "EmotionNegative", ui);
+        ui.comboHolder = ComboHolder(hud.transform, ui);
+        ui.weaponInfoHolder = WeaponInfoHolder(hud.transform);
+        ui.weaponInfoHolder_Anomaly = WeaponInfoHolderAnomaly(hud.transform);
+        ui.keycards = Make.UI("Keycards", hud.transform).AddComponent<UIKeycards>();
+        Make.Set(ui.keycards, "spriteEmpty", Make.Sprite("KeycardEmpty"));
+        foreach (KeycardType k in Enum.GetValues(typeof(KeycardType)))
+        {
+            Make.AddTo(ui.keycards, "listImgKeycards", Make.Image(ui.keycards.transform, "Keycard_" + k));
+            Make.Get<KeycardType_Sprite_Dictionary>(ui, "dicKeycardSprite")[k] = Make.Sprite("Keycard_" + k);
+        }
+        ui.passcodePieces = Make.UI("PasscodePieces", hud.transform).AddComponent<UIPasscodePieces>();
+        for (int i = 0; i < 4; i++) Make.AddTo(ui.passcodePieces, "listImgPasscodePieces", Make.Image(ui.passcodePieces.transform, "Piece" + i));
+
+        ui.chapterIntro = Make.UI("ChapterIntro", t, false).AddComponent<UI_ChapterIntro>();
+        ui.chapterIntro.uiController = ui;
+        ui.icon_shieldBreak = Make.Prefab("Icon_ShieldBreak");
+        ui.icon_shieldBreak.AddComponent<Animator>();
+        ui.fadeAnim = Make.Animator(t, "Fade");
+        var flash = Make.UI("FlashEffect", t, false);
+        flash.AddComponent<Image>();
+        Make.Set(ui, "flashEffect", flash.AddComponent<FlashEffect>());
+        Make.Set(ui, "animBlackBar", Make.Animator(t, "BlackBar"));
+        Make.Set(ui, "blackScreen_2", Make.UI("BlackScreen2", t, false));
+
+        var warning = Make.UI("HealthWarning", t).AddComponent<HealthWarningEffect>();
+        Make.Set(warning, "effectImg", Make.Image(warning.transform, "Effect"));
+        Make.Set(warning, "imgLines", Make.Image(warning.transform, "Lines"));
+
+        ui.dialogueChoiceObj = Make.UI("DialogueChoice", t, false);
+        ui.dialogueBoxButtonsScript = Make.UI("DialogueButtons", ui.dialogueChoiceObj.transform).AddComponent<UIDialogueButtonList>();
+        for (int i = 0; i < 3; i++)
+        {
+            var btn = Make.Child<Button>(ui.dialogueBoxButtonsScript.transform, "Choice" + i);
+            var db = btn.gameObject.AddComponent<UIDialogueBtn>();
+            Make.Set(db, "txtItem", Make.Tmp(btn.transform, "Text"));
+            Make.Set(db, "selectionFrame", Make.UI("SelectionFrame", btn.transform, false));
+            Make.Set(db, "img_SelectionFrame", Make.Image(btn.transform, "SelectionFrameImg"));
+            Make.AddTo(ui.dialogueBoxButtonsScript, "dialogueButtons", btn);
+        }
+
+        ui.itemPopup = ItemPopup(t);
+        ui.menuParent = MenuParent(t, ui);
+        return ui;
+    }
+
+    static UICoinParent CoinParent(Transform parent, string name, UIController ui)
+    {
+        var c = Make.UI(name, parent).AddComponent<UICoinParent>();
+        Make.Set(c, "txtCoin", Make.Text(c.transform, "Count"));
+        Make.Set(c, "txtCoin_Increase", Make.Text(c.transform, "Increase"));
+        Make.Set(c, "txtCoin_UpgradeMenu", Make.Text(c.transform, "Count_UpgradeMenu"));
+        Make.Set(c, "txtCoin_Increase_UpgradeMenu", Make.Text(c.transform, "Increase_UpgradeMenu"));
+        Make.Set(c, "uiController", ui);
+        return c;
+    }
+
+    static UI_ComboHolder ComboHolder(Transform parent, UIController ui)
+    {
+        var c = Make.UI("ComboHolder", parent).AddComponent<UI_ComboHolder>();
+        Make.Set(c, "coinIncrease_UnitValue", 3);
+        Make.Set(c, "uiController", ui);
+        Make.Set(c, "textHolder", Make.UI("TextHolder", c.transform));
+        var slider = Make.Slider(c.transform, "SliderCombo");
+        Make.Set(c, "sliderCombo", slider);
+        Make.Set(c, "shake_sliderCombo", slider.gameObject.AddComponent<Shake>());
+        Make.Set(c, "anim_sliderCombo", slider.gameObject.AddComponent<Animator>());
+        Make.Set(c, "textComboCoins", Make.TextItem(c.transform, "ComboCoins"));
+        var gold = Make.Animator(c.transform, "GoldParent");
+        Make.Set(c, "anim_goldParent", gold);
+        Make.Set(c, "text_gold", Make.TextItem(gold.transform, "Gold"));
+        return c;
+    }
+
+    static UIWeaponInfo WeaponInfo(Transform parent, string name, int sliders = 0)
+    {
+        var w = Make.UI(name, parent).AddComponent<UIWeaponInfo>();
+        Make.Set(w, "imgBorder", Make.Image(w.transform, "Border"));
+        Make.Set(w, "animBorder", Make.Get<Image>(w, "imgBorder").gameObject.AddComponent<Animator>());
+        Make.AddTo(w, "listTxtInput", Make.Tmp(w.transform, "Input"));
+        var infoParent = Make.UI("Info", w.transform);
+        Make.Set(w, "weaponInfoParent", infoParent);
+        Make.Set(w, "imgWeaponIcon", Make.Image(infoParent.transform, "Icon"));
+        Make.Set(w, "txtAmmo", Make.Tmp(infoParent.transform, "Ammo"));
+        Make.Set(w, "hasAmmoCount", true);
+        for (int i = 0; i < sliders; i++)
+        {
+            w.listSliders.Add(Make.Slider(infoParent.transform, "Slider" + i, 100));
+            w.listSliderLines.Add(Make.UI("SliderLine" + i, infoParent.transform));
+        }
+        Make.Set(w, "imgSliderFill", Make.Image(infoParent.transform, "SliderFill"));
+        for (int i = 0; i < 4; i++) Make.AddTo(w, "listCustomSprites", Make.Sprite(name + "_Custom" + i));
+        var icons = Make.Get<PickupTypes_Sprite_Dictionary>(w, "dicPickupSprites");
+        foreach (PickupTypes p in Enum.GetValues(typeof(PickupTypes))) icons[p] = Make.Sprite("Icon_" + p);
+        return w;
+    }
+
+    static UI_WeaponInfoHolder WeaponInfoHolder(Transform parent)
+    {
+        var h = Make.UI("WeaponInfo", parent).AddComponent<UI_WeaponInfoHolder>();
+        Make.Set(h, "imgBar", Make.Image(h.transform, "Bar"));
+        h.weaponInfo_Main = WeaponInfo(h.transform, "Main", 1);
+        h.weaponInfo_Secondary = WeaponInfo(h.transform, "Secondary", 1);
+        h.weaponInfo_Hammer = WeaponInfo(h.transform, "Hammer");
+        h.weaponInfo_Shield = WeaponInfo(h.transform, "Shield");
+        h.weaponInfo_Disguise = WeaponInfo(h.transform, "Disguise");
+        return h;
+    }
+
+    static UI_WeaponInfoHolder_Anomaly WeaponInfoHolderAnomaly(Transform parent)
+    {
+        var h = Make.UI("WeaponInfo_Anomaly", parent).AddComponent<UI_WeaponInfoHolder_Anomaly>();
+        Make.Set(h, "imgBar", Make.Image(h.transform, "Bar"));
+        Make.Set(h, "inputHolder", Make.UI("InputHolder", h.transform));
+        foreach (var key in new[] { SaveData_Equipment_Key.AnomalyPower_Gravity, SaveData_Equipment_Key.AnomalyPower_Wrestler, SaveData_Equipment_Key.AnomalyPower_Coin })
+            h.list_WeaponInfos[key] = WeaponInfo(h.transform, key.ToString(), 1);
+        return h;
+    }
+
+    static UI_ItemPopup ItemPopup(Transform parent)
+    {
+        var p = Make.UI("ItemPopup", parent).AddComponent<UI_ItemPopup>();
+        var holder = Make.UI("Holder", p.transform, false);
+        Make.Set(p, "uiHolder", holder);
+        var packs = Make.UI("HealthPacks", holder.transform);
+        Make.Set(p, "healthPacksParent", packs);
+        for (int i = 0; i < 4; i++) Make.AddTo(p, "listImgHealthPacks", Make.Image(packs.transform, "HealthPack" + i));
+        Make.Set(p, "imgIcon", Make.Image(holder.transform, "Icon"));
+        Make.Set(p, "videoPlayer", Make.Obj("Video", holder.transform).AddComponent<VideoPlayer>());
+        Make.Set(p, "rawImgVideo", Make.Child<RawImage>(holder.transform, "VideoImage"));
+        Make.Set(p, "txtItem_Header", Make.TextItem(holder.transform, "Header"));
+        Make.Set(p, "txtItem_Desc", Make.TextItem(holder.transform, "Desc"));
+        Make.Set(p, "txtItem_Confirm", Make.TextItem(holder.transform, "Confirm"));
+        Make.Set(p, "spriteHealthEmpty", Make.Sprite("HealthEmpty"));
+        Make.Set(p, "spriteHealthFull", Make.Sprite("HealthFull"));
+        return p;
+    }
+
+    /// <summary>The pause menu (with its settings menu) and the upgrade menu under UIMenuParent.</summary>
+    static UIMenuParent MenuParent(Transform parent, UIController ui)
+    {
+        var mp = Make.UI("MenuParent", parent).AddComponent<UIMenuParent>();
+
+        var pauseObj = Make.UI("PauseMenu", mp.transform);
+        var pause = pauseObj.AddComponent<UIPauseMenu>();
+        pause.uiController = ui;
+        pause.menuType = MenuType.Main;
+        var holder = Make.UI("Holder", pauseObj.transform, false);
+        Make.Set(pause, "uiHolder", holder);
+        var g = Group(holder.transform, "Group_Pause", pause, UI_NavigationType.OneColumn);
+        Item(g, "PAUSE_RESUME", pause.Toggle);
+        Item(g, "PAUSE_SETTINGS", pause.Btn_Settings);
+        Item(g, "PAUSE_RESTART", pause.Btn_RestartLvl);
+        Item(g, "PAUSE_MAINMENU", pause.Btn_QuitToMainMenu);
+        Item(g, "PAUSE_QUIT", pause.Btn_Quit);
+        pause.menuGroup = g;
+        pause.list_menuGroup.Add(g);
+        var settings = SettingsMenu(mp.transform, s => s.uiController = ui);
+        Make.Set(settings, "pauseMenu", pause);
+        Make.Set(pause, "settingsMenu", settings);
+        mp.pauseMenu = pause;
+
+        mp.upgradeMenu = UpgradeMenu(mp.transform, ui);
+        return mp;
+    }
+
+    // ---- the upgrade shop ----
+
+    /// <summary>
+    /// The upgrade shop: tab 0 the player's upgrades in tier columns (left/right between columns,
+    /// up/down in a column; hold confirm to buy), tab 1 the skills and equipment.
+    /// </summary>
+    static UIUpgradeMenu UpgradeMenu(Transform parent, UIController ui)
+    {
+        var go = Make.UI("UpgradeMenu", parent);
+        var m = go.AddComponent<UIUpgradeMenu>();
+        m.uiController = ui;
+        m.menuType = MenuType.Upgrade;
+        m.iconQuestionMark = Make.Sprite("QuestionMark");
+        m.spriteCoin = Make.Sprite("Coin");
+        m.spriteEmotionPositive = Make.Sprite("EmotionPositive");
+        m.spriteEmotionNegative = Make.Sprite("EmotionNegative");
+        var holder = Make.UI("Holder", go.transform, false);
+        Make.Set(m, "uiHolder", holder);
+        var h = holder.transform;
+        Make.Set(m, "upgradeItemBig", UpgradeItem(h, "ItemBig", m, UpgradeItemType.Empty, SaveData_Equipment_Key.Empty, 0));
+        Make.Set(m, "txtDesc", Make.TextItem(h, "Desc"));
+        var buy = Make.UI("Buy", h);
+        Make.Set(m, "buyParent", buy);
+        var cost = Make.UI("Cost", buy.transform);
+        Make.Set(m, "costParent", cost);
+        Make.Set(m, "txtCost", Make.TextItem(cost.transform, "Cost"));
+        Make.Set(m, "imgCurrency", Make.Image(cost.transform, "Currency"));
+        var sliderBuy = Make.Slider(buy.transform, "SliderBuy", 100);
+        Make.Set(m, "sliderBuy", sliderBuy);
+        Make.Set(m, "txtBuyFromMerchant", Make.TextItem(h, "BuyFromMerchant"));
+
+        // tab 0: tiers 1 to 4, unlocked by 0, 1, 2 and 4 counted upgrades (SaveData_Upgrade.IsUpgradeUnlocked)
+        var player = Group(h, "Group_Player", m, UI_NavigationType.LeftToRight);
+        Make.Set(player, "confirmHold", true);
+        Make.Set(player, "sliderConfirm", sliderBuy);
+        Make.Set(player, "sliderConfirm_Bg", Make.Image(buy.transform, "SliderBuy_Bg"));
+        Make.Set(player, "sliderConfirm_Text", Make.TextItem(buy.transform, "SliderBuy_Text"));
+        Make.Get<UnityEvent>(player, "event_OnMove").AddListener(m.OnHoverItemChanged);
+        Make.Get<UnityEvent>(player, "event_ConfirmHoldUpdate").AddListener(() => m.ConfirmSliderValue_Update(sliderBuy));
+        var columns = Make.UI("Columns", h).AddComponent<UIUpgradeColumnParent>();
+        columns.menuGroup = player;
+        Make.Set(m, "upgradeColumnParent", columns);
+        var tiers = new[]
+        {
+            new[] { UpgradeItemType.Health, UpgradeItemType.Melee_Damage, UpgradeItemType.RangedWeapon_Damage },
+            new[] { UpgradeItemType.RangedWeapon_ClipSize, UpgradeItemType.Pistol_Poison, UpgradeItemType.Coin_DropMultiplier },
+            new[] { UpgradeItemType.Boomerang_Cooldown, UpgradeItemType.Shield_Parry_Damage, UpgradeItemType.AmmoDropChance },
+            new[] { UpgradeItemType.Critical_Melee, UpgradeItemType.Critical_Ranged, UpgradeItemType.Emotion_Coin },
+        };
+        int[] unlockCounts = { 0, 1, 2, 4 };
+        for (int tier = 1; tier <= tiers.Length; tier++)
+        {
+            var col = Make.UI("Tier" + tier, columns.transform).AddComponent<UIUpgradeColumn>();
+            col.tierLvl = tier;
+            col.upgradeUnlockCount = unlockCounts[tier - 1];
+            col.menuColumnStartIndex = tier - 1;
+            Make.Set(col, "columnParent", columns);
+            Make.Set(col, "txtTierLvl", Make.TextItem(col.transform, "Tier"));
+            Make.Set(col, "txtLockState", Make.TextItem(col.transform, "LockState"));
+            Make.Set(col, "imgLocked", Make.Image(col.transform, "Locked"));
+            Make.AddTo(columns, "listUpgradeColumns", col);
+            player.listMenuItems_Multiple.Add(UpgradeRow(player, m, tiers[tier - 1], null, tier));
+        }
+
+        // tab 1: each column an equipment and the upgrades that build on it
+        var skills = Group(h, "Group_Skills", m, UI_NavigationType.LeftToRight, false);
+        Make.Set(skills, "confirmDeactiveOnMenu", true);
+        Make.Get<UnityEvent>(skills, "event_OnMove").AddListener(m.OnHoverItemChanged);
+        skills.listMenuItems_Multiple.Add(UpgradeRow(skills, m, new[] { UpgradeItemType.Shield_Parry_Electric, UpgradeItemType.Shield_Parry_Poison }, SaveData_Equipment_Key.Shield, 1));
+        skills.listMenuItems_Multiple.Add(UpgradeRow(skills, m, new[] { UpgradeItemType.PoisonGas_OnHammerLaunch, UpgradeItemType.AB_HammerDamage }, SaveData_Equipment_Key.Hammer, 1));
+        skills.listMenuItems_Multiple.Add(UpgradeRow(skills, m, new[] { UpgradeItemType.Boomerang_Cooldown_2, UpgradeItemType.Boomerang_ElectricSize }, SaveData_Equipment_Key.Boomerang, 1));
+
+        m.menuGroup = player;
+        m.list_menuGroup.Add(player);
+        m.list_menuGroup.Add(skills);
+
+        var tabs = Make.UI("Tabs", h).AddComponent<UIMenuTabs>();
+        Make.Set(tabs, "menuParent", m);
+        m.menuTabs = tabs;
+        foreach (var (name, show, hide) in new[] { ("TAB_PLAYER", player, skills), ("TAB_SKILLS", skills, player) })
+        {
+            var tab = Make.UI(name, tabs.transform).AddComponent<UIMenuTabItem>();
+            Make.Set(tab, "imgBG", Make.Image(tab.transform, "BG"));
+            Make.Set(tab, "textItem", Make.TextItem(tab.transform, "Text"));
+            Make.AddTo(tab, "listEnable", show.gameObject);
+            Make.AddTo(tab, "listDisable", hide.gameObject);
+            Make.AddTo(tabs, "listTabItems", tab);
+        }
+        return m;
+    }
+
+    /// <summary>One column of shop items (an equipment first when given), as a row of the group's grid.</summary>
+    static UIMenuGroup.UIMenuItems UpgradeRow(UIMenuGroup g, UIUpgradeMenu m, UpgradeItemType[] types, SaveData_Equipment_Key? equipment, int tier)
+    {
+        var row = new UIMenuGroup.UIMenuItems { listMenuItems = new List<UIMenuItem>() };
+        if (equipment != null)
+            row.listMenuItems.Add(ShopItem(g, m, UpgradeItemType.Equipment, equipment.Value, tier));
+        foreach (var type in types)
+            row.listMenuItems.Add(ShopItem(g, m, type, SaveData_Equipment_Key.Empty, tier));
+        return row;
+    }
+
+    static UIMenuItem ShopItem(UIMenuGroup g, UIUpgradeMenu m, UpgradeItemType type, SaveData_Equipment_Key equipment, int tier)
+    {
+        var item = Item(g, type == UpgradeItemType.Equipment ? equipment.ToString() : type.ToString());
+        g.listMenuItems.Remove(item);
+        var u = UpgradeItem(item.transform, "UpgradeItem", m, type, equipment, tier, item.gameObject);
+        Make.Get<UnityEvent>(item, "event_Confirm").AddListener(u.BuyUpgrade);
+        return item;
+    }
+
+    /// <summary>A shop tile: frame (animated), active mark, icon, fill slider, name and count.</summary>
+    static UIUpgradeItem UpgradeItem(Transform parent, string name, UIUpgradeMenu m, UpgradeItemType type, SaveData_Equipment_Key equipment, int tier, GameObject on = null)
+    {
+        var go = on ?? Make.UI(name, parent);
+        var u = go.AddComponent<UIUpgradeItem>();
+        u.upgradeItemType = type;
+        u.equipmentItemType = equipment;
+        u.tierLvl = tier;
+        u.parentMenu = m;
+        var t = go.transform;
+        Make.Set(u, "txtName", Make.TextItem(t, "Name"));
+        var frame = Make.Image(t, "Frame");
+        frame.gameObject.AddComponent<Animator>();
+        Make.Set(u, "imgFrame", frame);
+        Make.Set(u, "imgActive", Make.Image(t, "Active"));
+        Make.Set(u, "imgIcon", Make.Image(t, "Icon"));
+        Make.Set(u, "sliderFill", Make.Slider(t, "Fill", 100));
+        Make.Set(u, "sliderFill_Img", Make.Image(t, "FillImg"));
+        Make.Set(u, "txtCount", Make.TextItem(t, "Count"));
+        return u;
+    }
+
+    // ---- the world canvas ----
+
+    static void WorldCanvas()
+    {
+        var go = Make.UI("WorldCanvas", null);
+        go.tag = "WorldCanvas";
+        go.AddComponent<Canvas>().renderMode = RenderMode.WorldSpace;
+        go.AddComponent<UIControllerWorld>().transformLayer = Make.UI("Layer", go.transform).transform;
+    }
+
+    // ---- the ground ----
+
+    static void Floor()
+    {
+        var floor = Make.Obj("Floor", null, "Wall", LayerWall);
+        floor.transform.position = new Vector3(50, -1.5f, 0);
+        floor.AddComponent<BoxCollider2D>().size = new Vector2(200, 1);
+        floor.AddComponent<SpriteRenderer>().sprite = Make.Sprite("Floor");
+        Make.Set(floor.AddComponent<Ground>(), "groundPosY_Diff", 0.5f);
+    }
+
+    // ---- the player ----
+
+    static Player Player(Vector3 pos, HealthWarningEffect healthWarning)
+    {
+        var go = Make.Obj("Player", null, "Player", LayerPlayer);
+        go.transform.position = pos;
+        var t = go.transform;
+        var body = go.AddComponent<Rigidbody2D>();
+        body.gravityScale = 3;
+        body.constraints = RigidbodyConstraints2D.FreezeRotation;
+        go.AddComponent<SpriteRenderer>();
+        go.AddComponent<Animator>();
+        go.AddComponent<Keycard_Pocket>();
+        go.AddComponent<EffectOnChar>();
+        var cc = go.AddComponent<CharacterController2D>();
+        var pAnim = go.AddComponent<PlayerAnimation>();
+        var p = go.AddComponent<Player>();
+        go.AddComponent<PlayerSound>();
+
+        p.coll = go.AddComponent<BoxCollider2D>();
+        p.coll.size = new Vector2(0.6f, 1.6f);
+        p.collUp = go.AddComponent<BoxCollider2D>();
+        p.collUp.size = new Vector2(0.6f, 0.8f);
+        p.collUp.offset = new Vector2(0, 0.5f);
+        p.collDown = go.AddComponent<CircleCollider2D>();
+        p.collDown.radius = 0.3f;
+        p.collDown.offset = new Vector2(0, -0.5f);
+        var colored = Make.Obj("ColoredSprite", t);
+        p.sColoredRenderer = colored.AddComponent<SpriteRenderer>();
+        colored.AddComponent<Shake>();
+        p.effectHammer1 = Make.Obj("EffectHammer1", t);
+        p.effectHammer1.SetActive(false);
+        p.playerSprite = Make.Sprite("PlayerIdle");
+        Make.Set(p, "healthWarningEffect", healthWarning);
+        Make.Set(p, "gunPistol", Gun(t, "Pistol", BulletTypes.Pistol, 12));
+        Make.Set(p, "gunShotgun", Gun(t, "Shotgun", BulletTypes.Shotgun, 6));
+        Make.Set(p, "gunRevolver", Gun(t, "Revolver", BulletTypes.Revolver, 6));
+
+        cc.m_JumpForce = 900;
+        cc.m_Jump2Force = 800;
+        Make.Set(cc, "m_JumpForceIncreaseOverTime", 0.9f);
+        Make.Set(cc, "m_JumpForceIncreaseOverTime_Falling", 0.5f);
+        Make.Set(cc, "m_AirControl", true);
+        cc.m_WhatIsGround = 1 << LayerWall;
+        var groundCheck = Make.Obj("GroundCheck", t);
+        groundCheck.transform.localPosition = new Vector3(0, -0.85f, 0);
+        groundCheck.AddComponent<BoxCollider2D>().isTrigger = true;
+        Make.Set(groundCheck.AddComponent<GroundCheck>(), "player", true);
+        cc.m_GroundCheck = groundCheck.transform;
+        var ceiling = Make.Obj("CeilingCheck", t);
+        ceiling.transform.localPosition = new Vector3(0, 0.9f, 0);
+        cc.m_CeilingCheck = ceiling.AddComponent<BoxCollider2D>();
+        cc.m_CeilingCheck.isTrigger = true;
+        cc.OnLandEvent.AddListener(pAnim.LandEffect);
+        Make.Set(pAnim, "vacuumAnimCurve", AnimationCurve.Linear(0, 0, 1, 1));
+
+        var trigger = Make.Obj("PlayerTrigger", t, "PlayerTrigger", LayerPlayerTrigger);
+        var pt = trigger.AddComponent<PlayerTrigger>();
+        Make.Set(pt, "colUp", trigger.AddComponent<BoxCollider2D>());
+        Make.Set(pt, "colDown", trigger.AddComponent<BoxCollider2D>());
+        foreach (var c in trigger.GetComponents<BoxCollider2D>()) c.isTrigger = true;
+        var side = Make.Obj("PlayerSide", t);
+        side.AddComponent<BoxCollider2D>().isTrigger = true;
+        side.AddComponent<PlayerSide>();
+
+        var shieldObj = Make.Obj("Shield", t, null, LayerShield);
+        shieldObj.AddComponent<BoxCollider2D>().isTrigger = true;
+        var shield = shieldObj.AddComponent<Shield>();
+        Make.Set(shield, "sRenderer", shieldObj.AddComponent<SpriteRenderer>());
+        shield.parryEffect = Make.Obj("ParryEffect", shieldObj.transform);
+        shield.parryEffectTime = 0.2f;
+        Make.Set(shield, "shieldCooldown", 0.5f);
+
+        var meleeObj = Make.Obj("Melee", t, "PlayerMelee");
+        meleeObj.AddComponent<BoxCollider2D>().isTrigger = true;
+        var melee = meleeObj.AddComponent<Melee>();
+        foreach (var attack in new[] { "melee", "melee2", "melee3", "melee_jump", "melee_dodge_followup", "hammer", "hammer2", "hammer3", "hammer_smash" })
+            Make.Get<List<Melee.MeleeAttackDetail>>(melee, "listAttackDetails").Add(new Melee.MeleeAttackDetail
+            { attackType = attack, damage = attack.StartsWith("hammer") ? 30 : 10, forceUnit = new Vector2(1, 0.5f), comboType = ComboType.Normal });
+        Make.Get<Melee.MeleeAttackDetail>(melee, "defaultAttackDetail").damage = 10;
+        meleeObj.SetActive(false);
+
+        var sac = Make.Obj("ShieldAttackController", t).AddComponent<ShieldAttackController>();
+        foreach (var key in new[] { SaveData_Equipment_Key.AnomalyPower_Gravity, SaveData_Equipment_Key.AnomalyPower_Wrestler, SaveData_Equipment_Key.AnomalyPower_Coin })
+            Make.Get<Equipment_Float_Dictionary>(sac, "list_BarMaxValue")[key] = 100;
+
+        var canvas = Make.UI("PlayerCanvas", t).AddComponent<PlayerCanvas>();
+        Make.Set(canvas, "effectText", Make.Text(canvas.transform, "Effect"));
+        canvas.dialogueParent = Make.UI("Dialogue", canvas.transform, false);
+        canvas.dialogueText = Make.Tmp(canvas.dialogueParent.transform, "Text");
+        canvas.ammoTxt = Make.Text(canvas.transform, "Ammo");
+        Make.Set(canvas, "animParry", Make.Animator(canvas.transform, "Parry"));
+
+        Make.Obj("DodgeAttack", t).AddComponent<DodgeAttackController>();
+        Make.Obj("Boomerang", t).AddComponent<BoomerangController>();
+        var range = Make.Obj("MeleeRange", t);
+        range.AddComponent<BoxCollider2D>().isTrigger = true;
+        range.AddComponent<MeleeRange>();
+        var parts = Make.Obj("BodyParts", t).AddComponent<BodyParts>();
+        Make.Set(parts, "head", Marker("Head", parts.transform, new Vector2(0, 0.8f)).transform);
+        Make.Set(parts, "feet", Marker("Feet", parts.transform, new Vector2(0, -0.8f)).transform);
+        Make.Obj("Sound", t).AddComponent<SoundParent>();
+        Make.Obj("ReflectionConnection", t).AddComponent<ReflectionConnection>();
+        return p;
+    }
+
+    static Gun Gun(Transform parent, string name, BulletTypes bullet, int clip)
+    {
+        var gun = Make.Obj("Gun_" + name, parent).AddComponent<Gun>();
+        Make.Set(gun, "bulletType", bullet);
+        Make.Set(gun, "clipSize", clip);
+        Make.Set(gun, "upgradeItemType", UpgradeItemType.RangedWeapon_ClipSize);
+        gun.rateOfFire = 0.2f;
+        gun.shakeAmount = 0.1f;
+        gun.shakeDuration = 0.1f;
+        Make.Set(gun, "muzzleObj", Make.Obj("Muzzle", gun.transform));
+        Make.Set(gun, "animLight", Make.Obj("Light", gun.transform).AddComponent<Animator>());
+        Make.Set(gun, "muzzleObj_Combo", Make.Obj("Muzzle_Combo", gun.transform));
+        Make.Set(gun, "animLight_Combo", Make.Obj("Light_Combo", gun.transform).AddComponent<Animator>());
+        return gun;
+    }
+
+    // ---- enemies ----
+
+    static void Enemies(float[] xs)
+    {
+        var ec = Make.Obj("EnemyController");
+        ec.AddComponent<EnemyMergeController>();
+        ec.AddComponent<EnemyController>();
+        foreach (var x in xs) Enemy(new Vector3(x, 0, 0));
+    }
+
+    /// <summary>A melee enemy: the body with its parts (sprite and animation, trigger, eye, sides, ground check, melee, canvas, sound).</summary>
+    public static Enemy Enemy(Vector3 pos)
+    {
+        var go = Make.Obj("Enemy", null, "Enemy", LayerEnemy);
+        go.transform.position = pos;
+        go.transform.localScale = new Vector3(-1, 1, 1);
+        var t = go.transform;
+        go.AddComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezeRotation;
+        go.AddComponent<EffectOnChar>();
+        var e = go.AddComponent<Enemy>();
+        var attack = go.AddComponent<EnemyAttackController>();
+        attack.canAttack = true;
+        attack.listAttackDetail.Add(new EnemyAttackDetail
+        {
+            attackID = "melee", attackType = AttackType.Melee, meleeDamage = 10, blockableMelee = true,
+            attackRange = new Vector2(1.5f, 2f), attackPreparationTime = new Vector2(0.3f, 0.5f), attackPreparationAnimMultiplier = 1,
+            attackRecoverTime = new Vector2(0.5f, 1f), comboList = new List<EnemyComboDetail>(),
+            animCurve_JumpAttackPosX = AnimationCurve.Linear(0, 0, 1, 1), animCurve_JumpAttackPosY = AnimationCurve.Linear(0, 0, 1, 1),
+            listJumpAnimEvents = new List<EnemyAttackDetail.AnimationTimedEvent>(), eventBeforeAttack = new UnityEvent(),
+        });
+        e.attackController = attack;
+        e.level = 1;
+        e.healthMin = 0;
+        e.healthMax = 100;
+        e.health = 100;
+        e.stunMaxHealth = 100;
+        e.stunIncreaseSpeed = 10;
+        e.controlEnabled = true;
+        e.canMove = true;
+        e.canRoam = true;
+        e.canRun = true;
+        e.runSpeed = 4;
+        Make.Set(e, "walkSpeed", 2f);
+        Make.Set(e, "roamSpeedRange", new Vector2(1, 2));
+        Make.Set(e, "recoverFromHitTime", 0.5f);
+        Make.Set(e, "recoverFromShieldTime", 0.5f);
+        e.dropCoin = true;
+        e.slideSpeed = 5;
+        e.speakerID = "ENEMY";
+        e.col = go.AddComponent<BoxCollider2D>();
+        e.col.size = new Vector2(0.6f, 1.6f);
+
+        var sprite = Make.Obj("Sprite", t);
+        e.sRenderer = sprite.AddComponent<SpriteRenderer>();
+        e.anim = sprite.AddComponent<Animator>();
+        sprite.AddComponent<EnemyAnimation>();
+        e.sColoredRenderer = Make.Obj("ColoredSprite", sprite.transform).AddComponent<SpriteRenderer>();
+        e.shakeScript = sprite.AddComponent<Shake>();
+
+        e.triggerObj = Make.Obj("Trigger", t, "EnemyTrigger", LayerEnemyTrigger);
+        e.triggerObjCol = e.triggerObj.AddComponent<BoxCollider2D>();
+        e.triggerObjCol.isTrigger = true;
+        e.eTrigger = e.triggerObj.AddComponent<EnemyTrigger>();
+
+        var eye = Make.Obj("Eye", t);
+        eye.AddComponent<BoxCollider2D>().isTrigger = true;
+        eye.GetComponent<BoxCollider2D>().size = new Vector2(12, 3);
+        e.eyeScript = eye.AddComponent<EnemyEye>();
+        var side = Make.Obj("Side", t);
+        side.AddComponent<BoxCollider2D>().isTrigger = true;
+        e.sideScript = side.AddComponent<EnemySide>();
+        var ground = Make.Obj("GroundCheck", t);
+        ground.transform.localPosition = new Vector3(0, -0.85f, 0);
+        ground.AddComponent<BoxCollider2D>().isTrigger = true;
+        e.groundController = ground.AddComponent<GroundCheck>();
+
+        var shield = Make.Obj("Shield", t);
+        shield.AddComponent<SpriteRenderer>();
+        e.eShield = shield.AddComponent<EnemyShield>();
+        foreach (var a in new[] { "animMain", "animCrack", "animDamage", "animShieldUI" })
+            Make.Set(e.eShield, a, Make.Obj(a, shield.transform).AddComponent<Animator>());
+        e.weight = go.AddComponent<Weight>();
+        e.dodgeCheckBack = DodgeCheck(t, "DodgeCheckBack", -1.5f);
+        e.dodgeCheckFront = DodgeCheck(t, "DodgeCheckFront", 1.5f);
+
+        e.meleeObj = Make.Obj("Melee", t, "EnemyMelee");
+        e.meleeObj.AddComponent<BoxCollider2D>().isTrigger = true;
+        e.meleeObj.AddComponent<SpriteRenderer>();
+        e.meleeObj.AddComponent<EnemyMelee>();
+        e.meleeObj.SetActive(false);
+
+        var parts = Make.Obj("BodyParts", t).AddComponent<BodyParts>();
+        Make.Set(parts, "head", Marker("Head", parts.transform, new Vector2(pos.x, 0.8f)).transform);
+        Make.Set(parts, "feet", Marker("Feet", parts.transform, new Vector2(pos.x, -0.8f)).transform);
+        e.bodyParts = parts;
+        e.soundParent = Make.Obj("Sound", t).AddComponent<SoundParent>();
+        e.eSound = e.soundParent.gameObject.AddComponent<EnemySound>();
+        Make.Set(e.eSound, "eScript", e);
+        Make.Set(e.eSound, "soundParent", e.soundParent);
+        e.eCanvas = EnemyCanvas(t, e);
+        return e;
+    }
+
+    static DodgeCheck DodgeCheck(Transform parent, string name, float x)
+    {
+        var go = Make.Obj(name, parent);
+        go.transform.localPosition = new Vector3(x, 0, 0);
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        return go.AddComponent<DodgeCheck>();
+    }
+
+    static EnemyCanvas EnemyCanvas(Transform parent, Enemy e)
+    {
+        var c = Make.UI("EnemyCanvas", parent).AddComponent<EnemyCanvas>();
+        var t = c.transform;
+        Make.Set(c, "enemy", e);
+        var rangeInput = c.gameObject.AddComponent<UIMeleeRangeInput>();
+        Make.Set(rangeInput, "enemy", e);
+        Make.Set(rangeInput, "textItem", Make.TextItem(t, "MeleeInput"));
+        Make.Set(c, "effectText", Make.TextItem(t, "Effect"));
+        Make.Set(c, "imgWarning", Make.Image(t, "Warning"));
+        Make.Set(c, "imgWarningSmall", Make.Image(t, "WarningSmall"));
+        c.imgWarningFill = Make.Image(t, "WarningFill");
+        c.imgWarningSmallFill = Make.Image(t, "WarningSmallFill");
+        var awareness = Make.Image(t, "Awareness");
+        awareness.gameObject.AddComponent<Animator>();
+        Make.Set(c, "imgAwareness", awareness);
+        var hit = Make.Text(t, "Hit");
+        hit.gameObject.AddComponent<Animator>();
+        Make.Set(c, "txtHit", hit);
+        var dialogue = Make.UI("Dialogue", t, false);
+        c.dialogueParent = DialogueParent(dialogue);
+        Make.Set(c, "health", Make.Slider(t, "Health", 100, 100));
+        Make.Set(c, "shield", Make.Slider(t, "Shield", 100));
+        Make.Set(c, "imgHealth", Make.Image(t, "HealthFill"));
+        Make.Set(c, "imgHealthBorder", Make.Image(t, "HealthBorder"));
+        Make.Set(c, "txtLvl", Make.Text(t, "Lvl"));
+        Make.Set(c, "imgShieldUI", Make.Image(t, "ShieldUI"));
+        Make.Set(c, "animShieldUI", Make.Get<Image>(c, "imgShieldUI").gameObject.AddComponent<Animator>());
+        Make.Set(c, "healthGainIconAnim", Make.Animator(t, "HealthGainIcon"));
+        return c;
+    }
+
+    /// <summary>A speech box: the box, its text (typed by the text animator), the speaker's name and the skip arrow.</summary>
+    static UIDialogueParent DialogueParent(GameObject go)
+    {
+        var d = go.AddComponent<UIDialogueParent>();
+        var box = Make.UI("Box", go.transform);
+        Make.Set(d, "dialogueBox", box);
+        var text = Make.Tmp(box.transform, "Text");
+        Make.Set(d, "dialogueBoxText", text);
+        Make.Set(d, "dialogueBoxTextAnim", text.gameObject.AddComponent<Febucci.UI.TextAnimatorPlayer>());
+        Make.Set(d, "dialogueBoxSpeakerTextItem", Make.TextItem(box.transform, "Speaker"));
+        Make.Set(d, "arrowSkip", Make.UI("ArrowSkip", box.transform, false));
+        return d;
+    }
+
+    // ---- checkpoint, pickup, chest, door, the merchant (opens the upgrade shop), portal ----
+
+    static void Pieces(SceneController sc)
+    {
+        var cpc = Make.Obj("CheckpointController").AddComponent<CheckpointController>();
+        var prefabTrigger = Make.Prefab("CheckpointTrigger");
+        prefabTrigger.AddComponent<BoxCollider2D>().isTrigger = true;
+        prefabTrigger.AddComponent<CheckpointTrigger>();
+        Make.Set(cpc, "prefab_CheckpointTrigger", prefabTrigger);
+        var cp = Make.Obj("CheckpointTrigger", cpc.transform);
+        cp.transform.position = new Vector3(22, 0, 0);
+        cp.AddComponent<BoxCollider2D>().isTrigger = true;
+        var cpt = cp.AddComponent<CheckpointTrigger>();
+        Make.Set(cpt, "playerPos", Marker("PlayerPos", cp.transform, new Vector2(22, 0)).transform);
+        Make.AddTo(cpc, "listCpTrigger", cpt);
+        sc.checkpointController = cpc;
+
+        var pickup = Make.Obj("Pickup_Health");
+        pickup.transform.position = new Vector3(4, 0, 0);
+        Pickup(pickup, PickupTypes.Health);
+
+        var chestObj = Make.Obj("Chest");
+        chestObj.transform.position = new Vector3(26, 0, 0);
+        var chest = chestObj.AddComponent<Chest>();
+        Make.Set(chest, "anim", chestObj.AddComponent<Animator>());
+        Make.Set(chest, "chestLevelType", ChestLevelType.Lvl_Metro);
+        Make.Set(chest, "upgradeType", UpgradeItemType.Health_Piece);
+        var chestPickup = Pickup(Make.Obj("ChestPickup", chestObj.transform), PickupTypes.Interact);
+        Make.Get<UnityEvent>(chestPickup, "OnTakeFunctions").AddListener(chest.GiveReward);
+        Make.Set(chest, "pickup", chestPickup);
+        Make.Set(chest, "txtHealthPiece", Make.TextItem(chestObj.transform, "HealthPiece"));
+        Make.Set(chest, "txtHealthPieceState", Make.TextItem(chestObj.transform, "HealthPieceState"));
+
+        var doorObj = Make.Obj("Door", null, "Door", LayerWall);
+        doorObj.transform.position = new Vector3(30, 0, 0);
+        var door = doorObj.AddComponent<Door>();
+        door.automatic = true;
+        Make.Set(door, "coll", doorObj.AddComponent<BoxCollider2D>());
+        var doorTrigger = doorObj.AddComponent<BoxCollider2D>();
+        doorTrigger.isTrigger = true;
+        doorTrigger.size = new Vector2(3, 2);
+        Make.Set(door, "collTrigger", doorTrigger);
+        doorObj.AddComponent<Animator>();
+        var wallTrigger = Make.Obj("WallTrigger", doorObj.transform, "WallTrigger");
+        wallTrigger.AddComponent<BoxCollider2D>().isTrigger = true;
+        Make.Set(door, "wallTrigger", wallTrigger);
+
+        var merchant = Make.Obj("Merchant");
+        merchant.transform.position = new Vector3(-6, 0, 0);
+        var shortcut = merchant.AddComponent<UpgradeMenuShortcut>();
+        var shop = Pickup(Make.Obj("MerchantPickup", merchant.transform), PickupTypes.Interact);
+        Make.Set(shop, "dontDisableAfterInteract", true);
+        Make.Set(shop, "activateAgain", true);
+        Make.Get<UnityEvent>(shop, "OnTakeFunctions").AddListener(shortcut.UpgradeUI_Open);
+
+        var portalObj = Make.Obj("Portal", null, "PortalToNextScene");
+        portalObj.transform.position = new Vector3(40, 0, 0);
+        portalObj.AddComponent<SpriteRenderer>();
+        portalObj.AddComponent<Animator>();
+        portalObj.AddComponent<BoxCollider2D>().isTrigger = true;
+        var portal = portalObj.AddComponent<Portal>();
+        Make.Set(portal, "customSceneIndex", -1);
+        Make.Set(portal, "vacuumAnimCurve", AnimationCurve.Linear(0, 0, 1, 1));
+        Make.Set(portal, "neonParent", Make.Obj("Neon", portalObj.transform));
+        var portalPickup = Make.Obj("PortalPickup", portalObj.transform);
+        portalPickup.SetActive(false);
+        Make.Set(portal, "pickupTrigger", Pickup(portalPickup, PickupTypes.Interact));
+    }
+}
