@@ -214,8 +214,11 @@ public class CinematicController : MonoBehaviour
         if (cinematicInTheBeginning)
         {
             sceneScript.pScript.EnterCinematic();
+            // Without a trigger, the scene's own cinematic begins the dialogue assigned on this object.
+            vdData = new VIDE_Data.VD2();
+            nodeData = vdData.BeginDialogue(GetComponent<VIDE_Assign>());
             StopCoroutine_ReadDialogue();
-            readDialogue = ReadDialogue(false);
+            readDialogue = ReadDialogue(true);
             StartCoroutine(readDialogue);
         }
     }
