@@ -14,8 +14,9 @@ public static class Program
 {
     const float Step = 1f / 60f;
 
-    public static int Main()
+    public static int Main(string[] args)
     {
+        if (args.Length == 2 && args[0] == "excel") return Excel(args[1]);
         Scenes.RegisterAll();
         SceneManager.LoadScene(Scenes.Splash);
         Frame();
@@ -40,6 +41,17 @@ public static class Program
         }
         Scene scene = SceneManager.GetActiveScene();
         Console.WriteLine($"[host] end: scene {scene.buildIndex} '{scene.name}', {Engine.exceptions.Count} exception(s)");
+        return 0;
+    }
+
+    // The dialogue spreadsheet tool (002_part/src/VIDE_Excel.cs), run from the repository root as its
+    // users run it from the editor: export-txt, import-txt, export-csv or import-csv.
+    static int Excel(string verb)
+    {
+        var tool = new GameObject("VIDE_Excel").AddComponent<VIDE_Excel>();
+        Action run = verb switch { "export-txt" => tool.ExportToTxt, "import-txt" => tool.ImportFromTxt, "export-csv" => tool.ExportToExcel, "import-csv" => tool.ImportFromExcel, _ => null };
+        if (run == null) { Console.WriteLine("usage: excel export-txt|import-txt|export-csv|import-csv"); return 2; }
+        run();
         return 0;
     }
 
