@@ -1,0 +1,42 @@
+// J6-J10, J24, J27: frames as the host runs them (host/Program.cs Frame): the engine's frame, then the
+// contacts and the player's animation events the engine would report.
+using UnityEngine;
+
+public static class PlayerFrames
+{
+    public static void Frame()
+    {
+        Engine.RunFrame();
+        Contacts.Step();
+        Clips.Step();
+    }
+
+    public static void Run(float seconds)
+    {
+        for (float t = 0; t < seconds - 1e-4f; t += 1f / 60f) Frame();
+    }
+
+    /// <summary>A level from a fresh start, run until the player stands on the floor.</summary>
+    public static Player Level()
+    {
+        World.StartLevel();
+        Frame();
+        return World.Player;
+    }
+
+    /// <summary>The stand-in has no gravity: the fall it would give, until the floor's contact lands the player, who stops there.</summary>
+    public static void FallToFloor(Player p)
+    {
+        p.rBody.velocity = new Vector2(0, -10);
+        for (int i = 0; i < 120 && !p.cController.m_Grounded; i++) Frame();
+        p.rBody.velocity = Vector2.zero;
+    }
+
+    public static Enemy FirstEnemy()
+    {
+        Enemy first = null;
+        foreach (var e in Object.FindObjectsOfType<Enemy>())
+            if (first == null || e.transform.position.x < first.transform.position.x) first = e;
+        return first;
+    }
+}
