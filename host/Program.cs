@@ -56,7 +56,7 @@ public static class Program
     }
 
     // one frame, then what the engine reports after it: contacts and the player's animation events
-    static void Frame()
+    public static void Frame()
     {
         Engine.RunFrame(Step);
         Contacts.Step();

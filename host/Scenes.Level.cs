@@ -87,6 +87,9 @@ public static partial class Scenes
         Make.Set(cc, "borderRight", Marker("BorderRight", go.transform, new Vector2(200, 0)).transform);
         Make.Set(cc, "borderUp", Marker("BorderUp", go.transform, new Vector2(0, 30)).transform);
         Make.Set(cc, "borderBottom", Marker("BorderBottom", go.transform, new Vector2(0, -10)).transform);
+        // how near the view's centre comes to a border: half the view (defaultUnitSize wide, 16:9)
+        Make.Set(cc, "borderDistanceX", 8f);
+        Make.Set(cc, "borderDistanceY", 4.5f);
 
         var camTrigger = Make.Obj("CamTrigger", go.transform);
         camTrigger.AddComponent<BoxCollider2D>().isTrigger = true;
@@ -140,25 +143,45 @@ public static partial class Scenes
         ui.fadeAnim = Make.Animator(t, "Fade");
         var flash = Make.UI("FlashEffect", t, false);
         flash.AddComponent<Image>();
-        Make.Set(ui, "flashEffect", flash.AddComponent<FlashEffect>());
+        var flashEffect = flash.AddComponent<FlashEffect>();
+        // alpha steps every 0.05 s: the kill flash fades in 0.5 s, a hit in 0.1 s, a heal in 0.5 s
+        Make.Set(flashEffect, "fadeOutUpdateRate", 0.05f);
+        Make.Set(flashEffect, "fadeOutSpeed", 0.1f);
+        Make.Set(flashEffect, "fadeOutSpeed_takeDamage", 0.25f);
+        Make.Set(flashEffect, "fadeOutSpeed_takeHealth", 0.05f);
+        flashEffect.killColor = Color.white;
+        flashEffect.takeDamageColor = new Color(1, 0, 0, 0.5f);
+        flashEffect.takeHealthColor = new Color(0, 1, 0, 0.5f);
+        Make.Set(ui, "flashEffect", flashEffect);
         Make.Set(ui, "animBlackBar", Make.Animator(t, "BlackBar"));
         Make.Set(ui, "blackScreen_2", Make.UI("BlackScreen2", t, false));
 
         var warning = Make.UI("HealthWarning", t).AddComponent<HealthWarningEffect>();
-        Make.Set(warning, "effectImg", Make.Image(warning.transform, "Effect"));
-        Make.Set(warning, "imgLines", Make.Image(warning.transform, "Lines"));
+        Make.Set(warning, "healthLimit", 30);
+        Make.Set(warning, "animDuration", 1f);
+        Make.Set(warning, "animCurve", AnimationCurve.Linear(0, 0, 1, 1));
+        Make.Set(warning, "alphaMax", 0.6f);
+        Make.Set(warning, "alphaMax_Line", 0.8f);
+        // the red overlay and its lines are hidden until the warning shows them
+        var warningImg = Make.Image(warning.transform, "Effect", false);
+        warningImg.color = Color.red;
+        Make.Set(warning, "effectImg", warningImg);
+        Make.Set(warning, "imgLines", Make.Image(warning.transform, "Lines", false));
 
         ui.dialogueChoiceObj = Make.UI("DialogueChoice", t, false);
         ui.dialogueBoxButtonsScript = Make.UI("DialogueButtons", ui.dialogueChoiceObj.transform).AddComponent<UIDialogueButtonList>();
+        ui.dialogueBoxButtonsScript.gameObject.AddComponent<Animator>();
         for (int i = 0; i < 3; i++)
         {
-            var btn = Make.Child<Button>(ui.dialogueBoxButtonsScript.transform, "Choice" + i);
+            var btn = Make.Child<Button>(ui.dialogueBoxButtonsScript.transform, "Choice" + i, false);
             var db = btn.gameObject.AddComponent<UIDialogueBtn>();
             Make.Set(db, "txtItem", Make.Tmp(btn.transform, "Text"));
             Make.Set(db, "selectionFrame", Make.UI("SelectionFrame", btn.transform, false));
             Make.Set(db, "img_SelectionFrame", Make.Image(btn.transform, "SelectionFrameImg"));
             Make.AddTo(ui.dialogueBoxButtonsScript, "dialogueButtons", btn);
         }
+        // the choice holder is on in the scene (its list wakes with the buttons), the buttons hidden
+        ui.dialogueChoiceObj.SetActive(true);
 
         ui.itemPopup = ItemPopup(t);
         ui.menuParent = MenuParent(t, ui);
@@ -172,6 +195,7 @@ public static partial class Scenes
         Make.Set(c, "txtCoin_Increase", Make.Text(c.transform, "Increase"));
         Make.Set(c, "txtCoin_UpgradeMenu", Make.Text(c.transform, "Count_UpgradeMenu"));
         Make.Set(c, "txtCoin_Increase_UpgradeMenu", Make.Text(c.transform, "Increase_UpgradeMenu"));
+        Make.Set(c, "coinIncreaseDisappearTime", 2f);
         Make.Set(c, "uiController", ui);
         return c;
     }
@@ -332,7 +356,7 @@ public static partial class Scenes
             new[] { UpgradeItemType.Health, UpgradeItemType.Melee_Damage, UpgradeItemType.RangedWeapon_Damage },
             new[] { UpgradeItemType.RangedWeapon_ClipSize, UpgradeItemType.Pistol_Poison, UpgradeItemType.Coin_DropMultiplier },
             new[] { UpgradeItemType.Boomerang_Cooldown, UpgradeItemType.Shield_Parry_Damage, UpgradeItemType.AmmoDropChance },
-            new[] { UpgradeItemType.Critical_Melee, UpgradeItemType.Critical_Ranged, UpgradeItemType.Emotion_Coin },
+            new[] { UpgradeItemType.Critical_Melee, UpgradeItemType.Critical_Ranged, UpgradeItemType.Emotion_Coin, UpgradeItemType.Emotion_HealthPiece },
         };
         int[] unlockCounts = { 0, 1, 2, 4 };
         for (int tier = 1; tier <= tiers.Length; tier++)
@@ -453,6 +477,7 @@ public static partial class Scenes
         go.AddComponent<Animator>();
         go.AddComponent<Keycard_Pocket>();
         go.AddComponent<EffectOnChar>();
+        go.AddComponent<Weight>();
         var cc = go.AddComponent<CharacterController2D>();
         var pAnim = go.AddComponent<PlayerAnimation>();
         var p = go.AddComponent<Player>();
@@ -473,6 +498,9 @@ public static partial class Scenes
         p.effectHammer1.SetActive(false);
         p.playerSprite = Make.Sprite("PlayerIdle");
         Make.Set(p, "healthWarningEffect", healthWarning);
+        // leaving a moving platform: the exit delay, and how fast its carried speed fades per step
+        p.movingPlatformExitTime = 0.1f;
+        p.movingPlatformMovementVelocityDecreaseOverTime = 0.1f;
         Make.Set(p, "gunPistol", Gun(t, "Pistol", BulletTypes.Pistol, 12));
         Make.Set(p, "gunShotgun", Gun(t, "Shotgun", BulletTypes.Shotgun, 6));
         Make.Set(p, "gunRevolver", Gun(t, "Revolver", BulletTypes.Revolver, 6));
@@ -513,7 +541,11 @@ public static partial class Scenes
         Make.Set(shield, "shieldCooldown", 0.5f);
 
         var meleeObj = Make.Obj("Melee", t, "PlayerMelee");
-        meleeObj.AddComponent<BoxCollider2D>().isTrigger = true;
+        var meleeBox = meleeObj.AddComponent<BoxCollider2D>();
+        meleeBox.isTrigger = true;
+        // the swing's reach: in front of the body
+        meleeBox.offset = new Vector2(0.9f, 0.2f);
+        meleeBox.size = new Vector2(1.4f, 1.4f);
         var melee = meleeObj.AddComponent<Melee>();
         foreach (var attack in new[] { "melee", "melee2", "melee3", "melee_jump", "melee_dodge_followup", "hammer", "hammer2", "hammer3", "hammer_smash" })
             Make.Get<List<Melee.MeleeAttackDetail>>(melee, "listAttackDetails").Add(new Melee.MeleeAttackDetail
@@ -524,6 +556,9 @@ public static partial class Scenes
         var sac = Make.Obj("ShieldAttackController", t).AddComponent<ShieldAttackController>();
         foreach (var key in new[] { SaveData_Equipment_Key.AnomalyPower_Gravity, SaveData_Equipment_Key.AnomalyPower_Wrestler, SaveData_Equipment_Key.AnomalyPower_Coin })
             Make.Get<Equipment_Float_Dictionary>(sac, "list_BarMaxValue")[key] = 100;
+        Make.Set(sac, "barFillValue_Action", 10f);
+        Make.Set(sac, "barFillValue_TakeDamage", 20f);
+        Make.Set(sac, "barFillMultiplier_Combo", 0.5f);
 
         var canvas = Make.UI("PlayerCanvas", t).AddComponent<PlayerCanvas>();
         Make.Set(canvas, "effectText", Make.Text(canvas.transform, "Effect"));
@@ -531,9 +566,32 @@ public static partial class Scenes
         canvas.dialogueText = Make.Tmp(canvas.dialogueParent.transform, "Text");
         canvas.ammoTxt = Make.Text(canvas.transform, "Ammo");
         Make.Set(canvas, "animParry", Make.Animator(canvas.transform, "Parry"));
+        var phone = Make.UI("HologramPhone", canvas.transform).AddComponent<UIHologramPhone>();
+        var phoneHolder = Make.UI("Holder", phone.transform, false);
+        Make.Set(phone, "holder", phoneHolder);
+        phone.dialogueParent = DialogueParent(Make.UI("Dialogue", phoneHolder.transform, false));
+        Make.Set(phone, "imgPortrait", Make.Image(phoneHolder.transform, "Portrait", false));
+        Make.Get<StringSpriteDictionary>(phone, "dicSpeakerSprite")["Sidekick"] = Make.Sprite("Portrait_Sidekick");
 
         Make.Obj("DodgeAttack", t).AddComponent<DodgeAttackController>();
         Make.Obj("Boomerang", t).AddComponent<BoomerangController>();
+        // the hammer's and the powers' area attacks: the finisher effects, and the electric field
+        // that surrounds the player in a hammer smash's flight (off until then)
+        var area = Make.Obj("AreaAttack", t).AddComponent<PlayerAreaAttack>();
+        Make.Set(area, "player", p);
+        Make.Set(area, "damage", 20f);
+        var electric = Make.Obj("Electric", area.transform);
+        electric.AddComponent<BoxCollider2D>().isTrigger = true;
+        electric.GetComponent<BoxCollider2D>().size = new Vector2(2, 2);
+        electric.AddComponent<SpriteRenderer>();
+        electric.AddComponent<Animator>();
+        var field = electric.AddComponent<ElectrifiedObj>();
+        field.active = true;
+        Make.Set(field, "damage", 20f);
+        Make.Set(field, "light", Make.Obj("Light", electric.transform).AddComponent<Light>());
+        Make.Set(field, "animDeactiveSprite", Make.Obj("DeactiveSprite", electric.transform).AddComponent<SpriteRenderer>());
+        electric.SetActive(false);
+        Make.Set(area, "electrifiedObj", field);
         var range = Make.Obj("MeleeRange", t);
         range.AddComponent<BoxCollider2D>().isTrigger = true;
         range.AddComponent<MeleeRange>();
@@ -616,7 +674,9 @@ public static partial class Scenes
         var sprite = Make.Obj("Sprite", t);
         e.sRenderer = sprite.AddComponent<SpriteRenderer>();
         e.anim = sprite.AddComponent<Animator>();
-        sprite.AddComponent<EnemyAnimation>();
+        var poison = Make.Obj("EffectPoison", sprite.transform);
+        poison.SetActive(false);
+        Make.Set(sprite.AddComponent<EnemyAnimation>(), "effectPoison", poison.AddComponent<EffectAnimation>());
         e.sColoredRenderer = Make.Obj("ColoredSprite", sprite.transform).AddComponent<SpriteRenderer>();
         e.shakeScript = sprite.AddComponent<Shake>();
 
@@ -701,6 +761,10 @@ public static partial class Scenes
         Make.Set(c, "imgShieldUI", Make.Image(t, "ShieldUI"));
         Make.Set(c, "animShieldUI", Make.Get<Image>(c, "imgShieldUI").gameObject.AddComponent<Animator>());
         Make.Set(c, "healthGainIconAnim", Make.Animator(t, "HealthGainIcon"));
+        // the enemy's interact pickup, off here; an alert turns it off
+        var talk = Make.Obj("PickupTrigger", t);
+        Make.Set(c, "pickupTrigger", Pickup(talk, PickupTypes.Interact));
+        talk.SetActive(false);
         return c;
     }
 
@@ -712,7 +776,10 @@ public static partial class Scenes
         Make.Set(d, "dialogueBox", box);
         var text = Make.Tmp(box.transform, "Text");
         Make.Set(d, "dialogueBoxText", text);
-        Make.Set(d, "dialogueBoxTextAnim", text.gameObject.AddComponent<Febucci.UI.TextAnimatorPlayer>());
+        var typewriter = text.gameObject.AddComponent<Febucci.UI.TextAnimatorPlayer>();
+        typewriter.onTypewriterStart.AddListener(d.TextStarted);
+        typewriter.onTextShowed.AddListener(d.TextShowed);
+        Make.Set(d, "dialogueBoxTextAnim", typewriter);
         Make.Set(d, "dialogueBoxSpeakerTextItem", Make.TextItem(box.transform, "Speaker"));
         Make.Set(d, "arrowSkip", Make.UI("ArrowSkip", box.transform, false));
         return d;

@@ -72,7 +72,8 @@ public static partial class Scenes
     {
         go.tag = "BloodEffectController";
         var bec = go.AddComponent<BloodEffectController>();
-        Make.Set(bec, "spillCreationChangeByDamage", AnimationCurve.Linear(0, 0, 100, 1));
+        // the chance in percent that a hit of this damage spills blood (BloodEffectController.CreateBloodSpill)
+        Make.Set(bec, "spillCreationChangeByDamage", AnimationCurve.Linear(0, 0, 100, 100));
         var holderObj = Make.Obj("BloodSpillHolder", go.transform);
         var holder = holderObj.AddComponent<BloodSpillHolder>();
         holder.bloodSpillParent = Make.Obj("Spills", holderObj.transform).transform;
@@ -142,6 +143,7 @@ public static partial class Scenes
         go.AddComponent<BoxCollider2D>().isTrigger = true;
         go.AddComponent<SpriteRenderer>().sprite = Make.Sprite("Bullet_" + type);
         var bullet = go.AddComponent<Bullet>();
+        go.AddComponent<InteractableObj>();   // shots press projectile buttons and cut cables
         bullet.bulletType = type;
         Make.Set(bullet, "speed", 20f);
         Make.Set(bullet, "damage", 10f);
@@ -168,12 +170,17 @@ public static partial class Scenes
         p.parentObj = root;
         p.ammo = new Vector2(2, 5);
         p.health = 25;
-        p.interactable = true;
+        // interact objects (chest, merchant, portal) run their events; the others are collected
+        p.interactable = type == PickupTypes.Interact;
         var sprite = Make.Obj("Sprite", trig.transform);
         Make.Set(p, "sRenderer", sprite.AddComponent<SpriteRenderer>());
         sprite.GetComponent<SpriteRenderer>().sprite = Make.Sprite("Pickup_" + type);
         p.anim = sprite.AddComponent<Animator>();
         p.shakeSprite = sprite.AddComponent<Shake>();
+        foreach (KeycardType k in Enum.GetValues(typeof(KeycardType)))
+            Make.Get<KeycardType_Sprite_Dictionary>(p, "dicKeycardSprite")[k] = Make.Sprite("Keycard_" + k);
+        foreach (ThrowablePickupType k in Enum.GetValues(typeof(ThrowablePickupType)))
+            Make.Get<ThrowablePickupType_Sprite_Dictionary>(p, "dicThrowableSprite")[k] = Make.Sprite("Throwable_" + k);
         var canvas = Make.UI("Canvas", trig.transform);
         p.imgArrow = Make.Image(canvas.transform, "Arrow");
         Make.Set(p, "animArrow", p.imgArrow.gameObject.AddComponent<Animator>());

@@ -3009,7 +3009,7 @@ public class Enemy : Character
         else if (!spawnAgainAfterDeath && !dontDestroyOnKill)
         {
             // This is Unity's object destroy, not this class's Destroy method.
-            Destroy(gameObject);
+            UnityEngine.Object.Destroy(gameObject);
         }
     }
     #endregion

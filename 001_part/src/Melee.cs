@@ -9,10 +9,11 @@ using UnityEngine;
 public class Melee : MonoBehaviour
 {
     /// <summary>
-    /// Offset and size of a box collider. A struct, so an unset field is a usable zero shape.
+    /// Offset and size of a box collider. A class: EnemyMelee hands its default on before its own
+    /// SetInitials fills it, and the shape filled there is the one applied.
     /// </summary>
     [System.Serializable]
-    public struct ColliderScale
+    public class ColliderScale
     {
         public Vector2 collOffset;
         public Vector2 collSize;
@@ -50,7 +51,7 @@ public class Melee : MonoBehaviour
     /// </summary>
     [HideInInspector] public float damageMultiplier = 1f;
 
-    private ColliderScale defaultCollScale;
+    private ColliderScale defaultCollScale = new ColliderScale();
     private BoxCollider2D coll;
     private Player pScript;
     private readonly List<Enemy> listHitEnemies = new List<Enemy>();

@@ -4,12 +4,7 @@ using UnityEngine;
 
 public static class PlayerFrames
 {
-    public static void Frame()
-    {
-        Engine.RunFrame();
-        Contacts.Step();
-        Clips.Step();
-    }
+    public static void Frame() => Program.Frame();
 
     public static void Run(float seconds)
     {

@@ -1,0 +1,412 @@
+// J11, J12, J13: enemy behaviour (sight, alarm, melee, fire, parry, stun, poison, death with loot, respawn), merge and spawning; the "Enemies" slips of faults.md on these paths.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+/// <summary>Frames as the host runs them: the frame, then the contacts and the player's clip events.</summary>
+public static class Frames
+{
+    public static void Run(float seconds)
+    {
+        for (float t = 0; t < seconds - 1e-4f; t += 1f / 60f) { Engine.RunFrame(); Contacts.Step(); Clips.Step(); }
+    }
+    /// <summary>The level's first enemy (x 10) with the player put in its reach, facing it.</summary>
+    public static Enemy FirstEnemy(float gap = 0.9f)
+    {
+        var e = Object.FindObjectsOfType<Enemy>().OrderBy(x => x.transform.position.x).First();
+        World.Player.transform.position = new Vector3(e.transform.position.x - gap, 0, 0);
+        return e;
+    }
+    /// <summary>A fresh start into the level as the host builds it, with a change made in its build.</summary>
+    public static void StartLevel(System.Action change)
+    {
+        World.Start();
+        UnityEngine.SceneManagement.SceneManager.Register(Scenes.NewGameLevel, "Level3", () => { Scenes.BuildLevel(); change(); });
+        World.Load(Scenes.Splash);
+        World.Load(Scenes.NewGameLevel);
+        Engine.RunFrame();
+    }
+    public static void Put(Component c, float x, float y = 0) => c.transform.position = new Vector3(x, y, c.transform.position.z);
+    /// <summary>The level's enemies from left to right.</summary>
+    public static Enemy[] Enemies() => Object.FindObjectsOfType<Enemy>().OrderBy(x => x.transform.position.x).ToArray();
+}
+
+public class EnemyTests
+{
+    [Fact]
+    public void An_enemy_spots_the_player_raises_the_alarm_and_its_melee_hurts_the_player()
+    {
+        World.StartLevel();
+        var e = Frames.FirstEnemy();
+        Frames.Run(1.5f);
+        Assert.True(e.eyeScript.seingPlayer && World.Scene.enemyController.alarm);
+        Assert.True(e.attackController.attackActive && e.anim.GetBool("melee"));
+
+        e.animScript.MeleeActive();   // the attack clip's event
+        Frames.Run(0.05f);
+        Assert.Equal(90, World.Player.health);
+    }
+
+    [Fact]
+    public void A_killed_enemy_drops_coins_and_ammo_and_leaves_the_level()
+    {
+        World.StartLevel();
+        var sc = World.Scene;
+        var e = Frames.FirstEnemy(3);
+        Make.Set(e, "dropAmmoChance", 100f);
+        Make.Set(e, "dropAmmoType", PickupTypes.Pistol);
+        Frames.Run(0.5f);   // past the scene start, when deaths do not count
+
+        Assert.True(e.TakeDamage(150));
+        Frames.Run(0.1f);
+        Assert.Equal(1, sc.enemyCount);
+        Assert.True(e == null);
+        Assert.Equal(10, sc.coinController.Coin_Get());
+        Assert.Contains(Object.FindObjectsOfType<Pickup>(), p => p.pickupType == PickupTypes.Pistol && p.parentObj.name.Contains("(Clone)"));
+    }
+
+    [Fact]
+    public void Its_melee_on_the_open_shield_is_parried()
+    {
+        World.StartLevel();
+        var p = World.Player;
+        p.GivePlayerShield();
+        var e = Frames.FirstEnemy();
+        Frames.Run(1.5f);
+        InputSystem.Hold("shield", 1f);
+        Frames.Run(0.05f);
+        e.animScript.MeleeActive();
+        Frames.Run(0.1f);
+        Assert.Equal(100, p.health);
+        Assert.True(e.anim.GetBool("shield_hit"));
+        Assert.False(e.meleeObj.activeSelf);
+        Assert.Equal(1, p.totalParryCount);
+    }
+
+    [Fact]
+    public void A_ranged_enemy_fires_an_enemy_bullet_that_hits_the_player()
+    {
+        World.StartLevel();
+        Enemy e = null;
+        Engine.Build(() =>
+        {
+            e = Scenes.Enemy(new Vector3(5, 0, 0));
+            var d = e.attackController.listAttackDetail[0];
+            d.attackID = "fire";
+            d.attackType = AttackType.Ranged;
+            d.attackRange = new Vector2(8, 9);
+            var gun = Make.Obj("Gun", e.transform);
+            e.listRangedWeapon.Add(new Enemy.EnemyRangedWeapon(gun, Make.Obj("Muzzle", gun.transform), true) { bulletType = BulletTypes.Pistol });
+        });
+        Frames.Run(2f);
+        Assert.True(e.anim.GetBool("fire"));
+        e.animScript.FireActive();
+        Frames.Run(0.5f);
+        Assert.True(World.Player.health < 100);
+    }
+
+    [Fact]
+    public void Stun_and_poison_wear_off_and_poison_hurts_meanwhile()
+    {
+        World.StartLevel();
+        var e = Frames.FirstEnemy(3);
+        Frames.Run(0.5f);
+        e.TakeDamage(10, true, 100);
+        Assert.True(e.stunActive && e.anim.GetBool("stun"));
+        Frames.Run(0.5f);
+        Assert.False(e.stunActive);
+
+        e.Poison_Apply();
+        Frames.Run(2.5f);
+        Assert.True(e.Poison_Get());
+        Assert.Equal(84, e.health);
+        Frames.Run(3f);
+        Assert.False(e.Poison_Get());
+        Assert.Equal(81, e.health);
+    }
+
+    [Fact]
+    public void A_respawning_enemy_comes_back_with_full_health()
+    {
+        World.StartLevel();
+        var e = Frames.FirstEnemy(3);
+        e.SetSpawnAgainAfterDeath(true);
+        Make.Set(e, "spawnAgainAfterDeathDelay", 1);
+        Frames.Run(0.5f);
+        e.TakeDamage(150);
+        Frames.Run(0.1f);
+        Assert.False(e.gameObject.activeSelf);
+        Assert.Equal(1, World.Scene.enemyCount);
+        Frames.Run(1.5f);
+        Assert.True(e.gameObject.activeSelf && e.Get_Alive());
+        Assert.Equal(100, e.health);
+        Assert.Equal(2, World.Scene.enemyCount);
+    }
+
+    [Fact]
+    public void Two_mergeable_enemies_in_range_become_one_stronger_enemy()
+    {
+        World.StartLevel();
+        World.Player.transform.position = new Vector3(6, 0, 0);
+        var (e1, e2) = Scenes.MergePair();
+        e2.health = 50;
+        Frames.Run(4f);
+        Assert.True(e1 == null && e2 == null);
+        var merged = Object.FindObjectsOfType<Enemy>().Single(e => e.level == 2);
+        Assert.Equal(150, merged.health);   // the average share, 75 %, of 200
+        Assert.InRange(merged.transform.position.x, 10f, 11f);
+    }
+
+    [Fact]
+    public void A_merge_waits_for_a_partner_in_the_air_and_completes_without_effect_or_partner_shield()
+    {
+        World.StartLevel();
+        World.Player.transform.position = new Vector3(6, 0, 0);
+        var (e1, e2) = Scenes.MergePair();
+        Make.Get<EffectType_ObjectPoolItem_Dictionary>(World.Scene.objectPool, "dicPool_effects").Remove(EffectType.EnemyMerge);
+        Make.Set(e2.eShield, "hasShield", true);
+        Make.Set(e2.eShield, "shieldHealth", 100f);
+        Make.Set(e2.eShield, "shieldHealthMax", 100f);
+        e1.rBody.velocity = new Vector2(0, 0.5f);
+        Frames.Run(1.5f);
+        Assert.False(e1 == null || e2 == null || e1.inMerge || e2.inMerge);
+
+        e1.rBody.velocity = Vector2.zero;
+        Frames.Run(3f);
+        Assert.True(e1 == null && e2 == null);
+        var merged = Object.FindObjectsOfType<Enemy>().Single(e => e.level == 2);
+        Assert.Equal(50, merged.eShield.GetShieldHealth());
+    }
+
+    [Fact]
+    public void Spawn_triggers_wake_their_enemies_on_the_players_entry_and_on_the_watched_enemys_death()
+    {
+        World.StartLevel();
+        var watched = Frames.Enemies()[0];
+        Enemy byPlayer = null, byDead = null;
+        EnemySpawnTriggerByDead onDead = null;
+        Engine.Build(() =>
+        {
+            byPlayer = Scenes.Enemy(new Vector3(-20, 0.2f, 0));
+            byDead = Scenes.Enemy(new Vector3(-25, 0.2f, 0));
+            byPlayer.gameObject.SetActive(false);
+            byDead.gameObject.SetActive(false);
+            Scenes.TriggerBox<EnemySpawnTriggerByPlayer>(3).enemyList.Add(byPlayer.gameObject);
+            onDead = Make.Obj("SpawnByDead").AddComponent<EnemySpawnTriggerByDead>();
+            onDead.enemyCheckList.Add(watched.gameObject);
+            onDead.enemySpawnList.Add(byDead.gameObject);
+            onDead.spawnDelay = 0.5f;
+        });
+        int fired = 0;
+        onDead.TriggerFunctions.AddListener(() => fired++);
+
+        World.Player.transform.position = new Vector3(3, 0, 0);
+        Frames.Run(0.5f);
+        Assert.True(byPlayer.gameObject.activeSelf);
+        Assert.Null(Object.FindObjectOfType<EnemySpawnTriggerByPlayer>());
+        Assert.False(byDead.gameObject.activeSelf);
+
+        watched.TakeDamage(150);
+        Frames.Run(1f);
+        Assert.True(byDead.gameObject.activeSelf);
+        Assert.Equal(1, fired);
+    }
+
+    [Fact]
+    public void A_spawner_and_a_spawn_zone_create_enemies_and_a_zone_with_nothing_to_spawn_makes_none()
+    {
+        World.StartLevel();
+        var prefab = Scenes.EnemyPrefab(1);
+        EnemySpawner spawner = null;
+        EnemySpawnZone zone = null, empty = null;
+        Engine.Build(() =>
+        {
+            spawner = Scenes.TriggerBox<EnemySpawner>(-20, 4);
+            Make.Set(spawner, "enemyCount", 3);
+            Make.Set(spawner, "triggerAlertMode", true);
+            zone = Scenes.TriggerBox<EnemySpawnZone>(-30, 4);
+            Make.Set(zone, "predetermined_Enemy", prefab);
+            empty = Scenes.TriggerBox<EnemySpawnZone>(-40, 4);
+        });
+        Frames.Run(0.5f);
+
+        spawner.SpawnEnemies();
+        var spawned = Frames.Enemies().Where(e => e.transform.position.x > -23 && e.transform.position.x < -17).ToArray();
+        Assert.Equal(3, spawned.Length);
+        Assert.All(spawned, e => Assert.True(e.eyeScript.alwaysSearchPlayer));
+
+        zone.CreateEnemy_Loop(null);
+        var first = Frames.Enemies().Single(e => e.transform.position.x > -33 && e.transform.position.x < -27);
+        Frames.Run(0.5f);
+        first.TakeDamage(150);
+        Frames.Run(0.1f);
+        Assert.True(first == null);
+        Assert.Single(Frames.Enemies(), e => e.transform.position.x > -33 && e.transform.position.x < -27);
+
+        int count = Frames.Enemies().Length;
+        empty.CreateEnemy_Loop(null);
+        Assert.Null(empty.CreateEnemy(null));
+        Assert.Equal(count, Frames.Enemies().Length);
+    }
+
+    [Fact]
+    public void The_level_end_trigger_brings_the_portals_enemies_from_off_screen_to_it()
+    {
+        World.StartLevel();
+        var (near, far) = (Frames.Enemies()[0], Frames.Enemies()[1]);
+        World.Scene.portalScript.AddToEnemyList(far.gameObject);
+        Engine.Build(() => Scenes.TriggerBox<EnemySpawnTriggerByLevelEnd>(-30, 4));
+        Frames.Run(0.5f);
+        World.Player.transform.position = new Vector3(-30, 0, 0);
+        Frames.Run(0.1f);
+        Assert.InRange(far.transform.position.x, -32f, -28f);
+        Assert.True(far.eyeScript.seingPlayer && far.eyeScript.alwaysSearchPlayer);
+        Assert.True(near.transform.position.x > 0);
+        Assert.Null(Object.FindObjectOfType<EnemySpawnTriggerByLevelEnd>());
+    }
+
+    // ---- the slips of faults.md on these paths ----
+
+    [Fact]
+    public void A_death_in_a_level_without_portal_still_removes_the_enemy()
+    {
+        Frames.StartLevel(() => Object.DestroyImmediate(GameObject.FindGameObjectWithTag("PortalToNextScene")));
+        Assert.True(World.Scene.portalScript == null);
+        var e = Frames.Enemies()[0];
+        Frames.Run(0.5f);
+        e.TakeDamage(150);
+        Frames.Run(0.1f);
+        Assert.True(e == null);
+        Assert.Equal(1, World.Scene.enemyCount);
+    }
+
+    [Fact]
+    public void A_dodge_ignores_the_players_bullets_in_flight_and_leaves_the_players_list_alone()
+    {
+        World.StartLevel();
+        var p = World.Player;
+        var e = Frames.FirstEnemy(5);
+        e.DodgingEnemy_Set(true);
+        e.dodgeDistanceMaxCool = 3;
+        SaveSystem.Cache_Equipment(SaveData_Equipment_Key.RangedWeapon, true);
+        p.TakePickup(PickupTypes.Pistol, 5);
+        Frames.Run(0.5f);
+        InputSystem.Press("fire");
+        Frames.Run(1f / 60f);
+        var bullet = Assert.Single(p.activeBulletList.Cast<BoxCollider2D>());
+
+        e.Slide_Back();   // the dodge clip's event
+        Assert.True(e.dodgeMove && Physics2D.GetIgnoreCollision(e.col, bullet));
+        Frames.Run(0.1f);
+        Assert.False(e.dodgeMove || Physics2D.GetIgnoreCollision(e.col, bullet));
+        Assert.Contains(bullet, p.activeBulletList.Cast<BoxCollider2D>());
+    }
+
+    [Fact]
+    public void Ducking_gives_the_trigger_its_own_duck_box()
+    {
+        World.StartLevel();
+        var e = Frames.Enemies()[0];
+        var stand = e.triggerObjCol.size;
+        Make.Set(e, "coll_duckSize", new Vector2(0.6f, 0.8f));
+        Make.Set(e, "collTrigger_duckSize", new Vector2(1f, 0.9f));
+        e.animScript.Duck();
+        Assert.Equal(new Vector2(1f, 0.9f), e.triggerObjCol.size);
+        Assert.Equal(new Vector2(0.6f, 0.8f), e.col.size);
+        e.animScript.GetUpFromDuck();
+        Assert.Equal(stand, e.triggerObjCol.size);
+    }
+
+    [Fact]
+    public void Merge_partners_under_a_holder_are_listed_by_their_enemy_and_dropped_on_exit()
+    {
+        World.StartLevel();
+        World.Scene.enemyMergeController.mergeSystemActive = true;
+        var (e1, e2) = (Frames.Enemies()[0], Frames.Enemies()[1]);
+        Engine.Build(() => e2.triggerObj.transform.SetParent(Make.Obj("Holder", e2.transform).transform, false));
+        foreach (var e in new[] { e1, e2 }) { e.type = EnemyType.Melee; e.hasUpperLevel = e.canMerge = true; e.canMove = false; }
+        e2.transform.position = new Vector3(10.5f, 0, e2.transform.position.z);
+        Frames.Run(0.1f);
+        Assert.Equal(new object[] { e2.gameObject }, e1.enemiesInRange.ToArray());
+        Assert.Equal(new object[] { e2 }, e1.enemiesInRangeScript.ToArray());
+
+        e2.transform.position = new Vector3(16, 0, e2.transform.position.z);
+        Frames.Run(0.1f);
+        Assert.Empty(e1.enemiesInRange);
+        Assert.Empty(e1.enemiesInRangeScript);
+    }
+
+    [Fact]
+    public void An_enemy_that_lost_the_player_searches_again_when_the_alarm_calls_all_enemies()
+    {
+        World.StartLevel();
+        var e = Frames.FirstEnemy();
+        e.eyeScript.searchEnemyTime = 1;
+        World.Player.transform.position = new Vector3(8, 0, 0);
+        Frames.Run(0.5f);
+        Assert.True(e.eyeScript.seingPlayer);
+        World.Player.transform.position = new Vector3(-10, 0, 0);
+        Frames.Run(3.5f);
+        Assert.True(e.eyeScript.searchingEnemy);
+        Frames.Run(1f);
+        Assert.False(e.eyeScript.seingPlayer || e.eyeScript.searchingEnemy);
+
+        World.Scene.enemyController.TriggerAllEnemies();
+        Frames.Run(3.5f);
+        Assert.True(e.eyeScript.searchingEnemy);
+    }
+
+    [Fact]
+    public void A_cinematic_attack_starts_the_named_attack_only()
+    {
+        World.StartLevel();
+        Enemy e = null;
+        Engine.Build(() =>
+        {
+            e = Scenes.Enemy(new Vector3(-3, 0, 0));
+            var kick = e.attackController.listAttackDetail[0];
+            e.attackController.listAttackDetail.Add(new EnemyAttackDetail { attackID = "kick", attackType = AttackType.Melee, meleeDamage = 20, comboList = kick.comboList, eventBeforeAttack = kick.eventBeforeAttack });
+            e.attackController.canAttack = false;
+        });
+        Frames.Run(0.5f);
+        Assert.True(e.eyeScript.seingPlayer);
+        e.attackController.Melee_CinematicAttack("kick");
+        Assert.True(e.attackController.attackActive && e.anim.GetBool("kick") && !e.anim.GetBool("melee"));
+        Assert.Equal(20, e.attackController.GetActiveMeleeDamage());
+
+        e.animScript.MeleeEnd();
+        Frames.Run(2f);
+        e.anim.ResetTrigger("kick");
+        e.attackController.Melee_CinematicAttack("nothing");
+        Frames.Run(0.5f);
+        Assert.False(e.attackController.attackActive || e.anim.GetBool("kick"));
+    }
+
+    [Fact]
+    public void Enemies_talk_again_after_a_daily_talk_ended()
+    {
+        World.StartLevel();
+        var es = Frames.Enemies();
+        EnemyDailyTalk talk = null;
+        Engine.Build(() =>
+        {
+            talk = Make.Obj("DailyTalk").AddComponent<EnemyDailyTalk>();
+            foreach (var e in es) Make.AddTo(talk, "listEnemies", e);
+            Make.Set(talk, "termID", "ENEMY_TALK_");
+            Make.Set(talk, "dialogueCountOnSource", 3);
+            Make.Set(talk, "dialogueTime", 0.5f);
+            Make.Set(talk, "waitAfterDialogueTime", 0.2f);
+            Make.Set(talk, "dialogueCount", 2f);
+        });
+        bool Talking() => es.Any(e => Make.Get<UITextItem>(e.eCanvas, "effectText").gameObject.activeSelf);
+        for (int round = 0; round < 2; round++)
+        {
+            talk.Dialogue_Start();
+            Frames.Run(0.1f);
+            Assert.True(Talking());
+            Frames.Run(2f);
+            Assert.False(Talking());
+        }
+    }
+}

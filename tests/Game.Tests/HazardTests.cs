@@ -1,0 +1,158 @@
+// J15: hazards: electricity and its cable, killzones, crushers, a falling object, an explosion, a trap; the "Bosses, hazards, mechanisms" slips of faults.md on these paths.
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+public class HazardTests
+{
+    [Fact]
+    public void Electricity_hurts_the_player_and_an_enemy_until_a_shot_cuts_its_cable()
+    {
+        World.StartLevel();
+        var p = World.Player;
+        var e = Frames.Enemies()[0];
+        ElectrifiedObj floor = null;
+        Engine.Build(() => Scenes.Cable(new Vector3(6, 0, 0), floor = Scenes.Electrified(new Vector3(2, 0, 0), new Vector2(3, 2))));
+        SaveSystem.Cache_Equipment(SaveData_Equipment_Key.RangedWeapon, true);
+        p.TakePickup(PickupTypes.Pistol, 5);
+        Frames.Run(0.5f);
+        Frames.Put(p, 1);
+        Frames.Put(e, 3);
+        Frames.Run(0.05f);
+        Assert.Equal(80, p.health);
+        Assert.True(e.health < 100);
+
+        Frames.Put(p, -1);
+        Frames.Put(e, 20);
+        Frames.Run(1f);
+        InputSystem.Press("fire");
+        Frames.Run(0.5f);
+        Assert.False(floor.active);
+        Frames.Put(p, 2);
+        Frames.Run(0.5f);
+        Assert.Equal(80, p.health);
+    }
+
+    [Fact]
+    public void Electricity_still_hurts_enemies_while_the_player_dodges()
+    {
+        World.StartLevel();
+        var e = Frames.Enemies()[0];
+        ElectrifiedObj floor = null;
+        Engine.Build(() => floor = Scenes.Electrified(new Vector3(10, 0, 0), new Vector2(2, 2), false));
+        Frames.Run(0.5f);
+        InputSystem.Press("roll");
+        Frames.Run(1f / 60f);
+        Assert.True(World.Player.dodgeMove);
+        floor.ElectricToggle();
+        Frames.Run(2f / 60f);
+        Assert.True(e.health < 100);
+    }
+
+    [Fact]
+    public void A_killzone_kills_the_enemies_and_the_player_that_enter_it()
+    {
+        World.StartLevel();
+        var e = Frames.Enemies()[0];
+        Frames.Run(0.5f);
+        Engine.Build(() => Scenes.Killzone(new Vector3(10, 0, 0), new Vector2(2, 2)));
+        Frames.Run(0.1f);
+        Assert.True(e == null);
+        Assert.Equal(1, World.Scene.enemyCount);
+        Frames.Put(World.Player, 10);
+        Frames.Run(0.05f);
+        Assert.Equal(0, World.Player.health);
+    }
+
+    [Fact]
+    public void A_crusher_crushes_the_player_under_it_and_a_crusher_turned_minus_90_degrees_moves_sideways()
+    {
+        World.StartLevel();
+        CrushPlatform down = null, side = null;
+        Engine.Build(() =>
+        {
+            down = Scenes.Crusher(new Vector3(0, 2.5f, 0), -2);
+            side = Scenes.Crusher(new Vector3(-20, 5, 0), -2, -90);
+        });
+        float minX = -20, minY = 5;
+        for (int i = 0; i < 60; i++)
+        {
+            Frames.Run(1f / 60f);
+            minX = Mathf.Min(minX, side.transform.position.x);
+            minY = Mathf.Min(minY, side.transform.position.y);
+        }
+        Assert.Equal(0, World.Player.health);
+        Assert.True(down.transform.position.y < 2.5f);
+        Assert.Equal(-22f, minX, 1);
+        Assert.Equal(5f, minY, 1);
+    }
+
+    [Fact]
+    public void A_falling_object_kills_under_it_until_it_lands()
+    {
+        World.StartLevel();
+        FallWithGravity crate = null;
+        Killzone kill = null;
+        Engine.Build(() =>
+        {
+            var go = Make.Obj("Crate", null, "Box");
+            go.transform.position = new Vector3(0, 2, 0);
+            go.AddComponent<BoxCollider2D>();
+            crate = go.AddComponent<FallWithGravity>();
+            kill = Scenes.Killzone(new Vector3(0, 1.2f, 0), new Vector2(1, 0.5f), go.transform);
+            kill.gameObject.SetActive(false);
+            Make.Set(crate, "killzone", kill);
+        });
+        int landed = 0;
+        Make.Get<UnityEngine.Events.UnityEvent>(crate, "event_OnFall").AddListener(() => landed++);
+        Frames.Run(0.5f);
+        Assert.Equal(100, World.Player.health);
+
+        crate.FallToGround();   // a cut rope or a trigger drops it
+        Assert.True(kill.gameObject.activeSelf);
+        crate.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -10);   // the stand-in has no gravity: the fall it would give
+        Frames.Run(0.05f);
+        Assert.Equal(0, World.Player.health);
+        var floor = GameObject.Find("Floor").GetComponent<BoxCollider2D>();
+        crate.SendMessage("OnCollisionEnter2D", new Collision2D { collider = floor });
+        Frames.Run(0.05f);
+        Assert.Equal(1, landed);
+        Assert.Null(crate.GetComponent<Rigidbody2D>());
+        Assert.False(kill.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void An_explosion_warns_then_blasts_the_player_and_an_enemy_and_the_barrel_is_gone()
+    {
+        World.StartLevel();
+        var e = Frames.Enemies()[0];
+        Explode barrel = null;
+        Engine.Build(() => barrel = Scenes.Barrel(new Vector3(1.5f, 0, 0)));
+        Frames.Run(0.5f);
+        Frames.Put(e, 3);
+        barrel.ExplodeStartWithWarning();
+        Assert.True(barrel.srExplodeWarning.gameObject.activeSelf);
+        Frames.Run(0.4f);
+        Assert.Equal(100, World.Player.health);
+        Frames.Run(0.3f);
+        Assert.Equal(70, World.Player.health);
+        Assert.True(e.health < 100);
+        barrel.ExplodeEnd_WithDelay();   // the explosion clip's event
+        Frames.Run(0.1f);
+        Assert.True(barrel == null);
+    }
+
+    [Fact]
+    public void A_trap_fires_enemy_bullets_at_the_player_on_its_timer()
+    {
+        World.StartLevel();
+        Engine.Build(() => Scenes.Trap(new Vector3(-6, 0, 0), BulletTypes.Pistol, 1));
+        Frames.Run(0.9f);
+        Assert.Equal(100, World.Player.health);
+        Frames.Run(0.6f);
+        Assert.True(World.Player.health < 100);
+        float after = World.Player.health;
+        Frames.Run(1f);
+        Assert.True(World.Player.health < after);
+    }
+}

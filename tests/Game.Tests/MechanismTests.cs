@@ -1,0 +1,200 @@
+// J16: level mechanisms: moving platforms, elevators, a door opened by a shot button, breakables kept broken by checkpoints, the portal, trampoline portals, triggers; the "Bosses, hazards, mechanisms" slips of faults.md on these paths.
+using System.IO;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class MechanismTests
+{
+    [Fact]
+    public void A_platform_with_its_arrow_waits_for_its_trigger_then_moves_and_reverses_at_its_end()
+    {
+        World.StartLevel();
+        MovingObject m = null;
+        Engine.Build(() =>
+        {
+            m = Scenes.Platform(new Vector3(-10, 2, 0), 4, new Vector2(-10, -6));
+            m.waitForTrigger = true;
+        });
+        Frames.Run(0.5f);
+        Assert.Equal(-10f, m.transform.position.x);
+
+        m.SetSpeed(4);   // its trigger's event
+        Frames.Run(0.5f);
+        Assert.InRange(m.transform.position.x, -8.5f, -7.5f);
+        float maxX = -10;
+        for (int i = 0; i < 60; i++) { Frames.Run(1f / 60f); maxX = Mathf.Max(maxX, m.transform.position.x); }
+        Assert.Equal(-6f, maxX);
+        Assert.True(m.speed < 0 && m.transform.position.x < -7);
+    }
+
+    [Fact]
+    public void A_platform_leaving_the_view_comes_back_beside_its_target_by_both_their_sides()
+    {
+        World.StartLevel();
+        MovingObject m = null;
+        Engine.Build(() =>
+        {
+            m = Scenes.Platform(new Vector3(-8, 2, 0), -10, Vector2.zero);
+            m.gameObject.AddComponent<ObjectWithSides>().rightWidth = 1;
+            var target = Scenes.Marker("Target", null, new Vector2(30, 2));
+            target.AddComponent<ObjectWithSides>().rightWidth = 3;
+            m.teleportAfterExit = true;
+            m.teleportTarget = target.transform;
+        });
+        float maxX = -8;
+        for (int i = 0; i < 60; i++) { Frames.Run(1f / 60f); maxX = Mathf.Max(maxX, m.transform.position.x); }
+        Assert.Equal(34f, maxX);
+    }
+
+    [Fact]
+    public void An_elevator_sinks_under_the_player_rises_back_when_he_leaves_and_stops_with_its_stop_sound()
+    {
+        World.StartLevel();
+        Elevator lift = null;
+        Engine.Build(() => lift = Scenes.Elevator(new Vector3(3, -1, 0)));
+        Frames.Run(0.5f);
+        Frames.Put(World.Player, 3);
+        Frames.Run(0.2f);
+        Assert.True(lift.transform.position.y < -1.1f);
+
+        Frames.Put(World.Player, -5);
+        Frames.Run(3f);
+        Assert.Equal(-1f, lift.transform.position.y);
+
+        var log = new StringWriter();
+        var console = System.Console.Out;
+        System.Console.SetOut(log);
+        try { lift.Sound_Play_ElevatorStop(); }   // its arrival event
+        finally { System.Console.SetOut(console); }
+        Assert.Contains("event:/Elevator_Stop", log.ToString());
+        Assert.DoesNotContain("event:/Elevator_Start", log.ToString());
+    }
+
+    [Fact]
+    public void A_shot_on_a_button_opens_its_door()
+    {
+        World.StartLevel();
+        var p = World.Player;
+        var door = Object.FindObjectOfType<Door>();
+        ProjectileButton button = null;
+        Engine.Build(() => button = Scenes.Button(new Vector3(27, 0, 0)));
+        Make.AddTo(button, "linkedDoorList", door);
+        SaveSystem.Cache_Equipment(SaveData_Equipment_Key.RangedWeapon, true);
+        p.TakePickup(PickupTypes.Pistol, 5);
+        Frames.Put(p, 24);
+        Frames.Run(0.5f);
+        InputSystem.Press("fire");
+        Frames.Run(0.3f);
+        Assert.True(door.doorOpened);
+        Assert.False(Make.Get<GameObject>(door, "wallTrigger").activeSelf);
+        Assert.True(button.GetComponent<Animator>().GetBool("on"));
+    }
+
+    [Fact]
+    public void A_broken_pot_stays_broken_after_the_restart_from_a_later_checkpoint()
+    {
+        Frames.StartLevel(() => Scenes.Pot("Pot_1", new Vector3(5, 0, 0)));
+        var pot = Object.FindObjectOfType<BreakableObj>();
+        var melee = World.Player.meleeScript.gameObject;   // the player's swing reaches it
+        melee.SetActive(true);
+        pot.SendMessage("OnTriggerEnter2D", melee.GetComponent<Collider2D>());
+        melee.SetActive(false);
+        Assert.False(pot.breakable);
+        var cp = Object.FindObjectOfType<CheckpointTrigger>();
+        cp.SendMessage("OnTriggerEnter2D", World.Player.coll);
+        Engine.Run(0.1f);
+
+        World.Player.Damage(10000, DamageType.Default);
+        Engine.Run(5f);
+        var again = Object.FindObjectOfType<BreakableObj>();
+        Assert.NotSame(pot, again);
+        Assert.False(again.breakable || again.coll.enabled);
+        Assert.True(again.GetComponent<Animator>().GetBool("break_instant"));
+    }
+
+    [Fact]
+    public void The_portal_opens_when_its_enemies_are_gone_and_takes_the_player_to_the_next_level()
+    {
+        Frames.StartLevel(() =>
+        {
+            var portal = GameObject.FindGameObjectWithTag("PortalToNextScene").GetComponent<Portal>();
+            portal.autoCheck = true;
+            foreach (var e in GameObject.FindGameObjectsWithTag("Enemy")) portal.enemyCheckList.Add(e);
+            portal.GetComponent<BoxCollider2D>().enabled = false;
+            portal.GetComponent<SpriteRenderer>().enabled = false;
+        });
+        var portal = World.Scene.portalScript;
+        Frames.Run(0.5f);
+        Frames.Put(World.Player, 40);
+        Frames.Run(0.5f);
+        Assert.False(portal.active);
+        Assert.Equal(Scenes.NewGameLevel, SceneManager.GetActiveScene().buildIndex);
+
+        Frames.Put(World.Player, 35);
+        foreach (var e in Frames.Enemies()) e.TakeDamage(1000);
+        Frames.Run(1f);
+        Assert.True(portal.active);
+        Frames.Put(World.Player, 40);
+        Frames.Run(3f);
+        Assert.Equal(Scenes.NewGameLevel + 1, SceneManager.GetActiveScene().buildIndex);
+    }
+
+    [Fact]
+    public void A_dodge_into_a_trampoline_portal_carries_the_player_to_its_exit_and_launches_him()
+    {
+        World.StartLevel();
+        var p = World.Player;
+        Engine.Build(() => Scenes.Trampoline(new Vector3(2, 0, 0), new Vector3(2, 8, 0)));
+        Frames.Run(0.5f);
+        Frames.Put(p, 2);
+        Frames.Run(0.1f);
+        InputSystem.Press("roll");
+        Frames.Run(0.3f);
+        Assert.True(p.inPortalTrampoline);
+        Frames.Run(1.5f);
+        Assert.False(p.inPortalTrampoline);
+        Assert.True((p.transform.position.y > 7) && (p.rBody.velocity.y > 0));
+    }
+
+    [Fact]
+    public void Triggers_fire_their_events_on_the_player_and_on_the_death_of_their_targets()
+    {
+        World.StartLevel();
+        var watched = Frames.Enemies()[0];
+        GameObject box = null, hidden = null;
+        TriggerByTag byTag = null;
+        TriggerByDead byDead = null;
+        BreakableObj pot = null;
+        Engine.Build(() =>
+        {
+            box = Make.Obj("Box");
+            hidden = Scenes.Enemy(new Vector3(-20, 0.2f, 0)).gameObject;
+            box.SetActive(false);
+            hidden.SetActive(false);
+            byTag = Scenes.TriggerBox<TriggerByTag>(3);
+            byTag.enabledObjList.Add(new ObjWithValue { obj = box });
+            byTag.enabledObjList.Add(new ObjWithValue { obj = hidden, value = 0.2f });
+            byDead = Make.Obj("TriggerByDead").AddComponent<TriggerByDead>();
+            byDead.checkList.Add(watched.gameObject);
+            byDead.checkList_BreakableObj.Add(pot = Scenes.Pot("Pot_1", new Vector3(-30, 0, 0)));
+        });
+        int tagged = 0, dead = 0;
+        byTag.TriggerFunctions.AddListener(() => tagged++);
+        byDead.TriggerFunctions.AddListener(() => dead++);
+        Frames.Run(0.5f);
+
+        Frames.Put(World.Player, 3);
+        Frames.Run(0.5f);
+        Assert.Equal(1, tagged);
+        Assert.True(box.activeSelf && hidden.activeSelf);
+
+        watched.TakeDamage(1000);
+        Frames.Run(1f);
+        Assert.Equal(0, dead);
+        pot.BreakTheObj();
+        Frames.Run(1f);
+        Assert.Equal(1, dead);
+    }
+}
