@@ -45,7 +45,7 @@ public class BossTests
             boss.OnDeath_TriggerFunctions.AddListener(w.OnDead);
         });
         Make.Set(w, "hologramPhone", Object.FindObjectOfType<UIHologramPhone>());
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.Equal(300, Bar(boss));
 
         boss.TakeDamage(120);
@@ -58,7 +58,7 @@ public class BossTests
         Assert.False(jump.disable);
         var coins = World.Scene.coinController.Coin_Get();
         boss.TakeDamage(100);
-        Frames.Run(0.1f);
+        World.Run(0.1f);
         Assert.True(World.Scene.bossKilled);
         Assert.Equal(0, Bar(boss));
         Assert.Equal(coins + 1000, World.Scene.coinController.Coin_Get());
@@ -75,12 +75,12 @@ public class BossTests
             boss.anim.gameObject.AddComponent<BossAnimation_GravityAnomaly>();
             boss.gameObject.AddComponent<BossFunctions_GravityAnomaly>();
         });
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         boss.GetComponent<BossFunctions_GravityAnomaly>().NewPhase(2);
         Assert.False(World.Player.controlEnabled || boss.controlEnabled);
-        Frames.Run(4.5f);
+        World.Run(4.5f);
         Assert.Equal(Scenes.NewGameLevel, SceneManager.GetActiveScene().buildIndex);
-        Frames.Run(1.5f);
+        World.Run(1.5f);
         Assert.Equal(Scenes.NewGameLevel + 1, SceneManager.GetActiveScene().buildIndex);
     }
 
@@ -99,16 +99,16 @@ public class BossTests
             Make.Set(s, "stunActionLimit", 2);
             foreach (var x in new[] { -20f, -14f }) Make.AddTo(s, "listPlatform", Scenes.Marker("Platform", null, new Vector2(x, 1)));
         });
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         World.Player.transform.position = new Vector3(4, 0, 0);
         for (int attack = 1; attack <= 2; attack++)
         {
-            for (int i = 0; i < 180 && !boss.attackController.attackActive; i++) Frames.Run(1f / 60f);
+            for (int i = 0; i < 180 && !boss.attackController.attackActive; i++) World.Run(1f / 60f);
             Assert.True(boss.attackController.attackActive);
             boss.animScript.MeleeEnd();   // the attack clip's last event, then its recovery
-            Frames.Run(0.05f);
+            World.Run(0.05f);
             Assert.Equal(attack == 2, boss.stunActive);
-            Frames.Run(1.1f);
+            World.Run(1.1f);
         }
 
         s.TeleportOutOfScene();
@@ -144,18 +144,18 @@ public class BossTests
             Make.AddTo(a, "list_movingObjsParent", sets);
         });
         Make.Get<Killzone>(a, "killzoneToKillEnemies").gameObject.SetActive(false);
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.True(boss.invincible && !boss.col.enabled);
         boss.TakeDamage(50);
         Assert.Equal(100, boss.health);
 
         hang.BreakTheObj();
-        Frames.Run(0.2f);
+        World.Run(0.2f);
         Assert.False(boss.invincible);
-        Assert.DoesNotContain(Frames.Enemies(), e => e != boss);
+        Assert.DoesNotContain(World.Enemies(), e => e != boss);
         boss.TakeDamage(50);
         Assert.Equal(50, boss.health);
-        Frames.Run(3f);
+        World.Run(3f);
         Assert.True(boss.invincible);
     }
 
@@ -178,7 +178,7 @@ public class BossTests
             ev.events.AddListener(() => second++);
             Make.AddTo(esc, "listEvent_Teleport", ev);
         });
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         var seen = new List<float>();
         for (int i = 0; i < 4; i++) { esc.TeleportToRandomPos(); seen.Add(boss.transform.position.x); }
         Assert.DoesNotContain(-15f, seen);
@@ -204,13 +204,13 @@ public class BossTests
         });
         Make.Get<UnityEvent>(hand, "event_OnDeath").AddListener(() => died++);
         var bar = Make.Get<UIBossHealth>(hand, "uiBossHealth");
-        for (int i = 0; i < 180 && Make.Get<float>(hand, "healthCur") > 10; i++) Frames.Run(1f / 60f);
+        for (int i = 0; i < 180 && Make.Get<float>(hand, "healthCur") > 10; i++) World.Run(1f / 60f);
         Assert.Equal(10, bar.slider.value);
-        for (int i = 0; i < 180 && died == 0; i++) Frames.Run(1f / 60f);
+        for (int i = 0; i < 180 && died == 0; i++) World.Run(1f / 60f);
         Assert.Equal(1, died);
         Assert.Equal(0, bar.slider.value);
         float x0 = hand.transform.position.x;
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.Equal(x0, hand.transform.position.x);
     }
 
@@ -220,13 +220,13 @@ public class BossTests
         World.StartLevel();
         HandOfBoss_Crush hand = null;
         Engine.Build(() => hand = Scenes.HandCrush(new Vector3(0, 4, 0), -3, 0, Scenes.HandController(20)));
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.Equal(70, World.Player.health);
         World.Player.transform.position = new Vector3(6, 0, 0);
         World.Player.rBody.velocity = Vector2.zero;
-        for (int i = 0; i < 120 && hand.gameObject.activeSelf; i++) Frames.Run(1f / 60f);
+        for (int i = 0; i < 120 && hand.gameObject.activeSelf; i++) World.Run(1f / 60f);
         Assert.False(hand.gameObject.activeSelf);
-        Frames.Run(0.6f);
+        World.Run(0.6f);
         Assert.True(hand.gameObject.activeSelf);
         Assert.Equal(6f, hand.transform.position.x);
     }
@@ -247,7 +247,7 @@ public class BossTests
             }
         });
         Make.Get<UnityEvent>(boss, "events_OnDeath").AddListener(() => died++);
-        Frames.Run(1f);
+        World.Run(1f);
         Assert.Equal(1, died);
         Assert.Equal(0, Make.Get<UIBossHealth>(boss, "uiBossHealth").slider.value);
         Assert.False(boss.IsAlive());
@@ -268,7 +268,7 @@ public class BossTests
         int atBase = 0, phase = 0;
         for (int i = 0; i < 150; i++)
         {
-            Frames.Run(1f / 60f);
+            World.Run(1f / 60f);
             float x = hand.transform.position.x;
             minX = Mathf.Min(minX, x);
             minY = Mathf.Min(minY, hand.transform.position.y);

@@ -12,16 +12,16 @@ public class CameraTests
         var p = Level();
         var cam = World.Scene.camScript;
         InputSystem.Hold("move", 1f);
-        Run(1f);
+        World.Run(1f);
         InputSystem.Release("move");
-        Run(0.5f);
+        World.Run(0.5f);
         Assert.True(p.transform.position.x > 3f);
         Assert.Equal(p.transform.position.x + cam.camTargetDif.x, cam.transform.position.x, 1);
 
         InputSystem.Hold("move", -1f);
-        Run(0.1f);
+        World.Run(0.1f);
         InputSystem.Release("move");
-        Run(1f);
+        World.Run(1f);
         Assert.Equal(p.transform.position.x - cam.camTargetDif.x, cam.transform.position.x, 1);
 
         var target = Make.Obj("CamTarget");
@@ -29,19 +29,19 @@ public class CameraTests
         var camTarget = target.AddComponent<CamTarget>();
         camTarget.zoom = 2;
         camTarget.MakeCamTarget();
-        Run(2f);
+        World.Run(2f);
         Assert.Equal(30, cam.transform.position.x, 1);
         Assert.Equal(10, World.Scene.main.UnitsSize, 2);
         Assert.Equal(10 * Screen.height / (float)Screen.width, cam.GetComponent<Camera>().orthographicSize, 2);
 
         cam.ChangeTarget_ToDefault();
-        Run(1f);
+        World.Run(1f);
         Assert.Equal(p.transform.position.x - cam.camTargetDif.x, cam.transform.position.x, 1);
 
         World.Scene.camShakeScript.ShakeIt(0.3f, 0.2f, Vector2.zero);
         Frame();
         Assert.True(World.Scene.camShakeScript.shake);
-        Run(0.5f);
+        World.Run(0.5f);
         Assert.False(World.Scene.camShakeScript.shake);
     }
 
@@ -51,11 +51,11 @@ public class CameraTests
         var p = Level();
         var cam = World.Scene.camScript;
         p.transform.position = new Vector3(-49, 0, 0);
-        Run(1f);
+        World.Run(1f);
         Assert.Equal(-50 + 8, cam.transform.position.x, 1);
 
         p.transform.position = new Vector3(199, 0, 0);
-        Run(1f);
+        World.Run(1f);
         Assert.Equal(200 - 8, cam.transform.position.x, 1);
     }
 }

@@ -4,13 +4,9 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
 
-/// <summary>Frames as the host runs them: the frame, then the contacts and the player's clip events.</summary>
+/// <summary>Placing the player and the enemies.</summary>
 public static class Frames
 {
-    public static void Run(float seconds)
-    {
-        for (float t = 0; t < seconds - 1e-4f; t += 1f / 60f) { Engine.RunFrame(); Contacts.Step(); Clips.Step(); }
-    }
     /// <summary>The level's first enemy (x 10) with the player put in its reach, facing it.</summary>
     public static Enemy FirstEnemy(float gap = 0.9f)
     {
@@ -18,18 +14,7 @@ public static class Frames
         World.Player.transform.position = new Vector3(e.transform.position.x - gap, 0, 0);
         return e;
     }
-    /// <summary>A fresh start into the level as the host builds it, with a change made in its build.</summary>
-    public static void StartLevel(System.Action change)
-    {
-        World.Start();
-        UnityEngine.SceneManagement.SceneManager.Register(Scenes.NewGameLevel, "Level3", () => { Scenes.BuildLevel(); change(); });
-        World.Load(Scenes.Splash);
-        World.Load(Scenes.NewGameLevel);
-        Engine.RunFrame();
-    }
     public static void Put(Component c, float x, float y = 0) => c.transform.position = new Vector3(x, y, c.transform.position.z);
-    /// <summary>The level's enemies from left to right.</summary>
-    public static Enemy[] Enemies() => Object.FindObjectsOfType<Enemy>().OrderBy(x => x.transform.position.x).ToArray();
 }
 
 public class EnemyTests
@@ -39,12 +24,12 @@ public class EnemyTests
     {
         World.StartLevel();
         var e = Frames.FirstEnemy();
-        Frames.Run(1.5f);
+        World.Run(1.5f);
         Assert.True(e.eyeScript.seingPlayer && World.Scene.enemyController.alarm);
         Assert.True(e.attackController.attackActive && e.anim.GetBool("melee"));
 
         e.animScript.MeleeActive();   // the attack clip's event
-        Frames.Run(0.05f);
+        World.Run(0.05f);
         Assert.Equal(90, World.Player.health);
     }
 
@@ -56,10 +41,10 @@ public class EnemyTests
         var e = Frames.FirstEnemy(3);
         Make.Set(e, "dropAmmoChance", 100f);
         Make.Set(e, "dropAmmoType", PickupTypes.Pistol);
-        Frames.Run(0.5f);   // past the scene start, when deaths do not count
+        World.Run(0.5f);   // past the scene start, when deaths do not count
 
         Assert.True(e.TakeDamage(150));
-        Frames.Run(0.1f);
+        World.Run(0.1f);
         Assert.Equal(1, sc.enemyCount);
         Assert.True(e == null);
         Assert.Equal(10, sc.coinController.Coin_Get());
@@ -73,11 +58,11 @@ public class EnemyTests
         var p = World.Player;
         p.GivePlayerShield();
         var e = Frames.FirstEnemy();
-        Frames.Run(1.5f);
+        World.Run(1.5f);
         InputSystem.Hold("shield", 1f);
-        Frames.Run(0.05f);
+        World.Run(0.05f);
         e.animScript.MeleeActive();
-        Frames.Run(0.1f);
+        World.Run(0.1f);
         Assert.Equal(100, p.health);
         Assert.True(e.anim.GetBool("shield_hit"));
         Assert.False(e.meleeObj.activeSelf);
@@ -99,10 +84,10 @@ public class EnemyTests
             var gun = Make.Obj("Gun", e.transform);
             e.listRangedWeapon.Add(new Enemy.EnemyRangedWeapon(gun, Make.Obj("Muzzle", gun.transform), true) { bulletType = BulletTypes.Pistol });
         });
-        Frames.Run(2f);
+        World.Run(2f);
         Assert.True(e.anim.GetBool("fire"));
         e.animScript.FireActive();
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.True(World.Player.health < 100);
     }
 
@@ -111,17 +96,17 @@ public class EnemyTests
     {
         World.StartLevel();
         var e = Frames.FirstEnemy(3);
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         e.TakeDamage(10, true, 100);
         Assert.True(e.stunActive && e.anim.GetBool("stun"));
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.False(e.stunActive);
 
         e.Poison_Apply();
-        Frames.Run(2.5f);
+        World.Run(2.5f);
         Assert.True(e.Poison_Get());
         Assert.Equal(84, e.health);
-        Frames.Run(3f);
+        World.Run(3f);
         Assert.False(e.Poison_Get());
         Assert.Equal(81, e.health);
     }
@@ -133,12 +118,12 @@ public class EnemyTests
         var e = Frames.FirstEnemy(3);
         e.SetSpawnAgainAfterDeath(true);
         Make.Set(e, "spawnAgainAfterDeathDelay", 1);
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         e.TakeDamage(150);
-        Frames.Run(0.1f);
+        World.Run(0.1f);
         Assert.False(e.gameObject.activeSelf);
         Assert.Equal(1, World.Scene.enemyCount);
-        Frames.Run(1.5f);
+        World.Run(1.5f);
         Assert.True(e.gameObject.activeSelf && e.Get_Alive());
         Assert.Equal(100, e.health);
         Assert.Equal(2, World.Scene.enemyCount);
@@ -151,7 +136,7 @@ public class EnemyTests
         World.Player.transform.position = new Vector3(6, 0, 0);
         var (e1, e2) = Scenes.MergePair();
         e2.health = 50;
-        Frames.Run(4f);
+        World.Run(4f);
         Assert.True(e1 == null && e2 == null);
         var merged = Object.FindObjectsOfType<Enemy>().Single(e => e.level == 2);
         Assert.Equal(150, merged.health);   // the average share, 75 %, of 200
@@ -169,11 +154,11 @@ public class EnemyTests
         Make.Set(e2.eShield, "shieldHealth", 100f);
         Make.Set(e2.eShield, "shieldHealthMax", 100f);
         e1.rBody.velocity = new Vector2(0, 0.5f);
-        Frames.Run(1.5f);
+        World.Run(1.5f);
         Assert.False(e1 == null || e2 == null || e1.inMerge || e2.inMerge);
 
         e1.rBody.velocity = Vector2.zero;
-        Frames.Run(3f);
+        World.Run(3f);
         Assert.True(e1 == null && e2 == null);
         var merged = Object.FindObjectsOfType<Enemy>().Single(e => e.level == 2);
         Assert.Equal(50, merged.eShield.GetShieldHealth());
@@ -183,7 +168,7 @@ public class EnemyTests
     public void Spawn_triggers_wake_their_enemies_on_the_players_entry_and_on_the_watched_enemys_death()
     {
         World.StartLevel();
-        var watched = Frames.Enemies()[0];
+        var watched = World.Enemies()[0];
         Enemy byPlayer = null, byDead = null;
         EnemySpawnTriggerByDead onDead = null;
         Engine.Build(() =>
@@ -202,13 +187,13 @@ public class EnemyTests
         onDead.TriggerFunctions.AddListener(() => fired++);
 
         World.Player.transform.position = new Vector3(3, 0, 0);
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.True(byPlayer.gameObject.activeSelf);
         Assert.Null(Object.FindObjectOfType<EnemySpawnTriggerByPlayer>());
         Assert.False(byDead.gameObject.activeSelf);
 
         watched.TakeDamage(150);
-        Frames.Run(1f);
+        World.Run(1f);
         Assert.True(byDead.gameObject.activeSelf);
         Assert.Equal(1, fired);
     }
@@ -229,37 +214,37 @@ public class EnemyTests
             Make.Set(zone, "predetermined_Enemy", prefab);
             empty = Scenes.TriggerBox<EnemySpawnZone>(-40, 4);
         });
-        Frames.Run(0.5f);
+        World.Run(0.5f);
 
         spawner.SpawnEnemies();
-        var spawned = Frames.Enemies().Where(e => e.transform.position.x > -23 && e.transform.position.x < -17).ToArray();
+        var spawned = World.Enemies().Where(e => e.transform.position.x > -23 && e.transform.position.x < -17).ToArray();
         Assert.Equal(3, spawned.Length);
         Assert.All(spawned, e => Assert.True(e.eyeScript.alwaysSearchPlayer));
 
         zone.CreateEnemy_Loop(null);
-        var first = Frames.Enemies().Single(e => e.transform.position.x > -33 && e.transform.position.x < -27);
-        Frames.Run(0.5f);
+        var first = World.Enemies().Single(e => e.transform.position.x > -33 && e.transform.position.x < -27);
+        World.Run(0.5f);
         first.TakeDamage(150);
-        Frames.Run(0.1f);
+        World.Run(0.1f);
         Assert.True(first == null);
-        Assert.Single(Frames.Enemies(), e => e.transform.position.x > -33 && e.transform.position.x < -27);
+        Assert.Single(World.Enemies(), e => e.transform.position.x > -33 && e.transform.position.x < -27);
 
-        int count = Frames.Enemies().Length;
+        int count = World.Enemies().Length;
         empty.CreateEnemy_Loop(null);
         Assert.Null(empty.CreateEnemy(null));
-        Assert.Equal(count, Frames.Enemies().Length);
+        Assert.Equal(count, World.Enemies().Length);
     }
 
     [Fact]
     public void The_level_end_trigger_brings_the_portals_enemies_from_off_screen_to_it()
     {
         World.StartLevel();
-        var (near, far) = (Frames.Enemies()[0], Frames.Enemies()[1]);
+        var (near, far) = (World.Enemies()[0], World.Enemies()[1]);
         World.Scene.portalScript.AddToEnemyList(far.gameObject);
         Engine.Build(() => Scenes.TriggerBox<EnemySpawnTriggerByLevelEnd>(-30, 4));
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         World.Player.transform.position = new Vector3(-30, 0, 0);
-        Frames.Run(0.1f);
+        World.Run(0.1f);
         Assert.InRange(far.transform.position.x, -32f, -28f);
         Assert.True(far.eyeScript.seingPlayer && far.eyeScript.alwaysSearchPlayer);
         Assert.True(near.transform.position.x > 0);
@@ -271,12 +256,12 @@ public class EnemyTests
     [Fact]
     public void A_death_in_a_level_without_portal_still_removes_the_enemy()
     {
-        Frames.StartLevel(() => Object.DestroyImmediate(GameObject.FindGameObjectWithTag("PortalToNextScene")));
+        World.StartLevel(() => Object.DestroyImmediate(GameObject.FindGameObjectWithTag("PortalToNextScene")));
         Assert.True(World.Scene.portalScript == null);
-        var e = Frames.Enemies()[0];
-        Frames.Run(0.5f);
+        var e = World.Enemies()[0];
+        World.Run(0.5f);
         e.TakeDamage(150);
-        Frames.Run(0.1f);
+        World.Run(0.1f);
         Assert.True(e == null);
         Assert.Equal(1, World.Scene.enemyCount);
     }
@@ -291,14 +276,14 @@ public class EnemyTests
         e.dodgeDistanceMaxCool = 3;
         SaveSystem.Cache_Equipment(SaveData_Equipment_Key.RangedWeapon, true);
         p.TakePickup(PickupTypes.Pistol, 5);
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         InputSystem.Press("fire");
-        Frames.Run(1f / 60f);
+        World.Run(1f / 60f);
         var bullet = Assert.Single(p.activeBulletList.Cast<BoxCollider2D>());
 
         e.Slide_Back();   // the dodge clip's event
         Assert.True(e.dodgeMove && Physics2D.GetIgnoreCollision(e.col, bullet));
-        Frames.Run(0.1f);
+        World.Run(0.1f);
         Assert.False(e.dodgeMove || Physics2D.GetIgnoreCollision(e.col, bullet));
         Assert.Contains(bullet, p.activeBulletList.Cast<BoxCollider2D>());
     }
@@ -307,7 +292,7 @@ public class EnemyTests
     public void Ducking_gives_the_trigger_its_own_duck_box()
     {
         World.StartLevel();
-        var e = Frames.Enemies()[0];
+        var e = World.Enemies()[0];
         var stand = e.triggerObjCol.size;
         Make.Set(e, "coll_duckSize", new Vector2(0.6f, 0.8f));
         Make.Set(e, "collTrigger_duckSize", new Vector2(1f, 0.9f));
@@ -323,16 +308,16 @@ public class EnemyTests
     {
         World.StartLevel();
         World.Scene.enemyMergeController.mergeSystemActive = true;
-        var (e1, e2) = (Frames.Enemies()[0], Frames.Enemies()[1]);
+        var (e1, e2) = (World.Enemies()[0], World.Enemies()[1]);
         Engine.Build(() => e2.triggerObj.transform.SetParent(Make.Obj("Holder", e2.transform).transform, false));
         foreach (var e in new[] { e1, e2 }) { e.type = EnemyType.Melee; e.hasUpperLevel = e.canMerge = true; e.canMove = false; }
         e2.transform.position = new Vector3(10.5f, 0, e2.transform.position.z);
-        Frames.Run(0.1f);
+        World.Run(0.1f);
         Assert.Equal(new object[] { e2.gameObject }, e1.enemiesInRange.ToArray());
         Assert.Equal(new object[] { e2 }, e1.enemiesInRangeScript.ToArray());
 
         e2.transform.position = new Vector3(16, 0, e2.transform.position.z);
-        Frames.Run(0.1f);
+        World.Run(0.1f);
         Assert.Empty(e1.enemiesInRange);
         Assert.Empty(e1.enemiesInRangeScript);
     }
@@ -344,16 +329,16 @@ public class EnemyTests
         var e = Frames.FirstEnemy();
         e.eyeScript.searchEnemyTime = 1;
         World.Player.transform.position = new Vector3(8, 0, 0);
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.True(e.eyeScript.seingPlayer);
         World.Player.transform.position = new Vector3(-10, 0, 0);
-        Frames.Run(3.5f);
+        World.Run(3.5f);
         Assert.True(e.eyeScript.searchingEnemy);
-        Frames.Run(1f);
+        World.Run(1f);
         Assert.False(e.eyeScript.seingPlayer || e.eyeScript.searchingEnemy);
 
         World.Scene.enemyController.TriggerAllEnemies();
-        Frames.Run(3.5f);
+        World.Run(3.5f);
         Assert.True(e.eyeScript.searchingEnemy);
     }
 
@@ -369,17 +354,17 @@ public class EnemyTests
             e.attackController.listAttackDetail.Add(new EnemyAttackDetail { attackID = "kick", attackType = AttackType.Melee, meleeDamage = 20, comboList = kick.comboList, eventBeforeAttack = kick.eventBeforeAttack });
             e.attackController.canAttack = false;
         });
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.True(e.eyeScript.seingPlayer);
         e.attackController.Melee_CinematicAttack("kick");
         Assert.True(e.attackController.attackActive && e.anim.GetBool("kick") && !e.anim.GetBool("melee"));
         Assert.Equal(20, e.attackController.GetActiveMeleeDamage());
 
         e.animScript.MeleeEnd();
-        Frames.Run(2f);
+        World.Run(2f);
         e.anim.ResetTrigger("kick");
         e.attackController.Melee_CinematicAttack("nothing");
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.False(e.attackController.attackActive || e.anim.GetBool("kick"));
     }
 
@@ -387,7 +372,7 @@ public class EnemyTests
     public void Enemies_talk_again_after_a_daily_talk_ended()
     {
         World.StartLevel();
-        var es = Frames.Enemies();
+        var es = World.Enemies();
         EnemyDailyTalk talk = null;
         Engine.Build(() =>
         {
@@ -403,9 +388,9 @@ public class EnemyTests
         for (int round = 0; round < 2; round++)
         {
             talk.Dialogue_Start();
-            Frames.Run(0.1f);
+            World.Run(0.1f);
             Assert.True(Talking());
-            Frames.Run(2f);
+            World.Run(2f);
             Assert.False(Talking());
         }
     }

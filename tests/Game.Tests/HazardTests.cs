@@ -10,26 +10,26 @@ public class HazardTests
     {
         World.StartLevel();
         var p = World.Player;
-        var e = Frames.Enemies()[0];
+        var e = World.Enemies()[0];
         ElectrifiedObj floor = null;
         Engine.Build(() => Scenes.Cable(new Vector3(6, 0, 0), floor = Scenes.Electrified(new Vector3(2, 0, 0), new Vector2(3, 2))));
         SaveSystem.Cache_Equipment(SaveData_Equipment_Key.RangedWeapon, true);
         p.TakePickup(PickupTypes.Pistol, 5);
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Frames.Put(p, 1);
         Frames.Put(e, 3);
-        Frames.Run(0.05f);
+        World.Run(0.05f);
         Assert.Equal(80, p.health);
         Assert.True(e.health < 100);
 
         Frames.Put(p, -1);
         Frames.Put(e, 20);
-        Frames.Run(1f);
+        World.Run(1f);
         InputSystem.Press("fire");
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.False(floor.active);
         Frames.Put(p, 2);
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.Equal(80, p.health);
     }
 
@@ -37,15 +37,15 @@ public class HazardTests
     public void Electricity_still_hurts_enemies_while_the_player_dodges()
     {
         World.StartLevel();
-        var e = Frames.Enemies()[0];
+        var e = World.Enemies()[0];
         ElectrifiedObj floor = null;
         Engine.Build(() => floor = Scenes.Electrified(new Vector3(10, 0, 0), new Vector2(2, 2), false));
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         InputSystem.Press("roll");
-        Frames.Run(1f / 60f);
+        World.Run(1f / 60f);
         Assert.True(World.Player.dodgeMove);
         floor.ElectricToggle();
-        Frames.Run(2f / 60f);
+        World.Run(2f / 60f);
         Assert.True(e.health < 100);
     }
 
@@ -53,14 +53,14 @@ public class HazardTests
     public void A_killzone_kills_the_enemies_and_the_player_that_enter_it()
     {
         World.StartLevel();
-        var e = Frames.Enemies()[0];
-        Frames.Run(0.5f);
+        var e = World.Enemies()[0];
+        World.Run(0.5f);
         Engine.Build(() => Scenes.Killzone(new Vector3(10, 0, 0), new Vector2(2, 2)));
-        Frames.Run(0.1f);
+        World.Run(0.1f);
         Assert.True(e == null);
         Assert.Equal(1, World.Scene.enemyCount);
         Frames.Put(World.Player, 10);
-        Frames.Run(0.05f);
+        World.Run(0.05f);
         Assert.Equal(0, World.Player.health);
     }
 
@@ -77,7 +77,7 @@ public class HazardTests
         float minX = -20, minY = 5;
         for (int i = 0; i < 60; i++)
         {
-            Frames.Run(1f / 60f);
+            World.Run(1f / 60f);
             minX = Mathf.Min(minX, side.transform.position.x);
             minY = Mathf.Min(minY, side.transform.position.y);
         }
@@ -105,17 +105,17 @@ public class HazardTests
         });
         int landed = 0;
         Make.Get<UnityEngine.Events.UnityEvent>(crate, "event_OnFall").AddListener(() => landed++);
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.Equal(100, World.Player.health);
 
         crate.FallToGround();   // a cut rope or a trigger drops it
         Assert.True(kill.gameObject.activeSelf);
         crate.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -10);   // the stand-in has no gravity: the fall it would give
-        Frames.Run(0.05f);
+        World.Run(0.05f);
         Assert.Equal(0, World.Player.health);
         var floor = GameObject.Find("Floor").GetComponent<BoxCollider2D>();
         crate.SendMessage("OnCollisionEnter2D", new Collision2D { collider = floor });
-        Frames.Run(0.05f);
+        World.Run(0.05f);
         Assert.Equal(1, landed);
         Assert.Null(crate.GetComponent<Rigidbody2D>());
         Assert.False(kill.gameObject.activeSelf);
@@ -125,20 +125,20 @@ public class HazardTests
     public void An_explosion_warns_then_blasts_the_player_and_an_enemy_and_the_barrel_is_gone()
     {
         World.StartLevel();
-        var e = Frames.Enemies()[0];
+        var e = World.Enemies()[0];
         Explode barrel = null;
         Engine.Build(() => barrel = Scenes.Barrel(new Vector3(1.5f, 0, 0)));
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Frames.Put(e, 3);
         barrel.ExplodeStartWithWarning();
         Assert.True(barrel.srExplodeWarning.gameObject.activeSelf);
-        Frames.Run(0.4f);
+        World.Run(0.4f);
         Assert.Equal(100, World.Player.health);
-        Frames.Run(0.3f);
+        World.Run(0.3f);
         Assert.Equal(70, World.Player.health);
         Assert.True(e.health < 100);
         barrel.ExplodeEnd_WithDelay();   // the explosion clip's event
-        Frames.Run(0.1f);
+        World.Run(0.1f);
         Assert.True(barrel == null);
     }
 
@@ -147,12 +147,12 @@ public class HazardTests
     {
         World.StartLevel();
         Engine.Build(() => Scenes.Trap(new Vector3(-6, 0, 0), BulletTypes.Pistol, 1));
-        Frames.Run(0.9f);
+        World.Run(0.9f);
         Assert.Equal(100, World.Player.health);
-        Frames.Run(0.6f);
+        World.Run(0.6f);
         Assert.True(World.Player.health < 100);
         float after = World.Player.health;
-        Frames.Run(1f);
+        World.Run(1f);
         Assert.True(World.Player.health < after);
     }
 }

@@ -72,25 +72,25 @@ public class InputTests
         Level();
         var settings = Settings();
         settings.Toggle();
-        Run(0.2f);
+        World.Run(0.2f);
         // what the rebinding row does: the override, then its rebind-complete event
         Jump.ApplyBindingOverride(0, "<Keyboard>/w");
         settings.SaveCache_InputConfig();
         settings.Toggle();
-        Run(0.2f);
+        World.Run(0.2f);
 
         Restart();
         Assert.Equal("<Keyboard>/w", Jump.bindings.First().effectivePath);
 
         settings = Settings();
         settings.Toggle();
-        Run(0.2f);
+        World.Run(0.2f);
         var controls = Make.UI("Controls", settings.transform).AddComponent<RebindActionUI_Parent>();
         Make.Get<UnityEvent>(controls, "event_Reset").AddListener(settings.SaveCache_InputConfig);
         InputSystem.Press("menu.default");
         Assert.Equal("<Keyboard>/space", Jump.bindings.First().effectivePath);
         settings.Toggle();
-        Run(0.2f);
+        World.Run(0.2f);
 
         Restart();
         Assert.Equal("<Keyboard>/space", Jump.bindings.First().effectivePath);

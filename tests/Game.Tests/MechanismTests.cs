@@ -17,14 +17,14 @@ public class MechanismTests
             m = Scenes.Platform(new Vector3(-10, 2, 0), 4, new Vector2(-10, -6));
             m.waitForTrigger = true;
         });
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.Equal(-10f, m.transform.position.x);
 
         m.SetSpeed(4);   // its trigger's event
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.InRange(m.transform.position.x, -8.5f, -7.5f);
         float maxX = -10;
-        for (int i = 0; i < 60; i++) { Frames.Run(1f / 60f); maxX = Mathf.Max(maxX, m.transform.position.x); }
+        for (int i = 0; i < 60; i++) { World.Run(1f / 60f); maxX = Mathf.Max(maxX, m.transform.position.x); }
         Assert.Equal(-6f, maxX);
         Assert.True(m.speed < 0 && m.transform.position.x < -7);
     }
@@ -44,7 +44,7 @@ public class MechanismTests
             m.teleportTarget = target.transform;
         });
         float maxX = -8;
-        for (int i = 0; i < 60; i++) { Frames.Run(1f / 60f); maxX = Mathf.Max(maxX, m.transform.position.x); }
+        for (int i = 0; i < 60; i++) { World.Run(1f / 60f); maxX = Mathf.Max(maxX, m.transform.position.x); }
         Assert.Equal(34f, maxX);
     }
 
@@ -54,13 +54,13 @@ public class MechanismTests
         World.StartLevel();
         Elevator lift = null;
         Engine.Build(() => lift = Scenes.Elevator(new Vector3(3, -1, 0)));
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Frames.Put(World.Player, 3);
-        Frames.Run(0.2f);
+        World.Run(0.2f);
         Assert.True(lift.transform.position.y < -1.1f);
 
         Frames.Put(World.Player, -5);
-        Frames.Run(3f);
+        World.Run(3f);
         Assert.Equal(-1f, lift.transform.position.y);
 
         var log = new StringWriter();
@@ -84,9 +84,9 @@ public class MechanismTests
         SaveSystem.Cache_Equipment(SaveData_Equipment_Key.RangedWeapon, true);
         p.TakePickup(PickupTypes.Pistol, 5);
         Frames.Put(p, 24);
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         InputSystem.Press("fire");
-        Frames.Run(0.3f);
+        World.Run(0.3f);
         Assert.True(door.doorOpened);
         Assert.False(Make.Get<GameObject>(door, "wallTrigger").activeSelf);
         Assert.True(button.GetComponent<Animator>().GetBool("on"));
@@ -95,7 +95,7 @@ public class MechanismTests
     [Fact]
     public void A_broken_pot_stays_broken_after_the_restart_from_a_later_checkpoint()
     {
-        Frames.StartLevel(() => Scenes.Pot("Pot_1", new Vector3(5, 0, 0)));
+        World.StartLevel(() => Scenes.Pot("Pot_1", new Vector3(5, 0, 0)));
         var pot = Object.FindObjectOfType<BreakableObj>();
         var melee = World.Player.meleeScript.gameObject;   // the player's swing reaches it
         melee.SetActive(true);
@@ -117,7 +117,7 @@ public class MechanismTests
     [Fact]
     public void The_portal_opens_when_its_enemies_are_gone_and_takes_the_player_to_the_next_level()
     {
-        Frames.StartLevel(() =>
+        World.StartLevel(() =>
         {
             var portal = GameObject.FindGameObjectWithTag("PortalToNextScene").GetComponent<Portal>();
             portal.autoCheck = true;
@@ -126,18 +126,18 @@ public class MechanismTests
             portal.GetComponent<SpriteRenderer>().enabled = false;
         });
         var portal = World.Scene.portalScript;
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Frames.Put(World.Player, 40);
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.False(portal.active);
         Assert.Equal(Scenes.NewGameLevel, SceneManager.GetActiveScene().buildIndex);
 
         Frames.Put(World.Player, 35);
-        foreach (var e in Frames.Enemies()) e.TakeDamage(1000);
-        Frames.Run(1f);
+        foreach (var e in World.Enemies()) e.TakeDamage(1000);
+        World.Run(1f);
         Assert.True(portal.active);
         Frames.Put(World.Player, 40);
-        Frames.Run(3f);
+        World.Run(3f);
         Assert.Equal(Scenes.NewGameLevel + 1, SceneManager.GetActiveScene().buildIndex);
     }
 
@@ -147,13 +147,13 @@ public class MechanismTests
         World.StartLevel();
         var p = World.Player;
         Engine.Build(() => Scenes.Trampoline(new Vector3(2, 0, 0), new Vector3(2, 8, 0)));
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Frames.Put(p, 2);
-        Frames.Run(0.1f);
+        World.Run(0.1f);
         InputSystem.Press("roll");
-        Frames.Run(0.3f);
+        World.Run(0.3f);
         Assert.True(p.inPortalTrampoline);
-        Frames.Run(1.5f);
+        World.Run(1.5f);
         Assert.False(p.inPortalTrampoline);
         Assert.True((p.transform.position.y > 7) && (p.rBody.velocity.y > 0));
     }
@@ -162,7 +162,7 @@ public class MechanismTests
     public void Triggers_fire_their_events_on_the_player_and_on_the_death_of_their_targets()
     {
         World.StartLevel();
-        var watched = Frames.Enemies()[0];
+        var watched = World.Enemies()[0];
         GameObject box = null, hidden = null;
         TriggerByTag byTag = null;
         TriggerByDead byDead = null;
@@ -183,18 +183,18 @@ public class MechanismTests
         int tagged = 0, dead = 0;
         byTag.TriggerFunctions.AddListener(() => tagged++);
         byDead.TriggerFunctions.AddListener(() => dead++);
-        Frames.Run(0.5f);
+        World.Run(0.5f);
 
         Frames.Put(World.Player, 3);
-        Frames.Run(0.5f);
+        World.Run(0.5f);
         Assert.Equal(1, tagged);
         Assert.True(box.activeSelf && hidden.activeSelf);
 
         watched.TakeDamage(1000);
-        Frames.Run(1f);
+        World.Run(1f);
         Assert.Equal(0, dead);
         pot.BreakTheObj();
-        Frames.Run(1f);
+        World.Run(1f);
         Assert.Equal(1, dead);
     }
 }

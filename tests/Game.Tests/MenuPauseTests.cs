@@ -8,25 +8,19 @@ public class MenuPauseTests
 {
     static UIMenuParent Menus => World.Scene.uiController.menuParent;
 
-    /// <summary>Frames as the host runs them: the engine's, then the contacts and animation events it reports.</summary>
-    static void Run(float seconds)
-    {
-        for (float t = 0; t < seconds - 1e-4f; t += 1f / 60f) { Engine.RunFrame(); Contacts.Step(); Clips.Step(); }
-    }
-
     static void Press(string action, int times = 1)
     {
         for (int i = 0; i < times; i++)
         {
             InputSystem.Press(action);
-            Run(0.2f);
+            World.Run(0.2f);
         }
     }
 
     static void Pause()
     {
         Menus.ToggleMenu_Pause();
-        Run(0.2f);
+        World.Run(0.2f);
     }
 
     static int Played(FMOD.Studio.EventInstance sound)
@@ -40,7 +34,7 @@ public class MenuPauseTests
     {
         World.StartLevel();
         InputSystem.Hold("move", 1f);
-        Run(0.5f);
+        World.Run(0.5f);
         var footsteps = World.Player.soundInstance_Foot;
         Assert.True(footsteps.isValid());
 
@@ -48,13 +42,13 @@ public class MenuPauseTests
         Assert.Equal(0f, Time.timeScale);
         Assert.True(Menus.pauseMenu.menuOpened);
         int at = Played(footsteps);
-        Run(1f);
+        World.Run(1f);
         Assert.Equal(at, Played(footsteps));
 
         Press("menu.confirm");         // Resume
         Assert.Equal(1f, Time.timeScale);
         Assert.False(Menus.pauseMenu.menuOpened);
-        Run(0.5f);
+        World.Run(0.5f);
         Assert.True(Played(footsteps) > at);
         InputSystem.Release("move");
         Assert.Empty(Engine.exceptions);
@@ -69,7 +63,7 @@ public class MenuPauseTests
 
         Press("menu.down", 2);         // Settings, Restart
         Press("menu.confirm");
-        Run(0.2f);
+        World.Run(0.2f);
 
         Assert.Equal(Scenes.NewGameLevel, SceneManager.GetActiveScene().buildIndex);
         Assert.NotSame(before, World.Scene);
@@ -85,7 +79,7 @@ public class MenuPauseTests
 
         Press("menu.down", 3);
         Press("menu.confirm");
-        Run(0.2f);
+        World.Run(0.2f);
 
         Assert.Equal(Scenes.MainMenu, SceneManager.GetActiveScene().buildIndex);
         Assert.NotNull(Object.FindObjectOfType<UIMainMenu>());

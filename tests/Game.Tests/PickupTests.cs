@@ -8,19 +8,13 @@ using Xunit;
 
 public class PickupTests
 {
-    /// <summary>One frame as the host runs it: the frame, then the contacts the engine reports.</summary>
-    static void Frames(int count = 1)
-    {
-        for (int i = 0; i < count; i++) { Engine.RunFrame(); Contacts.Step(); }
-    }
-
     /// <summary>The player stands at the pickup and presses interact.</summary>
     static void TakeAt(Vector3 pos)
     {
         World.Player.transform.position = new Vector3(pos.x, World.Player.transform.position.y, 0);
-        Frames(3);
+        World.Run(3 / 60f);
         InputSystem.Press("interact");
-        Frames(2);
+        World.Run(2 / 60f);
     }
 
     [Fact]
@@ -93,7 +87,7 @@ public class PickupTests
         var panel = Panel(() => opened = true);
         var panelPickup = Make.Get<GameObject>(panel, "pickupObj");
         Make.AddTo(World.Player.keycardPocket, "listInteractablePanelToCheck", panel);
-        Frames();
+        Program.Frame();
 
         var hud = Make.Get<List<Image>>(scene.uiController.keycards, "listImgKeycards");
         Assert.Equal("KeycardEmpty", hud[0].sprite.name);
@@ -104,7 +98,7 @@ public class PickupTests
         enemy.keycardPocket.TakeKeycard(KeycardType.White);
         enemy.TakeDamage(1000);
         enemy.PlayerHit(-1, 1000, Vector2.one, AttackType.Ranged);
-        Frames();
+        Program.Frame();
         var dropped = System.Array.Find(Object.FindObjectsOfType<Pickup>(), p => p.pickupType == PickupTypes.Keycard);
         Assert.Equal(KeycardType.White, dropped.keycardType);
 

@@ -6,10 +6,6 @@ public static class PlayerFrames
 {
     public static void Frame() => Program.Frame();
 
-    public static void Run(float seconds)
-    {
-        for (float t = 0; t < seconds - 1e-4f; t += 1f / 60f) Frame();
-    }
 
     /// <summary>A level from a fresh start, run until the player stands on the floor.</summary>
     public static Player Level()

@@ -23,7 +23,7 @@ public class PlayerHealthTests
         Assert.True(Warning("effectImg").gameObject.activeSelf);
 
         p.TakeHealth(200, true);
-        Run(0.1f);
+        World.Run(0.1f);
         Assert.Equal(100, p.health);
         Assert.False(Warning("effectImg").gameObject.activeSelf);
     }
@@ -34,9 +34,9 @@ public class PlayerHealthTests
     {
         var p = Level();
         p.Damage(80, DamageType.Default);
-        Run(0.5f);
+        World.Run(0.5f);
         p.TakeHealth(50, false);
-        Run(0.1f);
+        World.Run(0.1f);
         Assert.Equal(new Color(1, 1, 1, 0), Warning("imgLines").color);
         Assert.Equal(new Color(1, 0, 0, 0), Warning("effectImg").color);
     }
@@ -54,7 +54,7 @@ public class PlayerHealthTests
 
         // in the air, then down on the floor again
         p.transform.position = new Vector3(p.transform.position.x, 2, 0);
-        Run(0.1f);
+        World.Run(0.1f);
         Assert.True(p.beingHit);
         p.transform.position = new Vector3(p.transform.position.x, 0, 0);
         Frame();
@@ -67,7 +67,7 @@ public class PlayerHealthTests
     {
         var p = Level();
         p.transform.position = new Vector3(22, 0, 0);
-        Run(0.2f);
+        World.Run(0.2f);
         p.keycardPocket.TakeKeycard(KeycardType.Red);
 
         p.Damage(10000, DamageType.Default);
@@ -76,7 +76,7 @@ public class PlayerHealthTests
         Assert.Contains(Object.FindObjectsOfType<Pickup>(), k => k.pickupType == PickupTypes.Keycard && k.keycardType == KeycardType.Red);
         Assert.True(World.Scene.uiController.txtRestart.gameObject.activeSelf);
 
-        Run(3f);
+        World.Run(3f);
         var again = World.Player;
         Assert.NotSame(p, again);
         Assert.Equal(100, again.health);
@@ -100,7 +100,7 @@ public class PlayerHealthTests
         p.GivePlayerHammer();
         p.GivePlayerHammer_Combo2();
         World.Scene.Scene_NextLevel();
-        Run(2f);
+        World.Run(2f);
         Assert.Equal(Scenes.NewGameLevel + 1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         Assert.True(World.Player.hasHammer);
         Assert.True(World.Player.hasHammerCombo2);

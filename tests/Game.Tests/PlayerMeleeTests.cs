@@ -22,21 +22,21 @@ public class PlayerMeleeTests
         var combo = Make.Get<UnityEngine.UI.Slider>(World.Scene.uiController.comboHolder, "sliderCombo");
 
         InputSystem.Press("melee");
-        Run(0.4f);
+        World.Run(0.4f);
         Assert.Equal(90, e.health);
         Assert.Equal(1, p.meleeComboCount);
         float fill = combo.value;
         Assert.True(fill > 0);
 
         InputSystem.Press("melee");
-        Run(0.4f);
+        World.Run(0.4f);
         Assert.Equal("melee2", p.meleeLastAttackType);
         Assert.Equal(80, e.health);
         Assert.Equal(2, p.meleeComboCount);
         Assert.True(combo.value > fill);
 
         // the window closes: the chain starts again
-        Run(0.5f);
+        World.Run(0.5f);
         Assert.Equal(0, p.meleeComboCount);
         Assert.Empty(Engine.exceptions);
     }
@@ -46,22 +46,22 @@ public class PlayerMeleeTests
     {
         var (p, e) = NextToEnemy();
         InputSystem.Press("hammer");
-        Run(0.5f);
+        World.Run(0.5f);
         Assert.False(p.meleeAttack);
         Assert.Equal(100, e.health);
 
         p.GivePlayerHammer();
         p.GivePlayerHammer_Combo();
         InputSystem.Press("melee");
-        Run(0.4f);
+        World.Run(0.4f);
         InputSystem.Press("hammer");
         Assert.Equal("melee_stick", p.meleeAttackType);
 
-        Run(0.5f);
+        World.Run(0.5f);
         InputSystem.Press("hammer");
         Frame();
         Assert.Equal("hammer", p.meleeAttackType);
-        Run(0.5f);
+        World.Run(0.5f);
         Assert.Equal(100 - 10 - 10 - 30, e.health);
     }
 
@@ -72,16 +72,16 @@ public class PlayerMeleeTests
         InputSystem.Press("jump");
         Frame();
         InputSystem.Press("melee");
-        Run(0.2f);
+        World.Run(0.2f);
         Assert.Equal("melee_jump", p.meleeAttackType);
         Assert.Equal(0, p.rBody.velocity.y);
-        Run(0.3f);
+        World.Run(0.3f);
 
         p.rBody.velocity = new Vector2(0, -3);
         InputSystem.Press("melee");
-        Run(0.2f);
+        World.Run(0.2f);
         Assert.Equal(-3, p.rBody.velocity.y);
-        Run(0.3f);
+        World.Run(0.3f);
 
         FallToFloor(p);
         Assert.False(p.meleeAirUsed);
@@ -103,7 +103,7 @@ public class PlayerMeleeTests
         p.pAnim.HammerSmashFlyEnd();
         FallToFloor(p);
         Assert.False(p.hammerSmash);
-        Run(0.1f);
+        World.Run(0.1f);
         Assert.Equal(70, e.health);
         p.pAnim.MeleeEnd(new AnimationEvent { floatParameter = 0.3f });
         Assert.False(p.meleeScript.gameObject.activeSelf);

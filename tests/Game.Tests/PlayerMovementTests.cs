@@ -13,12 +13,12 @@ public class PlayerMovementTests
         Assert.True(p.cController.m_Grounded);
 
         InputSystem.Hold("move", 1f);
-        Run(0.5f);
+        World.Run(0.5f);
         Assert.True(p.transform.position.x > 1f);
         Assert.Equal(PlayerMoveState.Run, p.MoveState_Get());
 
         InputSystem.Hold("move", -1f);
-        Run(0.2f);
+        World.Run(0.2f);
         Assert.False(p.cController.IsFacingRight());
         InputSystem.Release("move");
 
@@ -34,7 +34,7 @@ public class PlayerMovementTests
         Frame();
         Assert.True(p.dodgeMove);
         Assert.True(p.rBody.velocity.x < 0);
-        Run(0.5f);
+        World.Run(0.5f);
         Assert.False(p.dodgeMove);
         Assert.Empty(Engine.exceptions);
     }
@@ -55,7 +55,7 @@ public class PlayerMovementTests
         Assert.True(p.rBody.velocity.y < 0);
 
         InputSystem.Press("roll");
-        Run(0.5f);
+        World.Run(0.5f);
         InputSystem.Press("roll");
         Frame();
         Assert.False(p.dodgeMove);
@@ -79,7 +79,7 @@ public class PlayerMovementTests
     {
         var p = Level();
         InputSystem.Hold("move", new Vector2(0, -1));
-        Run(0.1f);
+        World.Run(0.1f);
         Assert.True(p.crouch);
         Assert.False(p.collUp.enabled);
 
@@ -87,11 +87,11 @@ public class PlayerMovementTests
         ceiling.transform.position = new Vector3(0, 1.2f, 0);
         ceiling.AddComponent<BoxCollider2D>().size = new Vector2(4, 1);
         InputSystem.Release("move");
-        Run(0.1f);
+        World.Run(0.1f);
         Assert.True(p.crouch);
 
         Object.Destroy(ceiling);
-        Run(0.1f);
+        World.Run(0.1f);
         Assert.False(p.crouch);
         Assert.True(p.collUp.enabled);
     }
@@ -114,7 +114,7 @@ public class PlayerMovementTests
         Frame();
         p.rBody.velocity = Vector2.zero;
         p.transform.position = new Vector3(0, 1.8f, 0);
-        Run(0.05f);
+        World.Run(0.05f);
         Assert.True(p.climbing);
         Assert.Same(wall, p.climbObj);
         Assert.True(Vector2.Distance(new Vector2(0.5f, 2.5f), p.transform.position) < 0.01f);
@@ -139,20 +139,20 @@ public class PlayerMovementTests
         glue.AddComponent<BoxCollider2D>().isTrigger = true;
         glue.AddComponent<WallGlue>();
 
-        Run(1f);
+        World.Run(1f);
         Assert.Same(platform.transform, p.transform.parent);
         Assert.InRange(p.transform.position.x, 1.8f, 2.2f);
         Assert.Equal(1f, p.camExtraSpeed);
 
         InputSystem.Press("jump");
-        Run(0.3f);
+        World.Run(0.3f);
         Assert.Null(p.transform.parent);
         float x = p.transform.position.x;
-        Run(0.1f);
+        World.Run(0.1f);
         Assert.True(p.transform.position.x > x);
-        Run(2f);
+        World.Run(2f);
         x = p.transform.position.x;
-        Run(0.2f);
+        World.Run(0.2f);
         Assert.Equal(x, p.transform.position.x, 2);
     }
 }

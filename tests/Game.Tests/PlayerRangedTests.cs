@@ -22,7 +22,7 @@ public class PlayerRangedTests
         var p = Armed();
         var e = FirstEnemy();
         World.Scene.objectPool.GetObj_Pickup(PickupTypes.Pistol, p.transform.position);
-        Run(0.1f);
+        World.Run(0.1f);
         InputSystem.Press("interact");
         Frame();
         Assert.Equal(PickupTypes.Pistol, p.rangedWeapon_Main.weaponType);
@@ -38,9 +38,9 @@ public class PlayerRangedTests
         var bullet = Assert.IsType<BoxCollider2D>(Assert.Single(p.activeBulletList)).GetComponent<Bullet>();
         Assert.Equal(BulletTypes.Pistol, bullet.bulletType);
 
-        Run(0.2f);
+        World.Run(0.2f);
         Assert.True(bullet.transform.position.x > 2f);
-        Run(0.5f);
+        World.Run(0.5f);
         Assert.Equal(90, e.health);
         Assert.Empty(Engine.exceptions);
     }
@@ -56,9 +56,9 @@ public class PlayerRangedTests
         p.TakePickup(PickupTypes.Revolver, 1);
         Assert.Equal(PickupTypes.Revolver, p.rangedWeapon_Main.weaponType);
         InputSystem.Press("fire");
-        Run(0.5f);
+        World.Run(0.5f);
         InputSystem.Press("fire");
-        Run(0.5f);
+        World.Run(0.5f);
         Assert.Equal(PickupTypes.Revolver, p.rangedWeapon_Main.weaponType);
         Assert.Equal(1, p.fireCount);
 

@@ -34,16 +34,16 @@ public class PlayerShieldTests
         Assert.True(p.shieldScript.shieldOpen);
 
         var b = EnemyShot(p);
-        Run(0.3f);
+        World.Run(0.3f);
         Assert.Equal(1, p.totalParryCount);
         Assert.Equal(100, p.health);
         Assert.True(b.direction.x > 0);
-        Run(1f);
+        World.Run(1f);
         Assert.Equal(90, e.health);
 
         // a shot from behind meets the player, not the shield
         EnemyShot(p, -2f);
-        Run(0.3f);
+        World.Run(0.3f);
         Assert.Equal(1, p.totalParryCount);
         Assert.Equal(90, p.health);
 
@@ -70,7 +70,7 @@ public class PlayerShieldTests
         Assert.False(p.shieldScript.shieldOpen);
         // the bash clip's events
         p.pAnim.MeleeActive(new AnimationEvent { stringParameter = "melee_shield" });
-        Run(0.1f);
+        World.Run(0.1f);
         p.pAnim.MeleeEnd(new AnimationEvent { floatParameter = 0.3f });
         Assert.Equal(90, e.health);
         Assert.Equal(0, p.meleeComboCount);
@@ -84,7 +84,7 @@ public class PlayerShieldTests
         SaveSystem.Cache_Equipment(SaveData_Equipment_Key.AnomalyPower_Coin, true);
         World.Load(Scenes.Splash);
         World.Load(Scenes.NewGameLevel);
-        Run(0.1f);
+        World.Run(0.1f);
         var p = World.Player;
         var sac = p.shieldAttackController;
         Assert.True(sac.HasPower(SaveData_Equipment_Key.AnomalyPower_Coin));
@@ -95,7 +95,7 @@ public class PlayerShieldTests
         InputSystem.Hold("shield", 1f);
         Frame();
         EnemyShot(p);
-        Run(0.3f);
+        World.Run(0.3f);
         Assert.Equal(30, Bar(SaveData_Equipment_Key.AnomalyPower_Coin).value);
 
         // a bar not yet full: fire is a plain shot, and the player has no gun
@@ -125,26 +125,26 @@ public class PlayerShieldTests
         for (int i = 0; i < 3; i++)
         {
             EnemyShot(p);
-            Run(0.3f);
+            World.Run(0.3f);
         }
         InputSystem.Release("shield");
-        Run(0.6f);
+        World.Run(0.6f);
         InputSystem.Press("roll");
-        Run(0.5f);
+        World.Run(0.5f);
         Assert.Empty(Object.FindObjectsOfType<VenomDodgeAttack>());
 
         InputSystem.Hold("shield", 1f);
         Frame();
         EnemyShot(p);
-        Run(0.3f);
+        World.Run(0.3f);
         InputSystem.Release("shield");
         p.transform.position = e.transform.position - new Vector3(0.5f, 0, 0);
-        Run(0.6f);
+        World.Run(0.6f);
         InputSystem.Press("roll");
-        Run(0.2f);
+        World.Run(0.2f);
         Assert.Single(Object.FindObjectsOfType<VenomDodgeAttack>());
         Assert.True(e.Poison_Get());
-        Run(1.5f);
+        World.Run(1.5f);
         Assert.Empty(Object.FindObjectsOfType<VenomDodgeAttack>());
     }
 
@@ -159,7 +159,7 @@ public class PlayerShieldTests
         p.gameObject.SetActive(false);
         p.gameObject.SetActive(true);
         InputSystem.Release("shield");
-        Run(1f);
+        World.Run(1f);
         InputSystem.Hold("shield", 1f);
         Frame();
         Assert.True(p.shieldScript.shieldOpen);
@@ -169,7 +169,7 @@ public class PlayerShieldTests
         World.Load(Scenes.Splash);
         World.Load(Scenes.NewGameLevel);
         World.Player.shieldAttackController.GivePlayer_AnomalyPower(SaveData_Equipment_Key.AnomalyPower_Gravity);
-        Run(0.1f);
+        World.Run(0.1f);
         Assert.Empty(Engine.exceptions);
         Assert.True(World.Player.shieldAttackController.IsPowerReady(SaveData_Equipment_Key.AnomalyPower_Gravity));
     }

@@ -7,12 +7,6 @@ using Xunit;
 
 public class PoolTests
 {
-    /// <summary>Frames as the host runs them: each frame, then the contacts the engine reports.</summary>
-    static void Frames(float seconds)
-    {
-        for (float t = 0; t < seconds - 1e-4f; t += 1f / 60f) { Engine.RunFrame(); Contacts.Step(); }
-    }
-
     static Enemy FirstEnemy => Object.FindObjectsOfType<Enemy>().OrderBy(e => e.transform.position.x).First();
 
     /// <summary>A bullet from the pool sent along dir, as a shooter does (Player.FireProjectile, Enemy's ranged attack).</summary>
@@ -33,11 +27,11 @@ public class PoolTests
         var enemy = FirstEnemy;
         var bullet = Shoot(2, Vector2.right, false);
 
-        Frames(0.2f);
+        World.Run(0.2f);
         Assert.True(bullet.transform.position.x > 4);
         Assert.Equal(100f, enemy.health);
 
-        Frames(0.4f);
+        World.Run(0.4f);
         Assert.True(enemy.health < 100f);
         Assert.False(bullet.gameObject.activeSelf);
         Assert.Equal("Holder", bullet.transform.parent.name);
@@ -54,7 +48,7 @@ public class PoolTests
         var enemy = FirstEnemy;
         var bullet = Shoot(12, Vector2.left, true);
 
-        Frames(0.8f);
+        World.Run(0.8f);
 
         Assert.Equal(100f, enemy.health);
         Assert.True(World.Player.health < World.Player.healthMax);
@@ -140,7 +134,7 @@ public class PoolTests
         Engine.RunFrame();
         World.Player.TakePickup(PickupTypes.Pistol, 5);
         InputSystem.Press("fire");
-        Frames(0.5f);
+        World.Run(0.5f);
         Assert.Equal(1, World.Player.fireCount);
 
         // the prompt shows later in the level
@@ -154,7 +148,7 @@ public class PoolTests
         Assert.True(tutorial.gameObject.activeSelf);
 
         InputSystem.Press("fire");
-        Frames(1.2f);
+        World.Run(1.2f);
         Assert.False(tutorial.gameObject.activeSelf);
         Assert.True(SaveSystem.Load_Tutorial().rangedWeapon_Fire);
     }

@@ -7,12 +7,6 @@ public class ShopTests
 {
     static UIUpgradeMenu Shop => World.Scene.uiController.menuParent.upgradeMenu;
 
-    /// <summary>Frames as the host runs them: the engine's, then the contacts and animation events it reports.</summary>
-    static void Run(float seconds)
-    {
-        for (float t = 0; t < seconds - 1e-4f; t += 1f / 60f) { Engine.RunFrame(); Contacts.Step(); Clips.Step(); }
-    }
-
     /// <summary>A level started with these coins saved, and the player walked to the merchant and talking to him.</summary>
     static void OpenAtTheMerchant(int coins, System.Action saves = null)
     {
@@ -21,21 +15,21 @@ public class ShopTests
         saves?.Invoke();
         World.Load(Scenes.Splash);
         World.Load(Scenes.NewGameLevel);
-        Run(0.2f);
+        World.Run(0.2f);
         InputSystem.Hold("move", -1f);
-        while (World.Player.transform.position.x > -5.5f) Run(1f / 60f);
+        while (World.Player.transform.position.x > -5.5f) World.Run(1f / 60f);
         InputSystem.Release("move");
-        Run(0.3f);
+        World.Run(0.3f);
         InputSystem.Press("interact");
-        Run(0.3f);
+        World.Run(0.3f);
     }
 
     static void HoldConfirm()
     {
         InputSystem.Hold("menu.confirm", 1f);
-        Run(1.2f);
+        World.Run(1.2f);
         InputSystem.Release("menu.confirm");
-        Run(0.2f);
+        World.Run(0.2f);
     }
 
     [Fact]
@@ -82,10 +76,10 @@ public class ShopTests
         });
         var popup = World.Scene.uiController.itemPopup;
         var holder = Make.Get<GameObject>(popup, "uiHolder");
-        InputSystem.Press("menu.right"); Run(0.2f);
-        InputSystem.Press("menu.right"); Run(0.2f);
-        InputSystem.Press("menu.right"); Run(0.2f);    // tier 4
-        for (int i = 0; i < 3; i++) { InputSystem.Press("menu.down"); Run(0.2f); }
+        InputSystem.Press("menu.right"); World.Run(0.2f);
+        InputSystem.Press("menu.right"); World.Run(0.2f);
+        InputSystem.Press("menu.right"); World.Run(0.2f);    // tier 4
+        for (int i = 0; i < 3; i++) { InputSystem.Press("menu.down"); World.Run(0.2f); }
 
         HoldConfirm();               // the first one costs 1
 
@@ -96,9 +90,9 @@ public class ShopTests
         var packs = Make.Get<System.Collections.Generic.List<UnityEngine.UI.Image>>(popup, "listImgHealthPacks");
         Assert.Equal(new[] { "HealthFull", "HealthEmpty", "HealthEmpty" }, packs.GetRange(0, 3).ConvertAll(i => i.sprite.name));
 
-        Run(1.2f);
+        World.Run(1.2f);
         InputSystem.Press("menu.confirm");
-        Run(0.2f);
+        World.Run(0.2f);
         Assert.False(holder.activeSelf);
         Assert.Empty(Engine.exceptions);
     }

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -39,13 +41,26 @@ public static class World
     }
 
     /// <summary>A fresh start straight into a level, with the managers the splash keeps.</summary>
-    public static void StartLevel(int buildIndex = Scenes.NewGameLevel)
+    public static void StartLevel(int buildIndex = Scenes.NewGameLevel) => StartLevel(null, buildIndex);
+
+    /// <summary>The same, with a change made inside the level's build (objects a scene would also have).</summary>
+    public static void StartLevel(Action change, int buildIndex = Scenes.NewGameLevel)
     {
         Start();
+        if (change != null) SceneManager.Register(buildIndex, "Level" + buildIndex, () => { Scenes.BuildLevel(); change(); });
         Load(Scenes.Splash);
         Load(buildIndex);
         Engine.RunFrame();
     }
+
+    /// <summary>Frames as the host runs them: the engine's, then the contacts and animation events it reports.</summary>
+    public static void Run(float seconds)
+    {
+        for (float t = 0; t < seconds - 1e-4f; t += 1f / 60f) Program.Frame();
+    }
+
+    /// <summary>The level's enemies from left to right.</summary>
+    public static Enemy[] Enemies() => Object.FindObjectsOfType<Enemy>().OrderBy(x => x.transform.position.x).ToArray();
 
     public static T Find<T>(string tag) where T : Component => GameObject.FindGameObjectWithTag(tag).GetComponent<T>();
     public static SceneController Scene => Find<SceneController>("MainCameraParent");
