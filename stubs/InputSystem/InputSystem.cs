@@ -85,13 +85,6 @@ namespace UnityEngine.InputSystem
             return Actuate(actionName, new Vector2(0f, 0f), gamepad);
         }
 
-        /// <summary>Unplugs a device (listeners get InputDeviceChange.Removed); a later gamepad press plugs a gamepad in again.</summary>
-        public static void RemoveDevice(InputDevice device)
-        {
-            if (s_Devices.Remove(device))
-                RaiseDeviceChange(device, InputDeviceChange.Removed);
-        }
-
         /// <summary>One state event from the device: event listeners first, then the actions, as in the engine.</summary>
         private static int Actuate(string actionName, Vector2 value, bool gamepad)
         {

@@ -27,12 +27,6 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => !predicate();
     }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -53,9 +47,7 @@ namespace UnityEngine
         public static float timeScale { get => scale; set => scale = Math.Max(0, value); }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime => inFixed ? fixedDeltaTime : unscaledDt * scale;
-        public static float unscaledDeltaTime => unscaledDt;
         public static float time => inFixed ? fixedT : scaledTime;
-        public static float fixedTime => fixedT;
         public static float unscaledTime => unscaledT;
         public static float realtimeSinceStartup => unscaledT;
         public static int frameCount { get; internal set; }
@@ -291,7 +283,7 @@ namespace UnityEngine
             }
             var st = src.transform;
             go.transform.localPosition = st.localPosition; go.transform.localRotation = st.localRotation; go.transform.localScale = st.localScale;
-            if (st is RectTransform sr && go.transform is RectTransform dr) { dr.sizeDelta = sr.sizeDelta; dr.pivot = sr.pivot; dr.anchorMin = sr.anchorMin; dr.anchorMax = sr.anchorMax; }
+            if (st is RectTransform sr && go.transform is RectTransform dr) { dr.sizeDelta = sr.sizeDelta; dr.pivot = sr.pivot; }
             foreach (var child in st.children) CloneTree(child.gameObject, map).transform.SetParent(go.transform, false);
             if (!src.activeSelf) go.SetActive(false);
             return go;

@@ -29,7 +29,6 @@ namespace UnityEngine
                                    (constraints & RigidbodyConstraints2D.FreezePositionY) != 0 ? 0 : value.y);
         }
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public void MovePosition(Vector2 p) => position = p;
         public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
@@ -55,7 +54,6 @@ namespace UnityEngine
             }
         }
         public bool IsTouching(Collider2D other) => isActiveAndEnabled && other != null && other.isActiveAndEnabled && Physics2D.Overlaps(bounds, other.bounds);
-        public bool OverlapPoint(Vector2 p) => bounds.Contains(p);
     }
     public class BoxCollider2D : Collider2D
     {
@@ -72,15 +70,10 @@ namespace UnityEngine
         public float radius = 0.5f;
         internal override Vector2 Extents => new Vector2(radius, radius);
     }
-    public class PolygonCollider2D : Collider2D
-    {
-        internal override Vector2 Extents => new Vector2(0.5f, 0.5f);
-    }
 
     public class Collision2D
     {
         public Collider2D collider { get; set; }
-        public Collider2D otherCollider { get; set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
         public Rigidbody2D rigidbody => collider.attachedRigidbody;

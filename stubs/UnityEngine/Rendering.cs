@@ -5,22 +5,16 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Texture : Object { public int width = 1, height = 1; }
-    public class Texture2D : Texture { }
-    public class Shader : Object { }
     public class Material : Object
     {
         public Color color = Color.white;
-        public Shader shader;
     }
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Rect rect = new Rect(0, 0, 100, 100);
         public float pixelsPerUnit = 100;
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
     }
-    public class Font : Object { }
     public class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
@@ -30,9 +24,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material = new Material();
-        public Material sharedMaterial;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
     public class SpriteRenderer : Renderer
@@ -46,7 +37,6 @@ namespace UnityEngine
     {
         public float orthographicSize = 5;
         public bool orthographic = true;
-        public Color backgroundColor = Color.black;
         public static Camera main
         {
             get
@@ -69,11 +59,8 @@ namespace UnityEngine
             Vector3 v = WorldToViewportPoint(p);
             return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 s)
-            => transform.position + new Vector3((s.x / pixelWidth - 0.5f) * 2 * orthographicSize * aspect, (s.y / pixelHeight - 0.5f) * 2 * orthographicSize, s.z);
     }
 
-    public enum LightType { Spot, Directional, Point }
     public class Light : Behaviour
     {
         public float intensity = 1, range = 10;
@@ -84,34 +71,20 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public RenderMode renderMode;
-        public Camera worldCamera;
-        public int sortingOrder;
-        public float scaleFactor = 1;
-    }
-    public class CanvasGroup : Behaviour
-    {
-        public float alpha = 1;
-        public bool interactable = true, blocksRaycasts = true;
     }
 
-    public class RuntimeAnimatorController : Object { }
     public struct AnimatorStateInfo
     {
         internal string name;
         public bool IsName(string n) => name == n;
-        public float normalizedTime;
     }
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed = 1;
-        public RuntimeAnimatorController runtimeAnimatorController;
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string n) => parameters.TryGetValue(n, out var v) && v is bool b && b;
         public void SetFloat(string n, float v) => parameters[n] = v;
-        public float GetFloat(string n) => parameters.TryGetValue(n, out var v) && v is float f ? f : 0;
-        public void SetInteger(string n, int v) => parameters[n] = v;
-        public int GetInteger(string n) => parameters.TryGetValue(n, out var v) && v is int i ? i : 0;
         // a trigger stays set until a transition (none here) or ResetTrigger consumes it
         public void SetTrigger(string n) => parameters[n] = true;
         public void ResetTrigger(string n) => parameters[n] = false;
@@ -122,6 +95,5 @@ namespace UnityEngine
         public float floatParameter;
         public int intParameter;
         public string stringParameter = "";
-        public Object objectReferenceParameter;
     }
 }
