@@ -10,7 +10,7 @@ public static class Frames
     /// <summary>The level's first enemy (x 10) with the player put in its reach, facing it.</summary>
     public static Enemy FirstEnemy(float gap = 0.9f)
     {
-        var e = Object.FindObjectsOfType<Enemy>().OrderBy(x => x.transform.position.x).First();
+        var e = World.Enemies()[0];
         World.Player.transform.position = new Vector3(e.transform.position.x - gap, 0, 0);
         return e;
     }

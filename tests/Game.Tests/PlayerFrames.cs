@@ -23,11 +23,5 @@ public static class PlayerFrames
         p.rBody.velocity = Vector2.zero;
     }
 
-    public static Enemy FirstEnemy()
-    {
-        Enemy first = null;
-        foreach (var e in Object.FindObjectsOfType<Enemy>())
-            if (first == null || e.transform.position.x < first.transform.position.x) first = e;
-        return first;
-    }
+    public static Enemy FirstEnemy() => World.Enemies()[0];
 }

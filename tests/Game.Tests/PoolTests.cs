@@ -7,7 +7,7 @@ using Xunit;
 
 public class PoolTests
 {
-    static Enemy FirstEnemy => Object.FindObjectsOfType<Enemy>().OrderBy(e => e.transform.position.x).First();
+    static Enemy FirstEnemy => World.Enemies()[0];
 
     /// <summary>A bullet from the pool sent along dir, as a shooter does (Player.FireProjectile, Enemy's ranged attack).</summary>
     static Bullet Shoot(float x, Vector2 dir, bool enemyBullet)
