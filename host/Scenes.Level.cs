@@ -457,7 +457,7 @@ public static partial class Scenes
     static void Floor()
     {
         var floor = Make.Obj("Floor", null, "Wall", LayerWall);
-        floor.transform.position = new Vector3(50, -1.5f, 0);
+        floor.transform.position = new Vector3(50, -1.6f, 0);
         floor.AddComponent<BoxCollider2D>().size = new Vector2(200, 1);
         floor.AddComponent<SpriteRenderer>().sprite = Make.Sprite("Floor");
         Make.Set(floor.AddComponent<Ground>(), "groundPosY_Diff", 0.5f);
@@ -484,7 +484,7 @@ public static partial class Scenes
         go.AddComponent<PlayerSound>();
 
         p.coll = go.AddComponent<BoxCollider2D>();
-        p.coll.size = new Vector2(0.6f, 1.6f);
+        p.coll.size = new Vector2(0.6f, 2.2f);
         p.collUp = go.AddComponent<BoxCollider2D>();
         p.collUp.size = new Vector2(0.6f, 0.8f);
         p.collUp.offset = new Vector2(0, 0.5f);
@@ -669,7 +669,7 @@ public static partial class Scenes
         e.slideSpeed = 5;
         e.speakerID = "ENEMY";
         e.col = go.AddComponent<BoxCollider2D>();
-        e.col.size = new Vector2(0.6f, 1.6f);
+        e.col.size = new Vector2(0.6f, 2.2f);
 
         var sprite = Make.Obj("Sprite", t);
         e.sRenderer = sprite.AddComponent<SpriteRenderer>();
@@ -803,7 +803,7 @@ public static partial class Scenes
         sc.checkpointController = cpc;
 
         var pickup = Make.Obj("Pickup_Health");
-        pickup.transform.position = new Vector3(4, 0, 0);
+        pickup.transform.position = new Vector3(4, -0.6f, 0);   // resting on the floor
         Pickup(pickup, PickupTypes.Health);
 
         var chestObj = Make.Obj("Chest");

@@ -1,6 +1,10 @@
 // Stand-in for the engine's 2D physics (UnityEngine): bodies keep velocity and move by it each fixed
-// step (no gravity, no collision response); colliders have bounds that the Physics2D queries test.
-// Contacts (OnTriggerEnter2D, OnCollisionEnter2D...) are not simulated: the host or a test sends them.
+// step; simulated dynamic bodies gain gravity (0, -9.81) times their gravityScale and are pushed out
+// of the solid colliders they overlap (along the axis of least overlap of the bounds, their velocity
+// into it zeroed), with OnCollisionEnter2D/OnCollisionExit2D sent to both sides when such a contact
+// begins or ends. Dynamic bodies do not push each other (the game never needs it). Colliders have
+// bounds that the Physics2D queries test. Trigger contacts (OnTriggerEnter2D...) are sent by the host
+// or a test.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -149,13 +153,55 @@ namespace UnityEngine
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = AllLayers)
             => RaycastAll(origin, direction, distance, layerMask).FirstOrDefault();
 
-        // one fixed step: bodies move by their velocity
+        static readonly Vector2 gravity = new Vector2(0, -9.81f);
+        static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
+
+        // one fixed step: dynamic bodies fall, bodies move by their velocity, dynamic ones are pushed out of solids
         internal static void Step(float dt)
         {
             Rigidbody2D.all.RemoveAll(b => b.destroyed);
+            var solids = Live(AllLayers).Where(c => !c.isTrigger).ToDictionary(c => c, c => c.attachedRigidbody);
+            var now = new HashSet<(Collider2D, Collider2D)>();
             foreach (var b in Rigidbody2D.all.ToArray())
-                if (b.simulated && b.bodyType != RigidbodyType2D.Static && b.gameObject.activeInHierarchy && b.velocity != Vector2.zero)
-                    b.position += b.velocity * dt;
+            {
+                if (!b.simulated || b.bodyType == RigidbodyType2D.Static || !b.gameObject.activeInHierarchy) continue;
+                bool dynamic = b.bodyType == RigidbodyType2D.Dynamic;
+                if (dynamic) b.velocity += gravity * b.gravityScale * dt;
+                if (b.velocity != Vector2.zero) b.position += b.velocity * dt;
+                if (!dynamic) continue;
+                foreach (var own in solids.Where(s => s.Value == b).Select(s => s.Key).ToArray())
+                    foreach (var other in solids)
+                        if (other.Value != b && (other.Value == null || other.Value.bodyType != RigidbodyType2D.Dynamic || !other.Value.simulated)
+                            && !GetIgnoreCollision(own, other.Key) && PushOut(b, own, other.Key))
+                            now.Add((own, other.Key));
+            }
+            foreach (var pair in now) if (!contacts.Contains(pair)) Collide(pair, "OnCollisionEnter2D");
+            foreach (var pair in contacts) if (!now.Contains(pair)) Collide(pair, "OnCollisionExit2D");
+            contacts = now;
+        }
+
+        // true while the two touch; an overlap moves the body out along the shorter axis
+        static bool PushOut(Rigidbody2D b, Collider2D own, Collider2D other)
+        {
+            Bounds a = own.bounds, o = other.bounds;
+            float dx = Math.Min(a.max.x, o.max.x) - Math.Max(a.min.x, o.min.x), dy = Math.Min(a.max.y, o.max.y) - Math.Max(a.min.y, o.min.y);
+            if (dx < -1e-4f || dy < -1e-4f) return false;
+            if (dx <= 0 || dy <= 0) return true;
+            int axis = dx < dy ? 0 : 1;
+            float dir = a.center[axis] >= o.center[axis] ? 1 : -1;
+            Vector2 move = Vector2.zero, v = b.velocity;
+            move[axis] = dir * (axis == 0 ? dx : dy);
+            b.position += move;
+            if (v[axis] * dir < 0) { v[axis] = 0; b.velocity = v; }
+            return true;
+        }
+
+        static void Collide((Collider2D, Collider2D) pair, string message)
+        {
+            var (a, b) = pair;
+            if (a == null || b == null) return;
+            a.gameObject.SendMessage(message, new Collision2D { collider = b });
+            b.gameObject.SendMessage(message, new Collision2D { collider = a });
         }
     }
 }

@@ -153,11 +153,12 @@ public class EnemyTests
         Make.Set(e2.eShield, "hasShield", true);
         Make.Set(e2.eShield, "shieldHealth", 100f);
         Make.Set(e2.eShield, "shieldHealthMax", 100f);
+        e1.rBody.gravityScale = 0;
         e1.rBody.velocity = new Vector2(0, 0.5f);
         World.Run(1.5f);
         Assert.False(e1 == null || e2 == null || e1.inMerge || e2.inMerge);
 
-        e1.rBody.velocity = Vector2.zero;
+        e1.rBody.gravityScale = 1;
         World.Run(3f);
         Assert.True(e1 == null && e2 == null);
         var merged = Object.FindObjectsOfType<Enemy>().Single(e => e.level == 2);

@@ -153,7 +153,7 @@ public class MechanismTests
         InputSystem.Press("roll");
         World.Run(0.3f);
         Assert.True(p.inPortalTrampoline);
-        World.Run(1.5f);
+        for (int i = 0; i < 90 && p.inPortalTrampoline; i++) World.Run(1f / 60f);
         Assert.False(p.inPortalTrampoline);
         Assert.True((p.transform.position.y > 7) && (p.rBody.velocity.y > 0));
     }

@@ -15,7 +15,7 @@ public static class PlayerFrames
         return World.Player;
     }
 
-    /// <summary>The stand-in has no gravity: the fall it would give, until the floor's contact lands the player, who stops there.</summary>
+    /// <summary>A quick fall, until the floor's contact lands the player, who stops there.</summary>
     public static void FallToFloor(Player p)
     {
         p.rBody.velocity = new Vector2(0, -10);

@@ -71,16 +71,17 @@ public class PlayerMeleeTests
         var p = Level();
         InputSystem.Press("jump");
         Frame();
+        p.transform.position = new Vector3(0, 8, 0);   // high enough for both punches before landing
         InputSystem.Press("melee");
         World.Run(0.2f);
         Assert.Equal("melee_jump", p.meleeAttackType);
-        Assert.Equal(0, p.rBody.velocity.y);
+        Assert.InRange(p.rBody.velocity.y, -3f, 0f);   // the rise stopped by the hang, then falling
         World.Run(0.3f);
 
         p.rBody.velocity = new Vector2(0, -3);
         InputSystem.Press("melee");
         World.Run(0.2f);
-        Assert.Equal(-3, p.rBody.velocity.y);
+        Assert.True(p.rBody.velocity.y < -3);
         World.Run(0.3f);
 
         FallToFloor(p);

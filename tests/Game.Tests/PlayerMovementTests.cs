@@ -54,6 +54,7 @@ public class PlayerMovementTests
         Frame();
         Assert.True(p.rBody.velocity.y < 0);
 
+        p.transform.position = new Vector3(0, 10, 0);   // high enough to stay in the air through the dodge
         InputSystem.Press("roll");
         World.Run(0.5f);
         InputSystem.Press("roll");
