@@ -82,9 +82,8 @@ public class BossFunctions_Antagonist_Escape : MonoBehaviour
 
         transform.position = new Vector3(currentTeleportTransform.position.x, currentTeleportTransform.position.y, transform.position.z);
         // Parenting to a moving point's parent makes the boss ride along with it; a point without
-        // a parent leaves the current parent in place.
-        if (currentTeleportTransform.parent != null) // Teleporting movingObject
-            transform.SetParent(currentTeleportTransform.parent);
+        // a parent takes it off any platform it rode.
+        transform.SetParent(currentTeleportTransform.parent);
 
         if (HelperFunctions.IsNeedFlip(player.transform, transform))
             enemy.InstantFlip();

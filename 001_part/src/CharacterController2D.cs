@@ -130,6 +130,7 @@ public class CharacterController2D : MonoBehaviour
         if (state) {
             pScript.dodgeAirUsed = false;
             pScript.meleeAirUsed = false;
+            OnLandEvent.Invoke();
         }
         pScript.meleeRange.BoxCollider_Toggle(state);
 

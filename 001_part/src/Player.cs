@@ -387,7 +387,7 @@ public class Player : Character
             state = PlayerMoveState.Dodge;
         else if (!cController.m_Grounded && !climbing)
             state = rBody.velocity.y > 0.01f ? PlayerMoveState.Jump : PlayerMoveState.Fall;
-        else if (horizontalMove != 0f && !crouch)
+        else if (horizontalMove != 0f && !crouch && !climbing)
             state = onlyWalk ? PlayerMoveState.Walk : PlayerMoveState.Run;
         else
             state = PlayerMoveState.NoMovement;

@@ -355,6 +355,10 @@ public class SoundController : MonoBehaviour
     /// </summary>
     public void BeforeChangeScene()
     {
+        // Leaves the level's camera (SceneController.SetInitials parents it there) so that it is
+        // kept through the load.
+        transform.SetParent(null);
+        DontDestroyOnLoad(gameObject);
         foreach (var item in list_sfxInstance)
         {
             if (item.isValid())

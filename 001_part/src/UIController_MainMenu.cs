@@ -46,6 +46,8 @@ public class UIController_MainMenu : MonoBehaviour {
 
         //Hide mouse cursor
         Cursor.visible = false;
+        // A level left from the pause menu leaves time stopped; the menu's waits run in game time.
+        Time.timeScale = 1;
         SetInitials();
     }
 

@@ -160,19 +160,20 @@ public class BossTests
     }
 
     [Fact]
-    public void The_escaping_antagonist_never_teleports_to_its_last_point_or_the_players_and_fires_the_event_of_each_count()
+    public void The_escaping_antagonist_never_teleports_to_its_last_point_or_the_players_rides_only_a_platform_point_and_fires_the_event_of_each_count()
     {
         World.StartLevel();
         Enemy boss = null;
         BossFunctions_Antagonist_Escape esc = null;
         var points = new List<Transform>();
+        var platform = Make.Obj("Platform").transform;
         int second = 0;
         Engine.Build(() =>
         {
             boss = Scenes.Boss(new Vector3(-10, 0, 0), BossType.None);
             esc = boss.gameObject.AddComponent<BossFunctions_Antagonist_Escape>();
             Make.Set(esc, "player", Object.FindObjectOfType<Player>());
-            foreach (var x in new[] { -20f, -15f, -10f }) points.Add(Scenes.Marker("TeleportPos", null, new Vector2(x, 0)).transform);
+            foreach (var x in new[] { -20f, -15f, -10f }) points.Add(Scenes.Marker("TeleportPos", x == -20f ? platform : null, new Vector2(x, 0)).transform);
             Make.Set(esc, "listTeleportPos", points);
             var ev = new IntEvent { index = 2, events = new UnityEvent() };
             ev.events.AddListener(() => second++);
@@ -180,7 +181,12 @@ public class BossTests
         });
         World.Run(0.5f);
         var seen = new List<float>();
-        for (int i = 0; i < 4; i++) { esc.TeleportToRandomPos(); seen.Add(boss.transform.position.x); }
+        for (int i = 0; i < 4; i++)
+        {
+            esc.TeleportToRandomPos();
+            seen.Add(boss.transform.position.x);
+            Assert.Same(seen[i] == -20f ? platform : null, boss.transform.parent);
+        }
         Assert.DoesNotContain(-15f, seen);
         for (int i = 1; i < 4; i++) Assert.NotEqual(seen[i - 1], seen[i]);
         Assert.Equal(1, second);

@@ -30,7 +30,8 @@ public class LevelTests
 
         EachManagerOnce();
         Assert.Equal(MusicType.Bar, scene.soundScript.activeMusicType);
-        Assert.True(Make.Get<EventInstance>(scene.soundScript, "musicInstance").isValid());
+        var music = Make.Get<EventInstance>(scene.soundScript, "musicInstance");
+        Assert.True(music.isValid());
         Assert.Equal("3", scene.uiController.txtLvlNo.text);
 
         scene.Scene_NextLevel();
@@ -38,6 +39,7 @@ public class LevelTests
 
         Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
         EachManagerOnce();
+        Assert.Equal(music, Make.Get<EventInstance>(World.Scene.soundScript, "musicInstance"));
         Assert.Equal("4", World.Scene.uiController.txtLvlNo.text);
         Assert.Equal(4, SaveSystem.Load_Level().lvlIndex);
         Assert.Empty(Engine.exceptions);

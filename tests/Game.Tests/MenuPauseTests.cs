@@ -72,7 +72,7 @@ public class MenuPauseTests
     }
 
     [Fact]
-    public void Quit_to_main_menu_loads_scene_1()
+    public void Quit_to_main_menu_loads_scene_1_where_a_new_game_starts()
     {
         World.StartLevel();
         Pause();
@@ -83,6 +83,9 @@ public class MenuPauseTests
 
         Assert.Equal(Scenes.MainMenu, SceneManager.GetActiveScene().buildIndex);
         Assert.NotNull(Object.FindObjectOfType<UIMainMenu>());
+        Press("menu.confirm", 3);      // New Game, difficulty, attack warning
+        World.Run(2f);
+        Assert.Equal(Scenes.NewGameLevel, SceneManager.GetActiveScene().buildIndex);
         Assert.Empty(Engine.exceptions);
     }
 }

@@ -29,6 +29,8 @@ public class PlayerMovementTests
 
         FallToFloor(p);
         Assert.True(p.cController.m_Grounded);
+        var lands = Make.Get<EffectType_ObjectPoolItem_Dictionary>(World.Scene.objectPool, "dicPool_effects")[EffectType.LandEffect].listObjOnScene;
+        Assert.Contains(lands, e => e.activeSelf && e.transform.position.x == p.transform.position.x);
 
         InputSystem.Press("roll");
         Frame();
@@ -97,7 +99,7 @@ public class PlayerMovementTests
     }
 
     [Fact]
-    public void A_ledge_side_in_reach_in_the_air_hangs_the_player_and_a_jump_lets_go()
+    public void A_ledge_side_in_reach_in_the_air_hangs_the_player_who_does_not_run_and_a_jump_lets_go()
     {
         var p = Level();
         // a wall to the right of the player, its top at 2: the left side's trigger reaches the player
@@ -119,6 +121,10 @@ public class PlayerMovementTests
         Assert.Same(wall, p.climbObj);
         Assert.True(Vector2.Distance(new Vector2(0.5f, 2.5f), p.transform.position) < 0.01f);
         Assert.True(p.cController.IsFacingRight());
+        InputSystem.Hold("move", 1f);
+        World.Run(0.2f);
+        Assert.Equal(PlayerMoveState.NoMovement, p.MoveState_Get());
+        InputSystem.Release("move");
 
         InputSystem.Press("jump");
         Frame();
