@@ -2,6 +2,8 @@
 // frames at a fixed step; each line of standard input is one device action on the next frame:
 //   NAME           press and release the input action NAME ("jump", "melee", "menu.confirm"...)
 //   hold NAME [V]  hold it down (at value V: "hold move -1" walks left); release NAME lets it go
+//   pad NAME       press and release NAME on the gamepad (the others press the keyboard)
+//   show NAME      print the text of the active texts named NAME, with their input icon set
 //   wait S         run S seconds of frames
 // The run ends at the end of input or when the game quits. The log is the engine's console output.
 using System;
@@ -32,11 +34,18 @@ public static class Program
                 for (float t = 0; t < seconds - 1e-4f && !Engine.quitRequested; t += Step) Frame();
                 continue;
             }
+            if (words[0] == "show" && words.Length == 2)
+            {
+                foreach (var text in UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshProUGUI>())
+                    if (text.name == words[1]) Console.WriteLine($"[host] {text.name}: \"{text.text}\" ({text.spriteAsset?.name ?? "no icons"})");
+                continue;
+            }
             float value = 1f;
             bool hold = words[0] == "hold" && (words.Length == 2 || words.Length == 3 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out value));
             bool release = words[0] == "release" && words.Length == 2;
-            int count = hold ? InputSystem.Hold(words[1], value) : release ? InputSystem.Release(words[1]) : InputSystem.Press(words[0]);
-            if (count == 0) Console.WriteLine("[host] no enabled action named " + words[hold || release ? 1 : 0]);
+            bool pad = words[0] == "pad" && words.Length == 2;
+            int count = hold ? InputSystem.Hold(words[1], value) : release ? InputSystem.Release(words[1]) : InputSystem.Press(words[pad ? 1 : 0], pad);
+            if (count == 0) Console.WriteLine("[host] no enabled action named " + words[hold || release || pad ? 1 : 0]);
             Frame();
         }
         Scene scene = SceneManager.GetActiveScene();

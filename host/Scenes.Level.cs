@@ -1,8 +1,8 @@
 // The level scene, one layout for every level index: the camera parent with the scene's
 // controllers, the in-game canvas with the HUD and the menus, the world canvas, the player, a few
-// enemies, a checkpoint, a pickup, a chest, a door, a merchant and the portal to the next level, on a
-// floor. Along x: merchant -6, player 0, pickup 4, enemies 10 and 16, checkpoint 22, chest 26, door 30,
-// portal 40.
+// enemies, a checkpoint, a pickup, a chest, a door, a merchant, the shield and the portal to the next
+// level, on a floor. Along x: merchant -6, shield -4.5, player 0, pickup 4, enemies 10 and 16,
+// checkpoint 22, chest 26, door 30, portal 40.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -21,9 +21,9 @@ public static partial class Scenes
         var ui = MainCanvas();
         WorldCanvas();
         Floor();
-        Player(new Vector3(0, 0, 0), ui.GetComponentInChildren<HealthWarningEffect>());
+        var player = Player(new Vector3(0, 0, 0), ui.GetComponentInChildren<HealthWarningEffect>());
         Enemies(new[] { 10f, 16f });
-        Pieces(scene);
+        Pieces(scene, player);
         ui.menuParent.upgradeMenu.upgradeData = scene.upgradeData;
         ui.menuParent.upgradeMenu.equipmentData = scene.equipmentData;
     }
@@ -329,7 +329,7 @@ public static partial class Scenes
         Make.Set(m, "uiHolder", holder);
         var h = holder.transform;
         Make.Set(m, "upgradeItemBig", UpgradeItem(h, "ItemBig", m, UpgradeItemType.Empty, SaveData_Equipment_Key.Empty, 0));
-        Make.Set(m, "txtDesc", Make.TextItem(h, "Desc"));
+        Make.Set(m, "txtDesc", Make.TermText(h, "Desc"));
         var buy = Make.UI("Buy", h);
         Make.Set(m, "buyParent", buy);
         var cost = Make.UI("Cost", buy.transform);
@@ -385,18 +385,7 @@ public static partial class Scenes
         m.list_menuGroup.Add(player);
         m.list_menuGroup.Add(skills);
 
-        var tabs = Make.UI("Tabs", h).AddComponent<UIMenuTabs>();
-        Make.Set(tabs, "menuParent", m);
-        m.menuTabs = tabs;
-        foreach (var (name, show, hide) in new[] { ("TAB_PLAYER", player, skills), ("TAB_SKILLS", skills, player) })
-        {
-            var tab = Make.UI(name, tabs.transform).AddComponent<UIMenuTabItem>();
-            Make.Set(tab, "imgBG", Make.Image(tab.transform, "BG"));
-            Make.Set(tab, "textItem", Make.TextItem(tab.transform, "Text"));
-            Make.AddTo(tab, "listEnable", show.gameObject);
-            Make.AddTo(tab, "listDisable", hide.gameObject);
-            Make.AddTo(tabs, "listTabItems", tab);
-        }
+        m.menuTabs = Tabs(h, m, ("TAB_PLAYER", player.gameObject, skills.gameObject, null), ("TAB_SKILLS", skills.gameObject, player.gameObject, null));
         return m;
     }
 
@@ -707,7 +696,11 @@ public static partial class Scenes
         e.dodgeCheckFront = DodgeCheck(t, "DodgeCheckFront", 1.5f);
 
         e.meleeObj = Make.Obj("Melee", t, "EnemyMelee");
-        e.meleeObj.AddComponent<BoxCollider2D>().isTrigger = true;
+        var reach = e.meleeObj.AddComponent<BoxCollider2D>();
+        reach.isTrigger = true;
+        // the swing's reach: in front of the body, as far as the attack range
+        reach.offset = new Vector2(0.9f, 0.2f);
+        reach.size = new Vector2(1.4f, 1.4f);
         e.meleeObj.AddComponent<SpriteRenderer>();
         e.meleeObj.AddComponent<EnemyMelee>();
         e.meleeObj.SetActive(false);
@@ -739,8 +732,8 @@ public static partial class Scenes
         Make.Set(c, "enemy", e);
         var rangeInput = c.gameObject.AddComponent<UIMeleeRangeInput>();
         Make.Set(rangeInput, "enemy", e);
-        Make.Set(rangeInput, "textItem", Make.TextItem(t, "MeleeInput"));
-        Make.Set(c, "effectText", Make.TextItem(t, "Effect"));
+        Make.Set(rangeInput, "textItem", Make.TermText(t, "MeleeInput"));
+        Make.Set(c, "effectText", Make.TermText(t, "Effect"));
         Make.Set(c, "imgWarning", Make.Image(t, "Warning"));
         Make.Set(c, "imgWarningSmall", Make.Image(t, "WarningSmall"));
         c.imgWarningFill = Make.Image(t, "WarningFill");
@@ -785,9 +778,9 @@ public static partial class Scenes
         return d;
     }
 
-    // ---- checkpoint, pickup, chest, door, the merchant (opens the upgrade shop), portal ----
+    // ---- checkpoint, pickup, chest, door, the merchant (opens the upgrade shop), the shield, portal ----
 
-    static void Pieces(SceneController sc)
+    static void Pieces(SceneController sc, Player player)
     {
         var cpc = Make.Obj("CheckpointController").AddComponent<CheckpointController>();
         var prefabTrigger = Make.Prefab("CheckpointTrigger");
@@ -839,6 +832,10 @@ public static partial class Scenes
         Make.Set(shop, "dontDisableAfterInteract", true);
         Make.Set(shop, "activateAgain", true);
         Make.Get<UnityEvent>(shop, "OnTakeFunctions").AddListener(shortcut.UpgradeUI_Open);
+
+        var shield = Make.Obj("ShieldPickup");
+        shield.transform.position = new Vector3(-4.5f, 0, 0);
+        Make.Get<UnityEvent>(Pickup(shield, PickupTypes.Interact), "OnTakeFunctions").AddListener(player.GivePlayerShield);
 
         var portalObj = Make.Obj("Portal", null, "PortalToNextScene");
         portalObj.transform.position = new Vector3(40, 0, 0);

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
+using UnityEngine.InputSystem.Samples.RebindUI;
 using UnityEngine.UI;
 
 public static partial class Scenes
@@ -189,7 +190,8 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The settings menu (a sub menu): language, difficulty, resolution, toggles and the four volumes.
+    /// The settings menu (a sub menu): language, difficulty, resolution, toggles and the four volumes,
+    /// and on its second tab the bindings page.
     /// parentRef sets the menu's parent (the main menu's controller, or the level's UIController).
     /// </summary>
     public static UISettingsMenu SettingsMenu(Transform parent, Action<UISettingsMenu> parentRef)
@@ -220,7 +222,41 @@ public static partial class Scenes
         }
         s.menuGroup = g;
         s.list_menuGroup.Add(g);
+
+        // the bindings page, the second tab (menu.tab_right): a row per player action showing its
+        // key, redrawn after a bulk change of bindings; menu.default there resets them and saves it
+        var page = Make.UI("Bindings", holder.transform, false);
+        var bindings = page.AddComponent<RebindActionUI_Parent>();
+        Make.Get<UnityEvent>(bindings, "event_Reset").AddListener(s.SaveCache_InputConfig);
+        foreach (var action in new[] { "jump", "roll", "melee", "hammer", "fire", "fire_secondary", "shield", "interact", "disguise" })
+        {
+            var row = Make.Child<RebindActionUI>(page.transform, "Rebind_" + action);
+            var key = Make.TextItem(row.transform, "Binding");
+            key.GetComponent<TMPro.TextMeshProUGUI>().text = "{" + action + "}";
+            key.gameObject.AddComponent<InputDeviceChange_UI>().inputActionType = InputActionType.Player;
+            row.completeBulkRebindEvent.AddListener(key.UpdateInputInText);
+            Make.AddTo(bindings, "listRebindActionUI", row);
+        }
+        s.menuTabs = Tabs(holder.transform, s, ("TAB_SETTINGS", g.gameObject, page, null), ("TAB_BINDINGS", page, g.gameObject, bindings.UpdateAllInputUI));
         return s;
+    }
+
+    /// <summary>A menu's tab bar: each tab shows its page and hides the other, and runs its select event.</summary>
+    static UIMenuTabs Tabs(Transform parent, UIMenu m, params (string name, GameObject show, GameObject hide, UnityAction onSelect)[] pages)
+    {
+        var tabs = Make.UI("Tabs", parent).AddComponent<UIMenuTabs>();
+        Make.Set(tabs, "menuParent", m);
+        foreach (var (name, show, hide, onSelect) in pages)
+        {
+            var tab = Make.UI(name, tabs.transform).AddComponent<UIMenuTabItem>();
+            Make.Set(tab, "imgBG", Make.Image(tab.transform, "BG"));
+            Make.Set(tab, "textItem", Make.TextItem(tab.transform, "Text"));
+            if (onSelect != null) Make.Get<UnityEvent>(tab, "events_OnSelect").AddListener(onSelect);
+            Make.AddTo(tab, "listEnable", show);
+            Make.AddTo(tab, "listDisable", hide);
+            Make.AddTo(tabs, "listTabItems", tab);
+        }
+        return tabs;
     }
 
     // ---- scene 221: credits ----

@@ -26,10 +26,7 @@ public class EnemyTests
         var e = Frames.FirstEnemy();
         World.Run(1.5f);
         Assert.True(e.eyeScript.seingPlayer && World.Scene.enemyController.alarm);
-        Assert.True(e.attackController.attackActive && e.anim.GetBool("melee"));
-
-        e.animScript.MeleeActive();   // the attack clip's event
-        World.Run(0.05f);
+        // the swing's clip brought the hitbox out
         Assert.Equal(90, World.Player.health);
     }
 
@@ -52,21 +49,26 @@ public class EnemyTests
     }
 
     [Fact]
-    public void Its_melee_on_the_open_shield_is_parried()
+    public void Its_melee_on_the_shield_is_blocked_after_the_parry_window_and_parried_inside_it()
     {
         World.StartLevel();
         var p = World.Player;
         p.GivePlayerShield();
-        var e = Frames.FirstEnemy();
-        World.Run(1.5f);
         InputSystem.Hold("shield", 1f);
-        World.Run(0.05f);
-        e.animScript.MeleeActive();
-        World.Run(0.1f);
-        Assert.Equal(100, p.health);
+        World.Run(0.4f);   // up, and past its parry window
+        var e = Frames.FirstEnemy();
+        World.Run(1f);
         Assert.True(e.anim.GetBool("shield_hit"));
-        Assert.False(e.meleeObj.activeSelf);
+        Assert.Equal(0, p.totalParryCount);
+        Assert.Equal(100, p.health);
+
+        // up again as the next swing starts
+        InputSystem.Release("shield");
+        for (int i = 0; i < 300 && !e.attackController.attackActive; i++) World.Run(1f / 60f);
+        InputSystem.Hold("shield", 1f);
+        World.Run(0.3f);
         Assert.Equal(1, p.totalParryCount);
+        Assert.Equal(100, p.health);
     }
 
     [Fact]

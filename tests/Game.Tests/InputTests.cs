@@ -82,13 +82,18 @@ public class InputTests
         Restart();
         Assert.Equal("<Keyboard>/w", Jump.bindings.First().effectivePath);
 
+        // the bindings page: its rows drawn with the loaded key, the reset redraws them
         settings = Settings();
         settings.Toggle();
         World.Run(0.2f);
-        var controls = Make.UI("Controls", settings.transform).AddComponent<RebindActionUI_Parent>();
-        Make.Get<UnityEvent>(controls, "event_Reset").AddListener(settings.SaveCache_InputConfig);
+        InputSystem.Press("menu.tab_right");
+        var row = GameObject.Find("Rebind_jump").GetComponentInChildren<TMPro.TextMeshProUGUI>();
+        Assert.Equal(InputHandler.GetInputBindingKey(Jump, InputType.Keyboard), row.text);
+        string loaded = row.text;
         InputSystem.Press("menu.default");
         Assert.Equal("<Keyboard>/space", Jump.bindings.First().effectivePath);
+        Assert.Equal(InputHandler.GetInputBindingKey(Jump, InputType.Keyboard), row.text);
+        Assert.NotEqual(loaded, row.text);
         settings.Toggle();
         World.Run(0.2f);
 

@@ -74,4 +74,18 @@ public class LanguageTests
         Assert.Equal("Press <sprite=32> to swing the hammer.", text.txtPro.text);
         Assert.Equal("SpriteAsset_Keyboard", text.txtPro.spriteAsset.name);
     }
+
+    [Fact]
+    public void The_shop_description_shows_its_term_in_the_language_picked()
+    {
+        World.StartLevel();
+        Lang.SelectLanguage("en");
+        Object.FindObjectOfType<UpgradeMenuShortcut>().UpgradeUI_Open();
+        World.Run(0.5f);
+        var desc = Make.Get<UITextItem>(World.Scene.uiController.menuParent.upgradeMenu, "txtDesc").txtPro;
+        Assert.Equal("Raises your maximum health.", desc.text);
+
+        Lang.SelectLanguage("tr");
+        Assert.Equal("Azami canını artırır.", desc.text);
+    }
 }

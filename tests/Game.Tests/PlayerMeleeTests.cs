@@ -11,6 +11,7 @@ public class PlayerMeleeTests
         var p = Level();
         var e = FirstEnemy();
         p.transform.position = e.transform.position - new Vector3(distance, 0, 0);
+        e.attackController.canAttack = false;   // its swings would hit back
         Frame();
         return (p, e);
     }

@@ -68,10 +68,7 @@ public class PlayerShieldTests
         InputSystem.Press("melee");
         Assert.Equal("melee_shield", p.meleeAttackType);
         Assert.False(p.shieldScript.shieldOpen);
-        // the bash clip's events
-        p.pAnim.MeleeActive(new AnimationEvent { stringParameter = "melee_shield" });
-        World.Run(0.1f);
-        p.pAnim.MeleeEnd(new AnimationEvent { floatParameter = 0.3f });
+        World.Run(0.4f);   // the bash clip's events
         Assert.Equal(90, e.health);
         Assert.Equal(0, p.meleeComboCount);
     }
@@ -117,18 +114,19 @@ public class PlayerShieldTests
     {
         var p = Level();
         var e = FirstEnemy();
+        e.attackController.canAttack = false;   // its swings would cut the dodge
         p.GivePlayerShield();
         SaveSystem.Cache_Equipment(SaveData_Equipment_Key.DodgeAttack, true);
         p.transform.position = e.transform.position - new Vector3(4, 0, 0);
-        InputSystem.Hold("shield", 1f);
-        Frame();
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < 3; i++)   // each in the parry window of a new opening
         {
+            InputSystem.Hold("shield", 1f);
+            Frame();
             EnemyShot(p);
             World.Run(0.3f);
+            InputSystem.Release("shield");
+            World.Run(0.6f);
         }
-        InputSystem.Release("shield");
-        World.Run(0.6f);
         InputSystem.Press("roll");
         World.Run(0.5f);
         Assert.Empty(Object.FindObjectsOfType<VenomDodgeAttack>());
