@@ -1,8 +1,8 @@
 // The level scene, one layout for every level index: the camera parent with the scene's
 // controllers, the in-game canvas with the HUD and the menus, the world canvas, the player, a few
 // enemies, a checkpoint, a pickup, a chest, a door, a merchant and the portal to the next level, on a
-// floor. Along x: merchant -6, player 0, pickup 4, enemies 10 and 16, checkpoint 22, chest 26, door 30,
-// portal 40.
+// floor. Along x: merchant -6, player 0, pickup 4, enemies 10 and 16, a dialogue 19, checkpoint 22,
+// chest 26, door 30, portal 40.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,7 +13,7 @@ using UnityEngine.Video;
 public static partial class Scenes
 {
     // layers the game's code compares with GameObject.layer
-    public const int LayerPlayer = 8, LayerEnemy = 11, LayerWall = 15, LayerPlayerTrigger = 25, LayerEnemyTrigger = 26, LayerShield = 28;
+    public const int LayerPlayer = 8, LayerPlayerBullet = 9, LayerEnemy = 11, LayerEnemyBullet = 12, LayerWall = 15, LayerPlayerTrigger = 25, LayerEnemyTrigger = 26, LayerShield = 28;
 
     public static void BuildLevel()
     {
@@ -22,8 +22,8 @@ public static partial class Scenes
         WorldCanvas();
         Floor();
         Player(new Vector3(0, 0, 0), ui.GetComponentInChildren<HealthWarningEffect>());
-        Enemies(new[] { 10f, 16f });
-        Pieces(scene);
+        var enemies = Enemies(new[] { 10f, 16f });
+        Pieces(scene, enemies);
         ui.menuParent.upgradeMenu.upgradeData = scene.upgradeData;
         ui.menuParent.upgradeMenu.equipmentData = scene.equipmentData;
     }
@@ -37,7 +37,7 @@ public static partial class Scenes
         var sc = go.AddComponent<SceneController>();
         go.AddComponent<CinematicController>();
         go.AddComponent<CoinController>();
-        go.AddComponent<ComboController>();
+        go.AddComponent<ComboController>().autoFinish = true;
         var dialogueData = go.AddComponent<DialogueData>();
         go.AddComponent<InputDeviceChangeHandler>();
         Make.Set(go.GetComponent<CinematicController>(), "dialogueData", dialogueData);
@@ -113,6 +113,7 @@ public static partial class Scenes
         var hud = Make.UI("HUD", t);
         Make.AddTo(ui, "listHud", hud);
         ui.upperLeft = (RectTransform)Make.UI("UpperLeft", hud.transform).transform;
+        ui.upperLeft.gameObject.AddComponent<SiblingReorder>();
         ui.compass = Make.UI("Compass", hud.transform, false);
         ui.txtLvlNo = Make.Text(hud.transform, "LvlNo");
         ui.timerText = Make.Text(hud.transform, "Timer");
@@ -178,6 +179,7 @@ public static partial class Scenes
             Make.Set(db, "txtItem", Make.Tmp(btn.transform, "Text"));
             Make.Set(db, "selectionFrame", Make.UI("SelectionFrame", btn.transform, false));
             Make.Set(db, "img_SelectionFrame", Make.Image(btn.transform, "SelectionFrameImg"));
+            db.clrEmotion = new Color(1f, 0.8f, 0.2f);
             Make.AddTo(ui.dialogueBoxButtonsScript, "dialogueButtons", btn);
         }
         // the choice holder is on in the scene (its list wakes with the buttons), the buttons hidden
@@ -538,6 +540,7 @@ public static partial class Scenes
         Make.Set(shield, "sRenderer", shieldObj.AddComponent<SpriteRenderer>());
         shield.parryEffect = Make.Obj("ParryEffect", shieldObj.transform);
         shield.parryEffectTime = 0.2f;
+        shield.staminaDamage = 40;
         Make.Set(shield, "shieldCooldown", 0.5f);
 
         var meleeObj = Make.Obj("Melee", t, "PlayerMelee");
@@ -621,12 +624,12 @@ public static partial class Scenes
 
     // ---- enemies ----
 
-    static void Enemies(float[] xs)
+    static Enemy[] Enemies(float[] xs)
     {
         var ec = Make.Obj("EnemyController");
         ec.AddComponent<EnemyMergeController>();
         ec.AddComponent<EnemyController>();
-        foreach (var x in xs) Enemy(new Vector3(x, 0, 0));
+        return Array.ConvertAll(xs, x => Enemy(new Vector3(x, 0, 0)));
     }
 
     /// <summary>A melee enemy: the body with its parts (sprite and animation, trigger, eye, sides, ground check, melee, canvas, sound).</summary>
@@ -659,6 +662,7 @@ public static partial class Scenes
         e.controlEnabled = true;
         e.canMove = true;
         e.canRoam = true;
+        e.roaming = true;
         e.canRun = true;
         e.runSpeed = 4;
         Make.Set(e, "walkSpeed", 2f);
@@ -785,9 +789,9 @@ public static partial class Scenes
         return d;
     }
 
-    // ---- checkpoint, pickup, chest, door, the merchant (opens the upgrade shop), portal ----
+    // ---- checkpoint, pickup, dialogue, chest, door, the merchant (opens the upgrade shop), portal ----
 
-    static void Pieces(SceneController sc)
+    static void Pieces(SceneController sc, Enemy[] enemies)
     {
         var cpc = Make.Obj("CheckpointController").AddComponent<CheckpointController>();
         var prefabTrigger = Make.Prefab("CheckpointTrigger");
@@ -805,6 +809,8 @@ public static partial class Scenes
         var pickup = Make.Obj("Pickup_Health");
         pickup.transform.position = new Vector3(4, 0, 0);
         Pickup(pickup, PickupTypes.Health);
+
+        CinematicTrigger("Lvl_Stranger", new Vector3(19, 0, 0), CurrencyType.EmotionPositive, CurrencyType.EmotionNegative);
 
         var chestObj = Make.Obj("Chest");
         chestObj.transform.position = new Vector3(26, 0, 0);
@@ -852,5 +858,21 @@ public static partial class Scenes
         var portalPickup = Make.Obj("PortalPickup", portalObj.transform);
         portalPickup.SetActive(false);
         Make.Set(portal, "pickupTrigger", Pickup(portalPickup, PickupTypes.Interact));
+        // the enemies to beat: the last one's death ends the combo (ComboController.autoFinish)
+        foreach (var e in enemies) portal.enemyCheckList.Add(e.gameObject);
+    }
+
+    /// <summary>A cinematic trigger: its box, the dialogue it starts on the phone, and the emotions of the first two choices of the dialogue's choice node (node 1).</summary>
+    public static CinematicTrigger CinematicTrigger(string dialogue, Vector3 pos, CurrencyType choice1, CurrencyType choice2)
+    {
+        var go = Make.Obj("CinematicTrigger_" + dialogue);
+        go.transform.position = pos;
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        go.AddComponent<VIDE_Assign>().assignedDialogue = dialogue;
+        var trigger = go.AddComponent<CinematicTrigger>();
+        Make.Set(trigger, "allowSkip", true);
+        trigger.phoneSpeaker = "Sidekick";
+        Make.AddTo(trigger, "listDialogueIndex_ChoiceFunctions", new CinematicTrigger.DialogueIndex_ChoiceFunction { dialogueIndex = 1, choice1_Emotion = choice1, choice2_Emotion = choice2 });
+        return trigger;
     }
 }

@@ -136,9 +136,14 @@ public static partial class Scenes
 
     static ObjectPoolItem PoolItem(GameObject prefab) => new ObjectPoolItem { prefab = prefab, initialPoolItemCount = 2 };
 
+    // the player's shots and throws; the other types are the enemies' and traps'
+    static readonly BulletTypes[] PlayerBullets = { BulletTypes.Pistol, BulletTypes.Shotgun, BulletTypes.Revolver, BulletTypes.Boomerang, BulletTypes.Boomerang_Lesser, BulletTypes.StickyBomb, BulletTypes.AnomalyCoin, BulletTypes.ThrowableObj };
+    static readonly BulletTypes[] Bombs = { BulletTypes.StickyBomb, BulletTypes.Bomb_Arrow, BulletTypes.Bomb_Arrow_Following, BulletTypes.Slime };
+
     static GameObject BulletPrefab(BulletTypes type)
     {
-        var go = Make.Prefab("Bullet_" + type, type == BulletTypes.Shell_Pistol ? "Untagged" : "Bullet", 0, false);
+        bool shell = type == BulletTypes.Shell_Pistol, player = Array.IndexOf(PlayerBullets, type) >= 0;
+        var go = Make.Prefab("Bullet_" + type, shell ? "Untagged" : player ? "Bullet" : "EnemyBullet", shell ? 0 : player ? LayerPlayerBullet : LayerEnemyBullet, false);
         go.AddComponent<Rigidbody2D>().gravityScale = 0;
         go.AddComponent<BoxCollider2D>().isTrigger = true;
         go.AddComponent<SpriteRenderer>().sprite = Make.Sprite("Bullet_" + type);
@@ -148,7 +153,27 @@ public static partial class Scenes
         Make.Set(bullet, "speed", 20f);
         Make.Set(bullet, "damage", 10f);
         bullet.spriteAnim = Make.Obj("Sprite", go.transform).AddComponent<Animator>();
+        bullet.srWarning = Make.Obj("Warning", go.transform).AddComponent<SpriteRenderer>();
+        bullet.srWarning.gameObject.SetActive(false);
+        if (Array.IndexOf(Bombs, type) >= 0) BombExplode(go);
         return go;
+    }
+
+    /// <summary>A bomb's Explode child: the blast trigger (off until it goes) and the warning sprite.</summary>
+    static void BombExplode(GameObject bomb)
+    {
+        var ex = Make.Obj("Explode", bomb.transform).AddComponent<Explode>();
+        Make.Set(ex, "mainParent", bomb);
+        Make.Set(ex, "explodeDamage", 30);
+        ex.explodeBlastKick = new Vector2(5, 5);
+        ex.soundType = ExplodeSoundType.Bomb;
+        var blast = Make.Obj("ExplodeTrigger", ex.transform, "ExplodeTrigger", LayerEnemyTrigger);
+        ex.collExplodeTrigger = blast.AddComponent<CircleCollider2D>();
+        ex.collExplodeTrigger.isTrigger = true;
+        ex.collExplodeTrigger.radius = 2;
+        blast.SetActive(false);
+        ex.srExplodeWarning = Make.Obj("Warning", ex.transform).AddComponent<SpriteRenderer>();
+        ex.srExplodeWarning.gameObject.SetActive(false);
     }
 
     static GameObject PickupPrefab(PickupTypes type)
@@ -235,7 +260,8 @@ public static partial class Scenes
         var go = Make.Prefab("Text_" + type, active: false);
         go.AddComponent<RectTransform>();
         go.AddComponent<TMPro.TextMeshProUGUI>();
-        go.AddComponent<UITextItem>();
+        // colours by combo kind (UI_ComboHolder.Create_ComboText): normal, melee finisher, ranged finisher, environment
+        go.AddComponent<UITextItem>().listClrCustom.AddRange(new[] { Color.white, Color.red, new Color(1, 0.9f, 0), Color.green });
         go.AddComponent<Animator>();
         Make.Set(go.AddComponent<ObjPool_UI>(), "uiType", type);
         return go;

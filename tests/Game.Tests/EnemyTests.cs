@@ -239,15 +239,11 @@ public class EnemyTests
     public void The_level_end_trigger_brings_the_portals_enemies_from_off_screen_to_it()
     {
         World.StartLevel();
-        var (near, far) = (World.Enemies()[0], World.Enemies()[1]);
-        World.Scene.portalScript.AddToEnemyList(far.gameObject);
         Engine.Build(() => Scenes.TriggerBox<EnemySpawnTriggerByLevelEnd>(-30, 4));
         World.Run(0.5f);
         World.Player.transform.position = new Vector3(-30, 0, 0);
         World.Run(0.1f);
-        Assert.InRange(far.transform.position.x, -32f, -28f);
-        Assert.True(far.eyeScript.seingPlayer && far.eyeScript.alwaysSearchPlayer);
-        Assert.True(near.transform.position.x > 0);
+        Assert.All(World.Enemies(), e => Assert.True(e.transform.position.x > -32f && e.transform.position.x < -28f && e.eyeScript.alwaysSearchPlayer));
         Assert.Null(Object.FindObjectOfType<EnemySpawnTriggerByLevelEnd>());
     }
 

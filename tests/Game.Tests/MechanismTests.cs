@@ -121,7 +121,6 @@ public class MechanismTests
         {
             var portal = GameObject.FindGameObjectWithTag("PortalToNextScene").GetComponent<Portal>();
             portal.autoCheck = true;
-            foreach (var e in GameObject.FindGameObjectsWithTag("Enemy")) portal.enemyCheckList.Add(e);
             portal.GetComponent<BoxCollider2D>().enabled = false;
             portal.GetComponent<SpriteRenderer>().enabled = false;
         });
