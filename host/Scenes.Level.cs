@@ -540,7 +540,8 @@ public static partial class Scenes
         Make.Set(shield, "sRenderer", shieldObj.AddComponent<SpriteRenderer>());
         shield.parryEffect = Make.Obj("ParryEffect", shieldObj.transform);
         shield.parryEffectTime = 0.2f;
-        shield.staminaDamage = 40;
+        // a parry's bite out of the enemy's stamina (100): a few parries in a row stun it
+        shield.staminaDamage = 50;
         Make.Set(shield, "shieldCooldown", 0.5f);
 
         var meleeObj = Make.Obj("Melee", t, "PlayerMelee");
@@ -658,7 +659,9 @@ public static partial class Scenes
         e.healthMax = 100;
         e.health = 100;
         e.stunMaxHealth = 100;
-        e.stunIncreaseSpeed = 10;
+        e.stunHealth = 100;
+        // stamina comes back by this much each physics step: a stun from 0 wears off in 4 s
+        e.stunIncreaseSpeed = 0.5f;
         e.controlEnabled = true;
         e.canMove = true;
         e.canRoam = true;

@@ -166,6 +166,7 @@ public static partial class Scenes
         Make.Set(ex, "mainParent", bomb);
         Make.Set(ex, "explodeDamage", 30);
         ex.explodeBlastKick = new Vector2(5, 5);
+        ex.beforeExplodeWaitTime = 0.5f;
         ex.soundType = ExplodeSoundType.Bomb;
         var blast = Make.Obj("ExplodeTrigger", ex.transform, "ExplodeTrigger", LayerEnemyTrigger);
         ex.collExplodeTrigger = blast.AddComponent<CircleCollider2D>();

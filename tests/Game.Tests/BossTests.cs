@@ -120,6 +120,23 @@ public class BossTests
     }
 
     [Fact]
+    public void The_shotgun_boss_sends_coin_after_coin_from_its_spawn_points()
+    {
+        World.StartLevel();
+        BossFunctions_Shotgun s = null;
+        Engine.Build(() =>
+        {
+            s = Scenes.Boss(new Vector3(20, 0, 0), BossType.AlphaShotgun).gameObject.AddComponent<BossFunctions_Shotgun>();
+            Make.AddTo(s, "listCoinSpawnPos", Scenes.Marker("CoinPoint", null, new Vector2(5, 5)).transform);
+        });
+        World.Run(0.5f);
+        s.Coroutine_CoinsSpawn_Start();
+        World.Run(5.5f);   // the first coin after 1 s, the next after its warning blinks and 3 s
+        Assert.Contains(Object.FindObjectsOfType<Bullet>(), b => b.bulletType == BulletTypes.CoinsLong && b.transform.position.x < 15);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
     public void The_artist_cannot_be_hurt_while_hanging_falls_when_its_hang_breaks_and_hangs_again_later()
     {
         World.StartLevel();

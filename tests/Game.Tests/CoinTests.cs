@@ -60,6 +60,32 @@ public class CoinTests
     }
 
     [Fact]
+    public void A_finisher_shows_its_combo_text_in_the_finisher_colour()
+    {
+        World.StartLevel();
+        Engine.Run(0.5f);
+        World.Scene.comboController.ComboIncrease(ComboType.SwordFinisher);
+        var text = Make.Get<GameObject>(World.Scene.uiController.comboHolder, "textHolder").GetComponentInChildren<UITextItem>();
+        Assert.Equal(text.listClrCustom[1], text.txtPro.color);
+    }
+
+    [Fact]
+    public void The_kill_that_empties_the_portals_list_pays_the_banked_combo()
+    {
+        World.StartLevel();
+        Engine.Run(0.5f);
+        var sc = World.Scene;
+        sc.comboController.ComboIncrease_Custom_500();
+        int banked = sc.comboController.comboCoins;
+        Assert.True(banked > 0);
+
+        foreach (var e in World.Enemies()) e.TakeDamage(1000);
+        World.Run(4f);
+        Assert.Equal(0, sc.comboController.comboCoins);
+        Assert.Equal(2 * 10 + banked, sc.coinController.Coin_Get());   // the two kills' coins and the combo
+    }
+
+    [Fact]
     public void Fixed_gains_apply_the_drop_multiplier_once_even_before_the_level_has_started()
     {
         World.Start();

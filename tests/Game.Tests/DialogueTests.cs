@@ -6,19 +6,7 @@ using Xunit;
 
 public class DialogueTests
 {
-    // A cinematic trigger as a level lays it out: its box, the dialogue it starts, the phone's
-    // speaker and the rewards of the dialogue's choice node (node 1).
-    static CinematicTrigger Trigger(string dialogue, CurrencyType choice1, CurrencyType choice2)
-    {
-        var go = Make.Obj("CinematicTrigger_" + dialogue);
-        go.AddComponent<BoxCollider2D>().isTrigger = true;
-        go.AddComponent<VIDE_Assign>().assignedDialogue = dialogue;
-        var trigger = go.AddComponent<CinematicTrigger>();
-        Make.Set(trigger, "allowSkip", true);
-        trigger.phoneSpeaker = "Sidekick";
-        Make.AddTo(trigger, "listDialogueIndex_ChoiceFunctions", new CinematicTrigger.DialogueIndex_ChoiceFunction { dialogueIndex = 1, choice1_Emotion = choice1, choice2_Emotion = choice2 });
-        return trigger;
-    }
+    static CinematicTrigger Trigger(string dialogue, CurrencyType choice1, CurrencyType choice2) => Scenes.CinematicTrigger(dialogue, Vector3.zero, choice1, choice2);
 
     static void English() => World.Find<Language>("Language").SelectLanguage("en");
     static string PhoneLine() => World.Player.hologramPhone.dialogueParent.dialogueBoxText.text;
@@ -65,6 +53,21 @@ public class DialogueTests
         Assert.True(World.Player.controlEnabled);
         Assert.NotEqual(0, InputSystem.Press("jump"));
         Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void Walking_into_the_levels_dialogue_shows_its_choices_the_emotion_ones_in_colour()
+    {
+        World.StartLevel();
+        English();
+        World.Player.transform.position = new Vector3(17, 0, 0);
+        InputSystem.Hold("move", 1f);
+        World.Run(1.5f);
+        Assert.True(World.Scene.cinematicController.inCinematic);
+        var buttons = World.Scene.uiController.dialogueBoxButtonsScript.DialogueButtonsScript;
+        Assert.Equal(new[] { "Help him.", "Walk away.", "Say nothing." }, Choices());
+        Assert.All(buttons.Take(2), b => Assert.Equal(b.clrEmotion, b.txtItem.color));
+        Assert.Equal(1f, buttons[0].txtItem.color.a);
     }
 
     [Fact]

@@ -70,6 +70,43 @@ public class EnemyTests
     }
 
     [Fact]
+    public void A_few_parries_in_a_row_stun_it()
+    {
+        World.StartLevel();
+        var p = World.Player;
+        p.GivePlayerShield();
+        var e = Frames.FirstEnemy();
+        World.Run(1.5f);
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.False(e.stunActive);
+            InputSystem.Hold("shield", 1f);
+            World.Run(0.05f);
+            // the swing's hitbox (on in the attack clip) meets the open shield, as the engine reports it
+            e.meleeObj.SetActive(true);
+            e.meleeObj.SendMessage("OnTriggerEnter2D", p.shieldScript.coll);
+            World.Run(0.1f);
+            e.meleeObj.SetActive(false);
+            InputSystem.Release("shield");
+            World.Run(0.6f);
+        }
+        Assert.Equal(3, p.totalParryCount);
+        Assert.True(e.stunActive);
+    }
+
+    [Fact]
+    public void An_enemy_walks_to_a_player_it_sees_out_of_its_reach()
+    {
+        World.StartLevel();
+        var e = Frames.FirstEnemy(5);
+        World.Run(1f);
+        float x = e.transform.position.x;
+        World.Run(1f);
+        Assert.True(e.eyeScript.seingPlayer);
+        Assert.True(e.transform.position.x < x - 0.5f);
+    }
+
+    [Fact]
     public void A_ranged_enemy_fires_an_enemy_bullet_that_hits_the_player()
     {
         World.StartLevel();
@@ -99,7 +136,7 @@ public class EnemyTests
         World.Run(0.5f);
         e.TakeDamage(10, true, 100);
         Assert.True(e.stunActive && e.anim.GetBool("stun"));
-        World.Run(0.5f);
+        World.Run(4.5f);
         Assert.False(e.stunActive);
 
         e.Poison_Apply();

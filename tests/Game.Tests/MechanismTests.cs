@@ -93,6 +93,24 @@ public class MechanismTests
     }
 
     [Fact]
+    public void A_players_shot_fires_a_trigger_by_bullet()
+    {
+        World.StartLevel();
+        var p = World.Player;
+        TriggerByBullet trigger = null;
+        Engine.Build(() => trigger = Scenes.TriggerBox<TriggerByBullet>(3));
+        Make.Set(trigger, "bulletType", BulletTypes.Pistol);
+        bool fired = false;
+        trigger.TriggerFunctions.AddListener(() => fired = true);
+        SaveSystem.Cache_Equipment(SaveData_Equipment_Key.RangedWeapon, true);
+        p.TakePickup(PickupTypes.Pistol, 5);
+        World.Run(0.5f);
+        InputSystem.Press("fire");
+        World.Run(0.3f);
+        Assert.True(fired);
+    }
+
+    [Fact]
     public void A_broken_pot_stays_broken_after_the_restart_from_a_later_checkpoint()
     {
         World.StartLevel(() => Scenes.Pot("Pot_1", new Vector3(5, 0, 0)));

@@ -54,6 +54,25 @@ public class PickupTests
         Assert.Equal(1, SaveSystem.Load_Upgrade().healthPieceCount);
     }
 
+    [Fact]
+    public void A_chest_piece_that_completes_a_health_set_shows_the_popup_until_confirm()
+    {
+        World.StartLevel();
+        SaveSystem.BuyUpgrade(UpgradeItemType.Health_Piece);
+        SaveSystem.BuyUpgrade(UpgradeItemType.Health_Piece);
+        Engine.Run(0.5f);
+        var holder = Make.Get<GameObject>(World.Scene.uiController.itemPopup, "uiHolder");
+        TakeAt(GameObject.Find("Chest").transform.position);
+        TakeAt(GameObject.Find("Chest").transform.position);
+        Engine.Run(4f);
+        Assert.True(holder.activeSelf);
+
+        InputSystem.Press("menu.confirm");
+        World.Run(0.2f);
+        Assert.False(holder.activeSelf);
+        Assert.Empty(Engine.exceptions);
+    }
+
     /// <summary>A keycard panel at x -3 with its interact pickup (hidden until the cards match), laid out as a scene load does.</summary>
     static InteractablePanel Panel(UnityAction onInteract)
     {

@@ -46,6 +46,18 @@ public class PlayerRangedTests
     }
 
     [Fact]
+    public void A_thrown_sticky_bomb_sticks_to_the_enemy_and_blows_up()
+    {
+        var p = Armed();
+        var e = FirstEnemy();
+        p.TakePickup(PickupTypes.StickyBomb, 1);
+        InputSystem.Press("fire");
+        World.Run(2f);
+        Assert.Equal(70, e.health);   // the blast's 30, not a shot's 10
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
     public void A_gun_tops_up_to_its_clip_clicks_when_empty_and_a_thrown_weapon_is_used_up()
     {
         var p = Armed();
