@@ -629,7 +629,9 @@ public static partial class Scenes
         go.transform.position = pos;
         go.transform.localScale = new Vector3(-1, 1, 1);
         var t = go.transform;
-        go.AddComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezeRotation;
+        var body = go.AddComponent<Rigidbody2D>();
+        body.gravityScale = 3;   // as heavy as the player: a parry's push lifts it briefly
+        body.constraints = RigidbodyConstraints2D.FreezeRotation;
         go.AddComponent<EffectOnChar>();
         var e = go.AddComponent<Enemy>();
         var attack = go.AddComponent<EnemyAttackController>();
@@ -649,8 +651,8 @@ public static partial class Scenes
         e.health = 100;
         e.stunMaxHealth = 100;
         e.stunHealth = 100;
-        // stamina comes back by this much each physics step: a stun from 0 wears off in 4 s
-        e.stunIncreaseSpeed = 0.5f;
+        // stamina comes back by this much each physics step: a stun from 0 wears off in 8 s
+        e.stunIncreaseSpeed = 0.25f;
         e.controlEnabled = true;
         e.canMove = true;
         e.canRoam = true;

@@ -11,6 +11,7 @@ public class CameraTests
     {
         var p = Level();
         var cam = World.Scene.camScript;
+        foreach (var e in World.Enemies()) e.attackController.canAttack = false;   // no hit to turn the player
         InputSystem.Hold("move", 1f);
         World.Run(1f);
         InputSystem.Release("move");

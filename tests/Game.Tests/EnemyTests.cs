@@ -78,19 +78,19 @@ public class EnemyTests
         var p = World.Player;
         p.GivePlayerShield();
         var e = Frames.FirstEnemy();
-        World.Run(1.5f);
+        e.attackController.canAttack = false;   // only the swings started below
         for (int i = 0; i < 3; i++)
         {
             Assert.False(e.stunActive);
-            InputSystem.Hold("shield", 1f);
-            World.Run(0.05f);
-            // the swing's hitbox (on in the attack clip) meets the open shield, as the engine reports it
-            e.meleeObj.SetActive(true);
-            e.meleeObj.SendMessage("OnTriggerEnter2D", p.shieldScript.coll);
+            Frames.Put(e, p.transform.position.x + 0.9f);   // back in reach after the last parry's push
+            e.rBody.velocity = Vector2.zero;
+            World.Run(1f);   // its recovery from the last swing
+            e.attackController.Melee_CinematicAttack("melee");
             World.Run(0.1f);
-            e.meleeObj.SetActive(false);
+            InputSystem.Hold("shield", 1f);   // the swing's hit comes inside the parry window
+            World.Run(0.4f);
             InputSystem.Release("shield");
-            World.Run(0.6f);
+            World.Run(0.2f);
         }
         Assert.Equal(3, p.totalParryCount);
         Assert.True(e.stunActive);
@@ -138,7 +138,7 @@ public class EnemyTests
         World.Run(0.5f);
         e.TakeDamage(10, true, 100);
         Assert.True(e.stunActive && e.anim.GetBool("stun"));
-        World.Run(4.5f);
+        World.Run(8.5f);
         Assert.False(e.stunActive);
 
         e.Poison_Apply();

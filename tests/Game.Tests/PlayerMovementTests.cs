@@ -27,8 +27,11 @@ public class PlayerMovementTests
         Assert.True(p.rBody.velocity.y > 0);
         Assert.False(p.cController.m_Grounded);
 
-        FallToFloor(p);
+        World.Run(0.3f);
+        Assert.True(p.transform.position.y > 1f);
+        World.Run(1.5f);   // gravity brings him down; the ground check's contact lands him on the floor
         Assert.True(p.cController.m_Grounded);
+        Assert.Equal(0f, p.transform.position.y, 2);
         var lands = Make.Get<EffectType_ObjectPoolItem_Dictionary>(World.Scene.objectPool, "dicPool_effects")[EffectType.LandEffect].listObjOnScene;
         Assert.Contains(lands, e => e.activeSelf && e.transform.position.x == p.transform.position.x);
 
