@@ -237,15 +237,21 @@ public static partial class Scenes
     public static Explode Barrel(Vector3 pos, int damage = 30)
     {
         var go = At("Barrel", pos);
+        return ExplodeOn(go, go, damage, 3);
+    }
+
+    /// <summary>An Explode on go that removes mainParent: its blast trigger of the radius (off until it goes) and its warning sprite.</summary>
+    static Explode ExplodeOn(GameObject go, GameObject mainParent, int damage, float radius)
+    {
         var ex = go.AddComponent<Explode>();
-        Make.Set(ex, "mainParent", go);
+        Make.Set(ex, "mainParent", mainParent);
         Make.Set(ex, "explodeDamage", damage);
         ex.explodeBlastKick = new Vector2(5, 5);
         ex.beforeExplodeWaitTime = 0.5f;
-        var blast = At("ExplodeTrigger", pos, "ExplodeTrigger", LayerEnemyTrigger, go.transform);
+        var blast = Make.Obj("ExplodeTrigger", go.transform, "ExplodeTrigger", LayerEnemyTrigger);
         ex.collExplodeTrigger = blast.AddComponent<CircleCollider2D>();
         ex.collExplodeTrigger.isTrigger = true;
-        ex.collExplodeTrigger.radius = 3;
+        ex.collExplodeTrigger.radius = radius;
         blast.SetActive(false);
         ex.srExplodeWarning = Make.Obj("Warning", go.transform).AddComponent<SpriteRenderer>();
         ex.srExplodeWarning.gameObject.SetActive(false);

@@ -159,23 +159,8 @@ public static partial class Scenes
         return go;
     }
 
-    /// <summary>A bomb's Explode child: the blast trigger (off until it goes) and the warning sprite.</summary>
-    static void BombExplode(GameObject bomb)
-    {
-        var ex = Make.Obj("Explode", bomb.transform).AddComponent<Explode>();
-        Make.Set(ex, "mainParent", bomb);
-        Make.Set(ex, "explodeDamage", 30);
-        ex.explodeBlastKick = new Vector2(5, 5);
-        ex.beforeExplodeWaitTime = 0.5f;
-        ex.soundType = ExplodeSoundType.Bomb;
-        var blast = Make.Obj("ExplodeTrigger", ex.transform, "ExplodeTrigger", LayerEnemyTrigger);
-        ex.collExplodeTrigger = blast.AddComponent<CircleCollider2D>();
-        ex.collExplodeTrigger.isTrigger = true;
-        ex.collExplodeTrigger.radius = 2;
-        blast.SetActive(false);
-        ex.srExplodeWarning = Make.Obj("Warning", ex.transform).AddComponent<SpriteRenderer>();
-        ex.srExplodeWarning.gameObject.SetActive(false);
-    }
+    /// <summary>A bomb's Explode child: the blast that removes the bomb, with its trigger and warning sprite.</summary>
+    static void BombExplode(GameObject bomb) => ExplodeOn(Make.Obj("Explode", bomb.transform), bomb, 30, 2).soundType = ExplodeSoundType.Bomb;
 
     static GameObject PickupPrefab(PickupTypes type)
     {
