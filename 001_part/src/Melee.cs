@@ -139,6 +139,8 @@ public class Melee : MonoBehaviour
 
         eScript.TakeDamage(damage, true, 0f, false, detail.hammerLaunch);
         eScript.PlayerHit(playerFlip, damage, detail.forceUnit, AttackType.Melee, true);
+        if (attackType == "anomaly_gravity")
+            pScript.pAreaAttack.DamageToEnemy_Gravity(eScript);
 
         // Feedback: sound by weapon, blood towards the swing, shake growing with damage.
         if (attackType.Contains("hammer"))

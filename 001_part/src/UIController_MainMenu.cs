@@ -147,6 +147,7 @@ public class UIController_MainMenu : MonoBehaviour {
         //Set audio state
         soundController.GlobalParameter_Set("Menu", 1f);
         soundController.GlobalParameter_Set("Transition", 0f);
+        soundController.UpdateVolume_MenuState(false);
 
 
         xboxGamerTag.text = "";

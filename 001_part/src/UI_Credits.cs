@@ -89,6 +89,7 @@ public class UI_Credits : MonoBehaviour
 
         soundController.PlayMusic(music, 0);
         soundController.PlayAmbientSounds(new System.Collections.Generic.List<AmbientType>());
+        soundController.UpdateVolume_MenuState(false);
 
 		controls = new MenuInputActions();
 	    // Any menu input only reveals the skip option; the skip itself is handled elsewhere.

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static PlayerFrames;
 
-// J9: the shield: block and parry, the shield bash, the anomaly powers' bars and the coin power.
+// J9: the shield: block and parry, the shield bash, the anomaly powers' bars, the coin and gravity powers.
 public class PlayerShieldTests
 {
     /// <summary>An enemy's pistol bullet fired at the player from dx away.</summary>
@@ -107,6 +107,23 @@ public class PlayerShieldTests
         Assert.Equal(BulletTypes.AnomalyCoin, coin.bulletType);
         Assert.Equal(0, Bar(SaveData_Equipment_Key.AnomalyPower_Coin).value);
         InputSystem.Release("shield");
+    }
+
+    [Fact]
+    public void The_gravity_power_staggers_and_lifts_the_enemy_it_hits()
+    {
+        var p = Level();
+        var e = FirstEnemy();
+        p.transform.position = e.transform.position - new Vector3(1.2f, 0, 0);
+        p.GivePlayerShield();
+        p.shieldAttackController.GivePlayer_AnomalyPower(SaveData_Equipment_Key.AnomalyPower_Gravity);
+        InputSystem.Hold("shield", 1f);
+        Frame();
+        InputSystem.Press("hammer");
+        World.Run(0.3f);   // the power's clip: its hitbox comes out
+        InputSystem.Release("shield");
+        Assert.True(e.stunActive);
+        Assert.True(e.onNaturalFly && e.rBody.velocity.y > 0);
     }
 
     [Fact]

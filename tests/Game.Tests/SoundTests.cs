@@ -45,12 +45,15 @@ public class SoundTests
         Assert.False(Kept<bool>(fan, "paused"));
         Assert.Equal(0.375f * 0.8f * 0.5f, Kept<float>(music, "volume"), 4);
 
-        scene.Scene_ToCustomLevel(Scenes.MainMenu, false);
+        // quit to the main menu from the pause menu: the menu music is no longer turned down
+        scene.uiController.Pause_Set(true);
+        Object.FindObjectOfType<UIPauseMenu>().Btn_QuitToMainMenu();
         LevelTests.Change();
         Assert.False(music.isValid());
         var menuMusic = Music(Object.FindObjectOfType<SoundController>());
         Assert.Equal("event:/Music/Track1", Kept<string>(menuMusic, "path"));
         Assert.True(Kept<bool>(menuMusic, "playing"));
+        Assert.Equal(0.375f * 0.8f * 0.5f, Kept<float>(menuMusic, "volume"), 4);
     }
 
     [Fact]
