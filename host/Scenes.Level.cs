@@ -275,8 +275,8 @@ public static partial class Scenes
         Make.Set(p, "imgIcon", Make.Image(holder.transform, "Icon"));
         Make.Set(p, "videoPlayer", Make.Obj("Video", holder.transform).AddComponent<VideoPlayer>());
         Make.Set(p, "rawImgVideo", Make.Child<RawImage>(holder.transform, "VideoImage"));
-        Make.Set(p, "txtItem_Header", Make.TextItem(holder.transform, "Header"));
-        Make.Set(p, "txtItem_Desc", Make.TextItem(holder.transform, "Desc"));
+        Make.Set(p, "txtItem_Header", Make.TermText(holder.transform, "Header"));
+        Make.Set(p, "txtItem_Desc", Make.TermText(holder.transform, "Desc"));
         Make.Set(p, "txtItem_Confirm", Make.TextItem(holder.transform, "Confirm"));
         Make.Set(p, "spriteHealthEmpty", Make.Sprite("HealthEmpty"));
         Make.Set(p, "spriteHealthFull", Make.Sprite("HealthFull"));
@@ -540,9 +540,10 @@ public static partial class Scenes
         meleeBox.offset = new Vector2(0.9f, 0.2f);
         meleeBox.size = new Vector2(1.4f, 1.4f);
         var melee = meleeObj.AddComponent<Melee>();
+        // the third punch is a combo of its own (its text: COMBO_PunchThree)
         foreach (var attack in new[] { "melee", "melee2", "melee3", "melee_jump", "melee_dodge_followup", "hammer", "hammer2", "hammer3", "hammer_smash" })
             Make.Get<List<Melee.MeleeAttackDetail>>(melee, "listAttackDetails").Add(new Melee.MeleeAttackDetail
-            { attackType = attack, damage = attack.StartsWith("hammer") ? 30 : 10, forceUnit = new Vector2(1, 0.5f), comboType = ComboType.Normal });
+            { attackType = attack, damage = attack.StartsWith("hammer") ? 30 : 10, forceUnit = new Vector2(1, 0.5f), comboType = attack == "melee3" ? ComboType.PunchThree : ComboType.Normal });
         Make.Get<Melee.MeleeAttackDetail>(melee, "defaultAttackDetail").damage = 10;
         meleeObj.SetActive(false);
 

@@ -248,6 +248,7 @@ public static partial class Scenes
         go.AddComponent<TMPro.TextMeshProUGUI>();
         // colours by combo kind (UI_ComboHolder.Create_ComboText): normal, melee finisher, ranged finisher, environment
         go.AddComponent<UITextItem>().listClrCustom.AddRange(new[] { Color.white, Color.red, new Color(1, 0.9f, 0), Color.green });
+        if (type == ObjPool_UIType.TextItem_Combo) go.AddComponent<I2.Loc.Localize>();   // its term: COMBO_<type>
         go.AddComponent<Animator>();
         Make.Set(go.AddComponent<ObjPool_UI>(), "uiType", type);
         return go;

@@ -205,7 +205,9 @@ public static partial class Scenes
 
         var g = Group(holder.transform, "Group_Settings", s, UI_NavigationType.OneColumn);
         Make.Set(s, "textItemLang", Horizontal(g, "SETTINGS_LANGUAGE", s.LangChange_Prev, s.LangChange_Next).textItemAlt);
-        Make.Set(s, "textItemDifficulty", Horizontal(g, "SETTINGS_DIFFICULTY", s.DifficultyChange_Prev, s.DifficultyChange_Next).textItemAlt);
+        var difficulty = Horizontal(g, "SETTINGS_DIFFICULTY", s.DifficultyChange_Prev, s.DifficultyChange_Next).textItemAlt;
+        difficulty.gameObject.AddComponent<I2.Loc.Localize>();   // the game sets it a term (DIFFICULTY_EASY...)
+        Make.Set(s, "textItemDifficulty", difficulty);
         Make.Set(s, "textItemRes", Horizontal(g, "SETTINGS_RESOLUTION", s.ResolutionChange_Prev, s.ResolutionChange_Next).textItemAlt);
         Make.Set(s, "menuItem_FullScreen", Checkbox(g, "SETTINGS_FULLSCREEN", s.Fullscreen_Toggle));
         Make.Set(s, "menuItem_Vsync", Checkbox(g, "SETTINGS_VSYNC", s.Vsync_Toggle));
@@ -224,7 +226,8 @@ public static partial class Scenes
         s.list_menuGroup.Add(g);
 
         // the bindings page, the second tab (menu.tab_right): a row per player action showing its
-        // key, redrawn after a bulk change of bindings; menu.default there resets them and saves it
+        // key, redrawn on a device change and after a bulk change of bindings; menu.default there
+        // resets them and saves it
         var page = Make.UI("Bindings", holder.transform, false);
         var bindings = page.AddComponent<RebindActionUI_Parent>();
         Make.Get<UnityEvent>(bindings, "event_Reset").AddListener(s.SaveCache_InputConfig);
@@ -233,7 +236,7 @@ public static partial class Scenes
             var row = Make.Child<RebindActionUI>(page.transform, "Rebind_" + action);
             var key = Make.TextItem(row.transform, "Binding");
             key.GetComponent<TMPro.TextMeshProUGUI>().text = "{" + action + "}";
-            key.gameObject.AddComponent<InputDeviceChange_UI>().inputActionType = InputActionType.Player;
+            Make.Icons(key);
             row.completeBulkRebindEvent.AddListener(key.UpdateInputInText);
             Make.AddTo(bindings, "listRebindActionUI", row);
         }

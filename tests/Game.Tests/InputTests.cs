@@ -67,6 +67,24 @@ public class InputTests
     }
 
     [Fact]
+    public void The_bindings_page_redraws_its_icons_for_the_last_used_device()
+    {
+        Level();
+        Settings().Toggle();
+        World.Run(0.2f);
+        InputSystem.Press("menu.tab_right");
+        var row = GameObject.Find("Rebind_jump").GetComponentInChildren<TMPro.TextMeshProUGUI>();
+        Assert.Equal("<sprite=79>", row.text);
+
+        InputSystem.Press("menu.down", gamepad: true);
+        Frame();
+        Assert.Equal("<sprite=0>", row.text);
+        InputSystem.Press("menu.down");
+        Frame();
+        Assert.Equal("<sprite=79>", row.text);
+    }
+
+    [Fact]
     public void A_binding_changed_in_the_settings_is_saved_on_close_loaded_at_the_next_start_and_reset_to_default()
     {
         Level();

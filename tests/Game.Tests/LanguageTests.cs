@@ -88,4 +88,18 @@ public class LanguageTests
         Lang.SelectLanguage("tr");
         Assert.Equal("Azami canını artırır.", desc.text);
     }
+
+    [Fact]
+    public void The_item_popup_shows_the_health_piece_in_the_language_picked()
+    {
+        World.StartLevel();
+        Lang.SelectLanguage("en");
+        World.Scene.uiController.itemPopup.Activate_Instant(UpgradeItemType.Health_Piece);
+        World.Run(0.5f);
+        var header = Make.Get<UITextItem>(World.Scene.uiController.itemPopup, "txtItem_Header").txtPro;
+        Assert.Equal("Health Piece", header.text);
+
+        Lang.SelectLanguage("tr");
+        Assert.Equal("Can Parçası", header.text);
+    }
 }
