@@ -41,6 +41,9 @@ public static class Clips
         player["anomaly_wrestler"] = Swing("Play_Sound_AP_WrestlerSwing", null, "anomaly_wrestler", 0.2f, 0.5f);
         player["anomaly_gravity"] = Swing("Play_Sound_AP_GravityHit", null, "anomaly_gravity", 0.2f, 0.5f);
         player["shield"] = new[] { new Key(0.3f, "CloseParry", null, "Shield") };
+        // a hammer smash hangs 0.2 s and falls; the landing (GroundCheck) brings its hitbox out, its clip ends it 0.3 s later
+        player["hammer_smash"] = new[] { new Key(0, "Play_Sound_Hammer_Swing"), new Key(0.2f, "HammerSmashFlyEnd") };
+        player["hammer_smash_land"] = new[] { new Key(0.3f, "MeleeEnd", new AnimationEvent { floatParameter = 0.3f }) };
         enemy["melee"] = new[] { new Key(0, "Sound_MeleeSwing"), new Key(0.15f, "MeleeActive"), new Key(0.4f, "MeleeEnd") };
     }
 

@@ -1,7 +1,7 @@
 // The level scene, one layout for every level index: the camera parent with the scene's
 // controllers, the in-game canvas with the HUD and the menus, the world canvas, the player, a few
 // enemies, a checkpoint, a pickup, a chest, a door, a merchant, the shield and the portal to the next
-// level, on a floor. Along x: merchant -6, shield -4.5, player 0, pickup 4, enemies 10 and 16, a
+// level, on a floor. Along x: merchant -6, shield -4.5, hammer -3, player 0, pickup 4, enemies 10 and 16, a
 // dialogue 19, checkpoint 22, chest 26, door 30, portal 40.
 using System;
 using System.Collections.Generic;
@@ -542,7 +542,8 @@ public static partial class Scenes
         var melee = meleeObj.AddComponent<Melee>();
         foreach (var attack in new[] { "melee", "melee2", "melee3", "melee_jump", "melee_dodge_followup", "hammer", "hammer2", "hammer3", "hammer_smash" })
             Make.Get<List<Melee.MeleeAttackDetail>>(melee, "listAttackDetails").Add(new Melee.MeleeAttackDetail
-            { attackType = attack, damage = attack.StartsWith("hammer") ? 30 : 10, forceUnit = new Vector2(1, 0.5f), comboType = ComboType.Normal });
+            { attackType = attack, damage = attack.StartsWith("hammer") ? 30 : 10, forceUnit = new Vector2(1, 0.5f),
+              comboType = attack == "melee3" ? ComboType.PunchThree : attack == "hammer3" ? ComboType.HammerFinisher : ComboType.Normal });
         Make.Get<Melee.MeleeAttackDetail>(melee, "defaultAttackDetail").damage = 10;
         meleeObj.SetActive(false);
 
@@ -619,7 +620,30 @@ public static partial class Scenes
         var ec = Make.Obj("EnemyController");
         ec.AddComponent<EnemyMergeController>();
         ec.AddComponent<EnemyController>();
-        return Array.ConvertAll(xs, x => Enemy(new Vector3(x, 0, 0)));
+        var es = Array.ConvertAll(xs, x => Enemy(new Vector3(x, 0, 0)));
+        DodgesAndTalks(es[1]);
+        return es;
+    }
+
+    /// <summary>An enemy that may dodge back after its swing or a hit taken, and remarks on the hits it takes.</summary>
+    static void DodgesAndTalks(Enemy e)
+    {
+        e.dodgingEnemy = true;
+        e.dodgeDistanceMaxCool = 15;   // physics steps of the slide
+        Make.Set(e, "dodgeDecreaseOverTime", 0.9f);
+        Make.Set(e, "dodgingEnemy_AfterHit", true);
+        Make.Set(e, "canDodgeBack_AfterHit", true);
+        Make.Set(e, "dodgeRandomValue_AfterHit", 50f);
+        e.attackController.listAttackDetail[0].canDodgeBack = true;
+        e.attackController.listAttackDetail[0].dodgeRandomValue = 50;
+        e.eCanvas.talkRandomly = true;
+        Make.Set(e.eCanvas, "dialogueTime", 2f);
+        Make.Set(e.eCanvas, "meleeDamageDialogueChance", 50f);
+        Make.Set(e.eCanvas, "bulletDamageDialogueChance", 50f);
+        // each punch or swing taken may bring the melee remark
+        var remark = new Enemy.TakeHitTrigger { attackType = AttackType.Melee, onLoop = true, hitCountReq = 1, triggerEvent = new UnityEvent() };
+        remark.triggerEvent.AddListener(e.eCanvas.TakeDamageMeleeEffect);
+        e.listTakeHitTrigger.Add(remark);
     }
 
     /// <summary>A melee enemy: the body with its parts (sprite and animation, trigger, eye, sides, ground check, melee, canvas, sound).</summary>
@@ -787,7 +811,7 @@ public static partial class Scenes
         return d;
     }
 
-    // ---- checkpoint, pickup, dialogue, chest, door, the merchant (opens the upgrade shop), the shield, portal ----
+    // ---- checkpoint, pickup, dialogue, chest, door, the merchant (opens the upgrade shop), the shield, the hammer, portal ----
 
     static void Pieces(SceneController sc, Player player, Enemy[] enemies)
     {
@@ -847,6 +871,10 @@ public static partial class Scenes
         var shield = Make.Obj("ShieldPickup");
         shield.transform.position = new Vector3(-4.5f, 0, 0);
         Make.Get<UnityEvent>(Pickup(shield, PickupTypes.Interact), "OnTakeFunctions").AddListener(player.GivePlayerShield);
+
+        var hammer = Make.Obj("HammerPickup");
+        hammer.transform.position = new Vector3(-3, 0, 0);
+        Make.Get<UnityEvent>(Pickup(hammer, PickupTypes.Interact), "OnTakeFunctions").AddListener(player.GivePlayerHammer);
 
         var portalObj = Make.Obj("Portal", null, "PortalToNextScene");
         portalObj.transform.position = new Vector3(40, 0, 0);

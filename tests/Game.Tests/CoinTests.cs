@@ -1,6 +1,7 @@
 // J17: coins, combos and emotions: the count and the HUD rise once per gain; a combo pays out its coins.
 using System.Linq;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
 
@@ -67,6 +68,21 @@ public class CoinTests
         World.Scene.comboController.ComboIncrease(ComboType.SwordFinisher);
         var text = Make.Get<GameObject>(World.Scene.uiController.comboHolder, "textHolder").GetComponentInChildren<UITextItem>();
         Assert.Equal(text.listClrCustom[1], text.txtPro.color);
+    }
+
+    [Fact]
+    public void A_third_punch_that_lands_shows_its_combo_text()
+    {
+        World.StartLevel();
+        Frames.FirstEnemy().attackController.canAttack = false;
+        World.Run(0.2f);   // on the floor where it was put
+        for (int i = 0; i < 3; i++)
+        {
+            InputSystem.Press("melee");
+            World.Run(0.35f);
+        }
+        var text = Make.Get<GameObject>(World.Scene.uiController.comboHolder, "textHolder").GetComponentInChildren<UITextItem>();
+        Assert.Equal("COMBO_PunchThree", text.txtPro.text);
     }
 
     [Fact]

@@ -430,4 +430,24 @@ public class EnemyTests
             Assert.False(Talking());
         }
     }
+
+    [Fact]
+    public void The_second_enemy_remarks_on_a_punch_and_dodges_back_after_it()
+    {
+        World.StartLevel();
+        var e = World.Enemies()[1];
+        Frames.Put(World.Player, e.transform.position.x - 0.9f);
+        e.attackController.canAttack = false;
+        Make.Set(e, "dodgeRandomValue_AfterHit", 100f);
+        Make.Set(e.eCanvas, "meleeDamageDialogueChance", 100f);
+        World.Run(0.2f);
+        InputSystem.Press("melee");
+        World.Run(0.2f);
+        var remark = Make.Get<UITextItem>(e.eCanvas, "effectText");
+        Assert.True(remark.gameObject.activeSelf);
+        Assert.NotEmpty(remark.txtPro.text);
+        float x = e.transform.position.x;
+        World.Run(1f);   // back on its feet, it slides away from the player
+        Assert.True(e.transform.position.x > x + 0.3f);
+    }
 }

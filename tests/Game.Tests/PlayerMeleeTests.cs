@@ -90,7 +90,7 @@ public class PlayerMeleeTests
     }
 
     [Fact]
-    public void A_hammer_smash_from_the_air_brings_its_hitbox_out_on_landing()
+    public void A_hammer_smash_hangs_then_comes_down_and_hits_on_landing()
     {
         var (p, e) = NextToEnemy(1.5f);
         p.GivePlayerHammer();
@@ -99,16 +99,14 @@ public class PlayerMeleeTests
         InputSystem.Press("hammer");
         Frame();
         Assert.True(p.hammerSmash);
+        World.Run(0.1f);
         Assert.Equal(Vector2.zero, p.rBody.velocity);
 
-        // the smash clip's event ends the flight; the fall lands it
-        p.pAnim.HammerSmashFlyEnd();
-        FallToFloor(p);
+        // the smash clip's event ends the flight; the fall lands it, the landing clip ends it
+        World.Run(1f);
         Assert.False(p.hammerSmash);
-        World.Run(0.1f);
         Assert.Equal(70, e.health);
-        p.pAnim.MeleeEnd(new AnimationEvent { floatParameter = 0.3f });
-        Assert.False(p.meleeScript.gameObject.activeSelf);
+        Assert.False(p.meleeAttack || p.meleeScript.gameObject.activeSelf);
         Assert.Empty(Engine.exceptions);
     }
 }
