@@ -7,7 +7,7 @@
 // the actions a typed run reaches. The times are the host's: a punch hits at 0.1 s and ends at
 // 0.3 s, a hammer swing 0.15 s and 0.4 s, the shield bash 0.1 s and 0.3 s, an anomaly power 0.2 s
 // and 0.5 s; the shield's parry window closes 0.3 s after it opens (its event goes to the shield's
-// own object, the Shield); an enemy's melee hits at 0.15 s and ends at 0.4 s.
+// own object, the Shield); a climb ends at 0.4 s; an enemy's melee hits at 0.15 s and ends at 0.4 s.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -41,6 +41,7 @@ public static class Clips
         player["anomaly_wrestler"] = Swing("Play_Sound_AP_WrestlerSwing", null, "anomaly_wrestler", 0.2f, 0.5f);
         player["anomaly_gravity"] = Swing("Play_Sound_AP_GravityHit", null, "anomaly_gravity", 0.2f, 0.5f);
         player["shield"] = new[] { new Key(0.3f, "CloseParry", null, "Shield") };
+        player["climb"] = new[] { new Key(0.4f, "EndClimb") };
         enemy["melee"] = new[] { new Key(0, "Sound_MeleeSwing"), new Key(0.15f, "MeleeActive"), new Key(0.4f, "MeleeEnd") };
     }
 

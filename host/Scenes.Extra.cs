@@ -273,11 +273,16 @@ public static partial class Scenes
 
     // ---- mechanisms ----
 
-    /// <summary>A platform moving along x between two points, with its arrow sign.</summary>
+    /// <summary>A platform moving along x between two points, with its arrow sign and the glue on its top.</summary>
     public static MovingObject Platform(Vector3 pos, float speed, Vector2 movePoints)
     {
         var go = At("MovingPlatform", pos, "Wall", LayerWall);
         Box<BoxCollider2D>(go, new Vector2(2, 0.5f), false);
+        // the top the player rides (PlayerTrigger makes him its child while his trigger touches it),
+        // narrower than the platform so that a jump beside it does not catch on it
+        var glue = At("Glue", pos + new Vector3(0, 0.75f, 0), "WallGlue", LayerWall, go.transform);
+        Box<BoxCollider2D>(glue, new Vector2(1.4f, 1));
+        glue.AddComponent<WallGlue>();
         var m = go.AddComponent<MovingObject>();
         m.speed = speed;
         m.movePoints = movePoints;
@@ -285,6 +290,22 @@ public static partial class Scenes
         arrow.anim = arrow.gameObject.AddComponent<Animator>();
         Make.Set(m, "arrowDirection", arrow);
         return m;
+    }
+
+    /// <summary>
+    /// A climbable wall: a solid block of the size with its WallSide's LeftSide and RightSide
+    /// triggers on its top corners. No clip moves the body, so climbPos is where the climb ends:
+    /// standing on the top beside the corner.
+    /// </summary>
+    public static WallSide Ledge(Vector3 pos, Vector2 size)
+    {
+        var go = At("Ledge", pos, "Wall", LayerWall);
+        Box<BoxCollider2D>(go, size, false);
+        var sides = Make.Obj("ClimbSides", go.transform).AddComponent<WallSide>();
+        sides.climbPos = new Vector2(0.5f, 1.1f);   // half a step in from the corner, the body's half height up
+        foreach (var (side, x) in new[] { ("LeftSide", -size.x / 2), ("RightSide", size.x / 2) })
+            Box<BoxCollider2D>(At(side, pos + new Vector3(x, size.y / 2, 0), "WallSide", LayerWall, sides.transform), new Vector2(0.2f, 0.6f));
+        return sides;
     }
 
     /// <summary>An elevator that sinks under weight: its top is a wall, with its lights and sound.</summary>

@@ -1,8 +1,9 @@
 // The level scene, one layout for every level index: the camera parent with the scene's
 // controllers, the in-game canvas with the HUD and the menus, the world canvas, the player, a few
-// enemies, a checkpoint, a pickup, a chest, a door, a merchant, the shield and the portal to the next
-// level, on a floor. Along x: merchant -6, shield -4.5, player 0, pickup 4, enemies 10 and 16, a
-// dialogue 19, checkpoint 22, chest 26, door 30, portal 40.
+// enemies, a checkpoint, a pickup, a chest, a door, a merchant, the shield, a ledge, a moving platform
+// and the portal to the next level, on a floor. Along x: ledge -16 (its top at y 1.9), the platform
+// (its top at y 1.25) from -13 to -9, merchant -6, shield -4.5, player 0, pickup 4, enemies 10 and
+// 16, a dialogue 19, checkpoint 22, chest 26, door 30, portal 40.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -503,8 +504,8 @@ public static partial class Scenes
         Make.Set(cc, "m_AirControl", true);
         cc.m_WhatIsGround = 1 << LayerWall;
         var groundCheck = Make.Obj("GroundCheck", t);
-        groundCheck.transform.localPosition = new Vector3(0, -0.85f, 0);
-        groundCheck.AddComponent<BoxCollider2D>().isTrigger = true;
+        groundCheck.transform.localPosition = new Vector3(0, -1.1f, 0);
+        Box<BoxCollider2D>(groundCheck, new Vector2(0.5f, 0.1f));   // a thin box under the feet, narrower than the body
         Make.Set(groundCheck.AddComponent<GroundCheck>(), "player", true);
         cc.m_GroundCheck = groundCheck.transform;
         var ceiling = Make.Obj("CeilingCheck", t);
@@ -826,15 +827,19 @@ public static partial class Scenes
         doorObj.transform.position = new Vector3(30, 0, 0);
         var door = doorObj.AddComponent<Door>();
         door.automatic = true;
-        Make.Set(door, "coll", doorObj.AddComponent<BoxCollider2D>());
         var doorTrigger = doorObj.AddComponent<BoxCollider2D>();
         doorTrigger.isTrigger = true;
         doorTrigger.size = new Vector2(3, 2);
         Make.Set(door, "collTrigger", doorTrigger);
         doorObj.AddComponent<Animator>();
-        var wallTrigger = Make.Obj("WallTrigger", doorObj.transform, "WallTrigger");
-        wallTrigger.AddComponent<BoxCollider2D>().isTrigger = true;
+        // an automatic door blocks with its wall trigger, which DoorOpen hides
+        var wallTrigger = Make.Obj("WallTrigger", doorObj.transform, "WallTrigger", LayerWall);
+        wallTrigger.AddComponent<BoxCollider2D>();
         Make.Set(door, "wallTrigger", wallTrigger);
+
+        // left of the start: a ledge to climb, and a platform at head height (to jump on) resting 1 s at each end
+        Ledge(new Vector3(-16, 0.4f, 0), new Vector2(2, 3));
+        Make.Set(Platform(new Vector3(-13, 1, 0), 2, new Vector2(-13, -9)), "waitTimeBeforeDirectionChange", 1f);
 
         var merchant = Make.Obj("Merchant");
         merchant.transform.position = new Vector3(-6, 0, 0);

@@ -93,6 +93,19 @@ public class MechanismTests
     }
 
     [Fact]
+    public void The_automatic_door_opens_before_the_player_who_walks_through_it_to_the_portal()
+    {
+        World.StartLevel();
+        var door = Object.FindObjectOfType<Door>();
+        Frames.Put(World.Player, 27);
+        InputSystem.Hold("move", 1f);
+        World.Run(0.3f);
+        Assert.True(door.doorOpened);
+        World.Run(3f);
+        Assert.Equal(Scenes.NewGameLevel + 1, SceneManager.GetActiveScene().buildIndex);
+    }
+
+    [Fact]
     public void A_players_shot_fires_a_trigger_by_bullet()
     {
         World.StartLevel();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
@@ -103,51 +104,46 @@ public class PlayerMovementTests
     }
 
     [Fact]
-    public void A_ledge_side_in_reach_in_the_air_hangs_the_player_who_does_not_run_and_a_jump_lets_go()
+    public void A_jump_next_to_a_ledge_climbs_it_without_running_and_the_climbs_end_leaves_him_standing_on_it()
     {
         var p = Level();
-        // a wall to the right of the player, its top at 2: the left side's trigger reaches the player
-        var wall = Make.Obj("Wall", null, "Wall", Scenes.LayerWall);
-        wall.transform.position = new Vector3(1.5f, 1, 0);
-        wall.AddComponent<BoxCollider2D>().size = new Vector2(1, 2);
-        var sides = Make.Obj("Sides", wall.transform).AddComponent<WallSide>();
-        sides.climbPos = new Vector2(-0.4f, 0.5f);
-        var left = Make.Obj("LeftSide", sides.transform, "WallSide", Scenes.LayerWall);
-        left.transform.position = new Vector3(0.9f, 2, 0);
-        left.AddComponent<BoxCollider2D>().isTrigger = true;
+        WallSide ledge = null;
+        Engine.Build(() => ledge = Scenes.Ledge(new Vector3(1.3f, 0.4f, 0), new Vector2(2, 3)));   // its face at the player's side, its top at 1.9
 
         InputSystem.Press("jump");
-        Frame();
-        p.rBody.velocity = Vector2.zero;
-        p.transform.position = new Vector3(0, 1.8f, 0);
-        World.Run(0.05f);
-        Assert.True(p.climbing);
-        Assert.Same(wall, p.climbObj);
-        Assert.True(Vector2.Distance(new Vector2(0.5f, 2.5f), p.transform.position) < 0.01f);
-        Assert.True(p.cController.IsFacingRight());
-        InputSystem.Hold("move", 1f);
         World.Run(0.2f);
+        Assert.True(p.climbing);
+        Assert.Same(ledge.transform.parent.gameObject, p.climbObj);
+        InputSystem.Hold("move", 1f);
+        World.Run(0.1f);
         Assert.Equal(PlayerMoveState.NoMovement, p.MoveState_Get());
         InputSystem.Release("move");
 
-        InputSystem.Press("jump");
-        Frame();
+        World.Run(0.5f);   // the climb clip's EndClimb
         Assert.False(p.climbing);
-        Assert.True(p.rBody.velocity.y > 0);
+        Assert.True(p.cController.m_Grounded);
+        Assert.True(Vector2.Distance(new Vector2(0.8f, 3f), p.transform.position) < 0.01f);
     }
 
     [Fact]
-    public void A_glue_surface_on_a_moving_platform_carries_the_player_who_keeps_its_speed_a_while_after_leaving()
+    public void A_jump_beside_a_platforms_side_lands_only_on_the_floor()
     {
         var p = Level();
-        var platform = Make.Obj("Platform", null, "Wall", Scenes.LayerWall);
-        platform.transform.position = new Vector3(0, -1.2f, 0);
-        platform.AddComponent<BoxCollider2D>().size = new Vector2(3, 0.6f);
-        platform.AddComponent<MovingObject>().speed = 2;
-        var glue = Make.Obj("Glue", platform.transform, "WallGlue", Scenes.LayerWall);
-        glue.transform.localPosition = new Vector3(0, 0.6f, 0);
-        glue.AddComponent<BoxCollider2D>().isTrigger = true;
-        glue.AddComponent<WallGlue>();
+        Engine.Build(() => Scenes.Platform(new Vector3(1.35f, 1, 0), 0, Vector2.zero));   // its side just right of the body
+        var landings = new List<float>();
+        p.cController.OnLandEvent.AddListener(() => landings.Add(p.transform.position.y));
+
+        InputSystem.Press("jump");
+        World.Run(2f);
+        Assert.InRange(Assert.Single(landings), -0.1f, 0.1f);
+    }
+
+    [Fact]
+    public void A_moving_platforms_glue_carries_the_player_who_keeps_its_speed_a_while_after_leaving()
+    {
+        var p = Level();
+        MovingObject platform = null;
+        Engine.Build(() => platform = Scenes.Platform(new Vector3(0, -0.85f, 0), 2, Vector2.zero));   // under his feet
 
         World.Run(1f);
         Assert.Same(platform.transform, p.transform.parent);
