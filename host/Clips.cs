@@ -7,7 +7,7 @@
 // the actions a typed run reaches. The times are the host's: a punch hits at 0.1 s and ends at
 // 0.3 s, a hammer swing 0.15 s and 0.4 s, the shield bash 0.1 s and 0.3 s, an anomaly power 0.2 s
 // and 0.5 s; the shield's parry window closes 0.3 s after it opens (its event goes to the shield's
-// own object, the Shield); an enemy's melee hits at 0.15 s and ends at 0.4 s.
+// own object, the Shield); a climb ends at 0.4 s; an enemy's melee hits at 0.15 s and ends at 0.4 s.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -44,6 +44,7 @@ public static class Clips
         // a hammer smash hangs 0.2 s and falls; the landing (GroundCheck) brings its hitbox out, its clip ends it 0.3 s later
         player["hammer_smash"] = new[] { new Key(0, "Play_Sound_Hammer_Swing"), new Key(0.2f, "HammerSmashFlyEnd") };
         player["hammer_smash_land"] = new[] { new Key(0.3f, "MeleeEnd", new AnimationEvent { floatParameter = 0.3f }) };
+        player["climb"] = new[] { new Key(0.4f, "EndClimb") };
         enemy["melee"] = new[] { new Key(0, "Sound_MeleeSwing"), new Key(0.15f, "MeleeActive"), new Key(0.4f, "MeleeEnd") };
     }
 
