@@ -40,11 +40,12 @@ public static class Program
                     if (text.name == words[1]) Console.WriteLine($"[host] {text.name}: \"{text.text}\" ({text.spriteAsset?.name ?? "no icons"})");
                 continue;
             }
-            float value = 1f;
-            bool hold = words[0] == "hold" && (words.Length == 2 || words.Length == 3 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out value));
+            float value = 1f, y = 0f;
+            bool hold = words[0] == "hold" && (words.Length == 2 || words.Length <= 4 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out value)
+                && (words.Length == 3 || float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out y)));
             bool release = words[0] == "release" && words.Length == 2;
             bool pad = words[0] == "pad" && words.Length == 2;
-            int count = hold ? InputSystem.Hold(words[1], value) : release ? InputSystem.Release(words[1]) : InputSystem.Press(words[pad ? 1 : 0], pad);
+            int count = hold ? InputSystem.Hold(words[1], new Vector2(value, y)) : release ? InputSystem.Release(words[1]) : InputSystem.Press(words[pad ? 1 : 0], pad);
             if (count == 0) Console.WriteLine("[host] no enabled action named " + words[hold || release || pad ? 1 : 0]);
             Frame();
         }

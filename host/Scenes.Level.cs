@@ -475,14 +475,16 @@ public static partial class Scenes
         var p = go.AddComponent<Player>();
         go.AddComponent<PlayerSound>();
 
+        // the body, 2.2 tall from the feet at -1.1: its lower part, and the upper part that a crouch turns off
         p.coll = go.AddComponent<BoxCollider2D>();
-        p.coll.size = new Vector2(0.6f, 2.2f);
+        p.coll.size = new Vector2(0.6f, 1.2f);
+        p.coll.offset = new Vector2(0, -0.5f);
         p.collUp = go.AddComponent<BoxCollider2D>();
-        p.collUp.size = new Vector2(0.6f, 0.8f);
-        p.collUp.offset = new Vector2(0, 0.5f);
+        p.collUp.size = new Vector2(0.6f, 1f);
+        p.collUp.offset = new Vector2(0, 0.6f);
         p.collDown = go.AddComponent<CircleCollider2D>();
         p.collDown.radius = 0.3f;
-        p.collDown.offset = new Vector2(0, -0.5f);
+        p.collDown.offset = new Vector2(0, -0.8f);
         var colored = Make.Obj("ColoredSprite", t);
         p.sColoredRenderer = colored.AddComponent<SpriteRenderer>();
         colored.AddComponent<Shake>();
