@@ -173,7 +173,7 @@ public class BossFunctions_Artist : MonoBehaviour, IBossFunctions
             return;
 
         // Only the barrier the boss is currently at can trigger the next step.
-        if (activeElectricBarrier != electrifiedObj)
+        if (activeElectricBarrier != null && activeElectricBarrier != electrifiedObj)
             return;
         if (IsAnyElectricBarrierAvailable())
         {
