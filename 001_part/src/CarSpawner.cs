@@ -79,5 +79,9 @@ public class CarSpawner : MonoBehaviour
 
             carCreated = true;
         }
+        else if (!carCreated)
+        {
+            StartCoroutine(CarSpawn());
+        }
     }
 }
