@@ -163,8 +163,8 @@ public class EnemyAnimation : MonoBehaviour
         // when the warning UI is hidden by settings.
         if (eScript.player != null)
         {
-            if (((eScript.player.transform.position.x) > transform.position.x && (transform.localScale.x) < 0) ||
-            ((eScript.player.transform.position.x) < transform.position.x && (transform.localScale.x) > 0))
+            if (((eScript.player.transform.position.x) > eScript.transform.position.x && (eScript.transform.localScale.x) < 0) ||
+            ((eScript.player.transform.position.x) < eScript.transform.position.x && (eScript.transform.localScale.x) > 0))
             {
                 eScript.Flip(0f);
             }
