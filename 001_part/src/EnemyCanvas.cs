@@ -71,6 +71,13 @@ public class EnemyCanvas : CharacterCanvas
 
     private void OnDisable()
     {
+        if (coroutineAwareness_State != null)
+        {
+            StopCoroutine(coroutineAwareness_State);
+            coroutineAwareness_State = null;
+        }
+        clearEffectCoroutine = null;
+
         ResetValues();
     }
     #endregion
@@ -392,6 +399,7 @@ public class EnemyCanvas : CharacterCanvas
         if (clearEffectCoroutine != null)
         {
             StopCoroutine(clearEffectCoroutine);
+            clearEffectCoroutine = null;
         }
     }
     public void TakeDamageBulletEffect()
