@@ -30,6 +30,9 @@ public class EnemyQuickEscape : MonoBehaviour
     {
         SetInitials();
 
+        // Coroutines stopped by a previous disable leave a stale handle behind.
+        coroutine_Escape = null;
+
         // The decay coroutine starts on each enable; disabling the object stops it.
         if(active == true)
         {
