@@ -24,7 +24,7 @@ public class EnemyShield : MonoBehaviour
     [SerializeField] private Animator animShieldUI;
 
     [Header("General Values")]
-    private float meleeDamage_Multiplier;
+    [SerializeField] private float meleeDamage_Multiplier;
 
     //
     [HideInInspector] public Vector3 spritePos_Default, spriteScale_Default;
