@@ -29,7 +29,7 @@ public class EnemyTargetController : MonoBehaviour
         while (!killScriptTriggered)
         {
             yield return new WaitForSeconds(time);
-            if (!eScript.Get_Alive()) { killScriptTriggered = true; }
+            if (!eScript.Get_Alive()) { killScriptTriggered = true; StartCoroutine(StartCinematic(beforeCinematicTime)); }
         }
     }
 
