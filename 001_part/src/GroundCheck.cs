@@ -192,6 +192,9 @@ public class GroundCheck : MonoBehaviour
                 }
             }
 
+            if (!player && !groundList.Contains(_coll.gameObject))
+                groundList.Add(_coll.gameObject);
+
             grounded = true;
             if (eScript != null)
             {
