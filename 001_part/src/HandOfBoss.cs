@@ -350,7 +350,7 @@ public class HandOfBoss : MonoBehaviour
 
 
         // Decrease current speed
-        speedCur = speedDefault * percentageDecreaseOnHit / 100;
+        speedCur = Mathf.Max(0f, speedCur - speedDefault * percentageDecreaseOnHit / 100);
 
         // The same collider can never hit the hand again, so it costs health only once.
         Physics2D.IgnoreCollision(bColl, coll, true);
