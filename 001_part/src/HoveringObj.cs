@@ -66,6 +66,11 @@ public class HoveringObj : MonoBehaviour
         if (coroutine_IdleFloat == null) return;
         StopCoroutine(coroutine_IdleFloat);
         coroutine_IdleFloat = null;
+        if (soundInstance_Hover.isValid())
+        {
+            soundInstance_Hover.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+            soundInstance_Hover.release();
+        }
     }
 
     private IEnumerator Coroutine_IdleFloat()
@@ -94,11 +99,13 @@ public class HoveringObj : MonoBehaviour
         {
             // Speed is pushed back toward the rest height every physics step, so the object
             // overshoots and oscillates instead of settling.
-            if (idleMovementObj.position.y > idleMovementOriginalPos.y)
+            Vector3 bobAxis = idleMovementObj.localRotation.eulerAngles.z == 0.0f ? idleMovementObj.up : idleMovementObj.right;
+            float bobOffset = Vector3.Dot(idleMovementObj.position - idleMovementOriginalPos, bobAxis);
+            if (bobOffset > 0f)
             {
                 speed -= idleMovementSpeedChangeRate;
             }
-            else if (idleMovementObj.position.y < idleMovementOriginalPos.y)
+            else if (bobOffset < 0f)
             {
                 speed += idleMovementSpeedChangeRate;
             }
