@@ -63,16 +63,13 @@ public class InputDeviceChange_UI : MonoBehaviour
             // Find the main canvas in the scene by tag
             var gameObjCanvas = GameObject.FindGameObjectWithTag("MainCanvas");
 
-            // Without a MainCanvas the method returns before registering, so this item never
-            // receives device-change updates.
-            if (gameObjCanvas == null)
-                return;
-
+            // Without a MainCanvas no UI controller is looked up; registration still happens below.
             // Try to get the main UIController from the found object
-            uiController = gameObjCanvas.GetComponent<UIController>();
+            if (gameObjCanvas != null)
+                uiController = gameObjCanvas.GetComponent<UIController>();
 
             // If it's null, try to get the main menu UI controller instead
-            if (uiController == null)
+            if (uiController == null && gameObjCanvas != null)
                 uiController_MainMenu = gameObjCanvas.GetComponent<UIController_MainMenu>();
 
             // Get the singleton instance of the InputDeviceChangeHandler
