@@ -175,8 +175,8 @@ public static class InputHandler
         if (strBinding == "Mouse") // If it's a mouse, treat it as a keyboard input
             strBinding = "Keyboard";
 
-        // Throws when the layout name is not an InputType member; the callers' catch blocks then
-        // return an empty string.
+        // Throws when the layout name is not an InputType member, e.g. for a composite; the caller
+        // then skips that binding.
         return (InputType)Enum.Parse(typeof(InputType), strBinding); // Convert to InputType
     }
 
@@ -237,7 +237,10 @@ public static class InputHandler
             string strBindingKey = "";
             foreach (InputBinding binding in inputAction.bindings)
             {
-                if (GetInputTypeFromBinding(binding) != inputTypeFinal)
+                InputType bindingType;
+                try { bindingType = GetInputTypeFromBinding(binding); }
+                catch (Exception) { continue; }
+                if (bindingType != inputTypeFinal)
                     continue;
 
                 // For a gamepad this is the control name used directly as the dictionary key, e.g.
