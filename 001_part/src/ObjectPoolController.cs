@@ -586,7 +586,7 @@ public class ObjectPoolController : MonoBehaviour
 		{
 			foreach (GameObject obj in dicPool_pickups[key].listObjOnScene)
 			{
-				if (obj == null) continue;
+				if (obj == null || !obj.activeInHierarchy) continue;
 				// Pickup prefabs are expected to carry a Pickup component somewhere in their
 				// children; one without it throws here and stops the rest of the clear-out.
 				obj.GetComponentInChildren<Pickup>().BeforeDestroyPickup();
