@@ -78,6 +78,7 @@ public class PlayerSide : MonoBehaviour
 
         if (pScript.crouch)
         {
+            SetObstacle(coll.gameObject, false);
             return;
         }
 

@@ -85,10 +85,19 @@ public class PlayerMovementTests
     public void Down_crouches_without_the_upper_collider_and_a_low_ceiling_keeps_the_player_down()
     {
         var p = Level();
+        // a wall at his side that he leaves crouched is no obstacle any more
+        var wall = Make.Obj("Wall", null, "Wall", Scenes.LayerWall);
+        wall.transform.position = new Vector3(0.6f, 0, 0);
+        wall.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, 2);
+        World.Run(0.1f);
+        Assert.True(p.pSide.IsRunningToObstacle());
         InputSystem.Hold("move", new Vector2(0, -1));
         World.Run(0.1f);
         Assert.True(p.crouch);
         Assert.False(p.collUp.enabled);
+        wall.transform.position = new Vector3(10, 0, 0);
+        World.Run(0.1f);
+        Assert.False(p.pSide.IsRunningToObstacle());
 
         var ceiling = Make.Obj("Ceiling", null, "Wall", Scenes.LayerWall);
         ceiling.transform.position = new Vector3(0, 1.2f, 0);
