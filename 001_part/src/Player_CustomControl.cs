@@ -30,11 +30,18 @@ public class Player_CustomControl : MonoBehaviour
     private void OnEnable ()
     {
         controls.Enable();
+
+        if (delayActive)
+        {
+            StartCoroutine(Coroutine_Delay());
+        }
     }
 
     private void OnDisable ()
     {
         controls.Disable();
+
+        StopAllCoroutines();
     }
 
     private void InputAction_Hammer ()

@@ -203,6 +203,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(coroutines.Find(c => c.root == routine));
+        public void StopAllCoroutines() { foreach (var co in coroutines.ToArray()) Engine.StopCoroutine(co); }
     }
 
     public enum Space { World, Self }
