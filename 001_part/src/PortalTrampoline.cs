@@ -112,10 +112,11 @@ public class PortalTrampoline : MonoBehaviour {
         Vector2 diff = new Vector2(exitTarget.position.x-player.transform.position.x, exitTarget.position.y-player.transform.position.y);
         
         Vector3 exitPos = new Vector3(exitTarget.position.x, exitTarget.position.y, player.transform.position.z);
+        if(speedCur <= 0f) speedCur = Vector3.Distance(player.transform.position, exitPos);
 
         float distance = 999f;
         // The loop ends within 0.25 units of the target. If speedCur is 0 (speed 0), the player
-        // never moves and the loop never ends.
+        // is placed at the target in a single step.
         do
         {
             

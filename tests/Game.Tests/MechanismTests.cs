@@ -176,7 +176,8 @@ public class MechanismTests
     {
         World.StartLevel();
         var p = World.Player;
-        Engine.Build(() => Scenes.Trampoline(new Vector3(2, 0, 0), new Vector3(2, 8, 0)));
+        PortalTrampoline pad = null;
+        Engine.Build(() => pad = Scenes.Trampoline(new Vector3(2, 0, 0), new Vector3(2, 8, 0)));
         World.Run(0.5f);
         Frames.Put(p, 2);
         World.Run(0.1f);
@@ -186,6 +187,17 @@ public class MechanismTests
         for (int i = 0; i < 90 && p.inPortalTrampoline; i++) World.Run(1f / 60f);
         Assert.False(p.inPortalTrampoline);
         Assert.True((p.transform.position.y > 7) && (p.rBody.velocity.y > 0));
+
+        // a pad left at its default speed 0 places him at its exit
+        Make.Set(pad, "speed", 0f);
+        World.Run(3f);
+        Frames.Put(p, 2);
+        World.Run(0.1f);
+        InputSystem.Press("roll");
+        World.Run(0.1f);
+        for (int i = 0; i < 90 && p.inPortalTrampoline; i++) World.Run(1f / 60f);
+        Assert.False(p.inPortalTrampoline);
+        Assert.True(p.transform.position.y > 7);
     }
 
     [Fact]
