@@ -534,6 +534,8 @@ public class SaveSystem
     public static void Cache_Clear() {
         upgradeSaveData = null;
         equipmentSaveData = null;
+        upgradeSaveData_OnCache = false;
+        equipmentSaveData_OnCache = false;
     }
 
 
