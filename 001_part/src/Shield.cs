@@ -87,6 +87,13 @@ public class Shield : MonoBehaviour
     /// </summary>
     void OnDisable()
     {
+        if (shieldSlowTimeCoroutine != null)
+        {
+            shieldSlowTimeCoroutine = null;
+            if (pScript.uiController.paused == false)
+                Time.timeScale = 1f;
+        }
+
         CloseShield();
 
         // A cooldown cannot run while inactive, so the shield is ready again when re-enabled.

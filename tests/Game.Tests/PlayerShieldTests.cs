@@ -165,7 +165,7 @@ public class PlayerShieldTests
 
     // faults.md, "Player, input, shield": Shield.cs (disabled while open) and ShieldAttackController.cs (power given before Start)
     [Fact]
-    public void A_shield_disabled_while_open_opens_again_and_a_power_given_on_the_first_frame_is_kept()
+    public void A_shield_disabled_while_open_or_slowing_time_opens_again_at_full_speed_and_a_power_given_on_the_first_frame_is_kept()
     {
         var p = Level();
         p.GivePlayerShield();
@@ -179,6 +179,15 @@ public class PlayerShieldTests
         Frame();
         Assert.True(p.shieldScript.shieldOpen);
         InputSystem.Release("shield");
+
+        // a block's slow motion cut short by the disable gives the time back
+        p.shieldScript.blockSlowTimeValue = 0.2f;
+        p.shieldScript.blockSlowTimeLength = 1f;
+        p.shieldScript.SlowTimeEffect(Shield.ShieldContactType.Block);
+        Assert.Equal(0.2f, Time.timeScale);
+        p.gameObject.SetActive(false);
+        p.gameObject.SetActive(true);
+        Assert.Equal(1f, Time.timeScale);
 
         World.Start();
         World.Load(Scenes.Splash);
