@@ -204,6 +204,11 @@ public class Trap : MonoBehaviour {
 
             Fire();
 
+            if (trapType == TrapType.Automatic && trapActiveTime <= 0 && warnBeforeFireTime <= 0)
+            {
+                yield return null;
+            }
+
         } while (trapType == TrapType.Automatic);
 
         coroutine_trap = null;
