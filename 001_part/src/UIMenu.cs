@@ -195,9 +195,9 @@ public abstract class UIMenu : MonoBehaviour
 
     public virtual void SetControls(bool state)
     {
-        // Menus with disableControls never toggle their input actions, so controlsActive stays
-        // false.
-        if (disableControls)
+        // Menus with disableControls toggle their input actions only when back can step through
+        // the menu groups; otherwise controlsActive stays false.
+        if (disableControls && !canGoBackUntilFirstGroup)
             return;
 
         if (state)
@@ -327,9 +327,9 @@ public abstract class UIMenu : MonoBehaviour
     {
         //Depends on current canvas group active.
         SetControls(true);
-        // The first group takes input again when groups exist, otherwise the single menuGroup.
+        // The current group takes input again when groups exist, otherwise the single menuGroup.
         if (list_menuGroup.Count > 0)
-            list_menuGroup[0].controls.Enable();
+            list_menuGroup[menuGroupIndex].controls.Enable();
         else
             menuGroup.controls.Enable();
     }
