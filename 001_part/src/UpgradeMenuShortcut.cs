@@ -32,7 +32,7 @@ public class UpgradeMenuShortcut : MonoBehaviour
     public void UpgradeUI_Open_Upgrade()
     {
         SetInitials();
-        sceneController.uiController.menuParent.upgradeMenu.buyStateActive = true;
+        sceneController.uiController.menuParent.upgradeMenu.buyStateActive = false;
         sceneController.uiController.menuParent.ToggleMeMenu_Upgrade();
         // Moves one tab left after opening.
         sceneController.uiController.menuParent.upgradeMenu.menuTabs.Navigate_Left();
