@@ -2,7 +2,7 @@ using Steamworks;
 using UnityEngine;
 using Xunit;
 
-// J22: achievements reach the storefront stand-in while it runs, and nothing does while it does not.
+// Achievements reach the storefront stand-in while it runs, and nothing does while it does not.
 public class AchievementTests
 {
     static int Stat(string id) { SteamUserStats.GetStat(id, out int v); return v; }

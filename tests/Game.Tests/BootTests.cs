@@ -1,4 +1,4 @@
-// J1: boot, from the splash (saved video settings applied, dialogues preloaded, logos shown) to the main menu.
+// Boot, from the splash (saved video settings applied, dialogues preloaded, logos shown) to the main menu.
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;

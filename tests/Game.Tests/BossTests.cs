@@ -1,4 +1,4 @@
-// J14: bosses: the wrestler's phases, bar and death, the gravity anomaly's phase change, the shotgun boss, the artist, the antagonist's escape, the hand of boss chase and crush with their bars; the "Bosses, hazards, mechanisms" slips of faults.md on these paths.
+// Bosses: the wrestler's phases, bar and death, the gravity anomaly's phase change, the shotgun boss, the artist, the antagonist's escape, the hand of boss chase and crush with their bars; slips mended on these paths.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

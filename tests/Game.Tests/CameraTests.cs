@@ -3,7 +3,7 @@ using UnityEngine.InputSystem;
 using Xunit;
 using static PlayerFrames;
 
-// J24: the camera follows the player ahead of its facing, stops at the level's borders, takes a target with its zoom and shakes.
+// The camera follows the player ahead of its facing, stops at the level's borders, takes a target with its zoom and shakes.
 public class CameraTests
 {
     [Fact]

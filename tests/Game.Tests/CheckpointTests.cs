@@ -1,4 +1,4 @@
-// J20: checkpoints: the snapshot taken on reach, restored by RestartCheckpoint and after death.
+// Checkpoints: the snapshot taken on reach, restored by RestartCheckpoint and after death.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;

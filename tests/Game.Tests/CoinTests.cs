@@ -1,4 +1,4 @@
-// J17: coins, combos and emotions: the count and the HUD rise once per gain; a combo pays out its coins.
+// Coins, combos and emotions: the count and the HUD rise once per gain; a combo pays out its coins.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;

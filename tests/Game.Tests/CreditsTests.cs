@@ -1,4 +1,4 @@
-// J29: the credits (the scroll ends in scene 1; any input shows the skip, holding confirm skips).
+// The credits (the scroll ends in scene 1; any input shows the skip, holding confirm skips).
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;

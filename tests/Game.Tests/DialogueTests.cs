@@ -1,4 +1,4 @@
-// J23: dialogue cinematics and choices, from a trigger's contact or the scene's start to the end.
+// Dialogue cinematics and choices, from a trigger's contact or the scene's start to the end.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;

@@ -1,4 +1,4 @@
-// J11, J12, J13: enemy behaviour (sight, alarm, melee, fire, parry, stun, poison, death with loot, respawn), merge and spawning; the "Enemies" slips of faults.md on these paths.
+// Enemy behaviour (sight, alarm, melee, fire, parry, stun, poison, death with loot, respawn), merge and spawning; slips mended on these paths.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -287,7 +287,7 @@ public class EnemyTests
         Assert.Null(Object.FindObjectOfType<EnemySpawnTriggerByLevelEnd>());
     }
 
-    // ---- the slips of faults.md on these paths ----
+    // ---- slips mended on these paths ----
 
     [Fact]
     public void A_death_in_a_level_without_portal_still_removes_the_enemy()

@@ -1,4 +1,4 @@
-// J15: hazards: electricity and its cable, killzones, crushers, a falling object, an explosion, a trap; the "Bosses, hazards, mechanisms" slips of faults.md on these paths.
+// Hazards: electricity and its cable, killzones, crushers, a falling object, an explosion, a trap; slips mended on these paths.
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;

@@ -6,7 +6,7 @@ using UnityEngine.InputSystem;
 using Xunit;
 using static PlayerFrames;
 
-// J27: input prompts follow the last device; key bindings saved with the settings, loaded at the next start and reset.
+// Input prompts follow the last device; key bindings saved with the settings, loaded at the next start and reset.
 public class InputTests
 {
     /// <summary>A prompt with input icons, as the HUD's texts carry them.</summary>
@@ -54,7 +54,7 @@ public class InputTests
         Assert.Equal(1, keyboard);
     }
 
-    // faults.md, "Player, input, shield": InputDeviceChange_UI.cs (a stored mouse was drawn as a gamepad)
+    // InputDeviceChange_UI.cs (a stored mouse was drawn as a gamepad)
     [Fact]
     public void A_stored_mouse_shows_the_keyboard_icons()
     {

@@ -1,4 +1,4 @@
-// J26: the language picked from the system or the save, switched and kept; localized text with the key icon of its action.
+// The language picked from the system or the save, switched and kept; localized text with the key icon of its action.
 using System.Globalization;
 using I2.Loc;
 using TMPro;

@@ -1,4 +1,4 @@
-// J4: level set-up and scene changes (next, previous, custom, restart), and what a change hands on.
+// Level set-up and scene changes (next, previous, custom, restart), and what a change hands on.
 using FMOD.Studio;
 using UnityEngine;
 using UnityEngine.SceneManagement;

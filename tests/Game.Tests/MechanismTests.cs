@@ -1,4 +1,4 @@
-// J16: level mechanisms: moving platforms, elevators, a door opened by a shot button, breakables kept broken by checkpoints, the portal, trampoline portals, triggers; the "Bosses, hazards, mechanisms" slips of faults.md on these paths.
+// Level mechanisms: moving platforms, elevators, a door opened by a shot button, breakables kept broken by checkpoints, the portal, trampoline portals, triggers; slips mended on these paths.
 using System.IO;
 using UnityEngine;
 using UnityEngine.InputSystem;

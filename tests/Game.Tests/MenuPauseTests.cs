@@ -1,4 +1,4 @@
-// J5: the pause menu (pause: time stopped and sound paused; resume; restart; quit to the main menu).
+// The pause menu (pause: time stopped and sound paused; resume; restart; quit to the main menu).
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;

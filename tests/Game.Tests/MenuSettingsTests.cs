@@ -1,4 +1,4 @@
-// J3: the settings menu (a change written to its settings file on close; volumes reach the sound controller).
+// The settings menu (a change written to its settings file on close; volumes reach the sound controller).
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;

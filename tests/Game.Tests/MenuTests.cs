@@ -1,4 +1,4 @@
-// J2: the main menu (new game with a difficulty, continue, New Game+, a second press during the load), and the faults.md "Menus" slips on its paths.
+// The main menu (new game with a difficulty, continue, New Game+, a second press during the load), and slips mended on its paths.
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -111,7 +111,7 @@ public class MenuTests
         Assert.Empty(Engine.exceptions);
     }
 
-    // faults.md "Menus": UIMainMenu.Btn_NewGame at the last group stays there (the index stepped past it).
+    // UIMainMenu.Btn_NewGame at the last group stays there (the index stepped past it).
     [Fact]
     public void New_game_at_the_last_group_stays_there()
     {
@@ -126,7 +126,7 @@ public class MenuTests
         Assert.True(Menu.list_menuGroup[2].gameObject.activeSelf);
     }
 
-    // faults.md "Menus": a one-row menu moves sideways (the branch tested OneColumn), and confirm on an empty row does nothing (Count < 0).
+    // A one-row menu moves sideways (the branch tested OneColumn), and confirm on an empty row does nothing (Count < 0).
     [Fact]
     public void A_one_row_menu_moves_sideways_and_an_empty_row_ignores_confirm()
     {

@@ -1,4 +1,4 @@
-// J18: pickups, chests, keycards (on the HUD, opening the panel that needs them), passcode pieces and the passcode screen.
+// Pickups, chests, keycards (on the HUD, opening the panel that needs them), passcode pieces and the passcode screen.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,4 +1,4 @@
-// J6-J10, J24, J27: frames as the host runs them (host/Program.cs Frame): the engine's frame, then the
+// Frames as the host runs them (host/Program.cs Frame): the engine's frame, then the
 // contacts and the player's animation events the engine would report.
 using UnityEngine;
 

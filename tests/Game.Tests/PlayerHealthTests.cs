@@ -3,8 +3,8 @@ using UnityEngine.UI;
 using Xunit;
 using static PlayerFrames;
 
-// J10: damage, the health warning, healing, hits, death and the restart from the checkpoint;
-// J19: bought upgrades and given equipment applied to the player.
+// Damage, the health warning, healing, hits, death and the restart from the checkpoint;
+// Bought upgrades and given equipment applied to the player.
 public class PlayerHealthTests
 {
     static Image Warning(string part) => Make.Get<Image>(Object.FindObjectOfType<HealthWarningEffect>(true), part);
@@ -28,7 +28,7 @@ public class PlayerHealthTests
         Assert.False(Warning("effectImg").gameObject.activeSelf);
     }
 
-    // faults.md, "Player, input, shield": HealthWarningEffect.cs (the clean-up gave the lines the effect's colour)
+    // HealthWarningEffect.cs (the clean-up gave the lines the effect's colour)
     [Fact]
     public void The_ended_warning_leaves_the_lines_their_own_colour()
     {

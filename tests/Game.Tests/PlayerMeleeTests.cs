@@ -3,7 +3,7 @@ using UnityEngine.InputSystem;
 using Xunit;
 using static PlayerFrames;
 
-// J7: melee and hammer swings through the clips' MeleeActive/MeleeEnd events: enemies in reach are hit, the chain counts.
+// Melee and hammer swings through the clips' MeleeActive/MeleeEnd events: enemies in reach are hit, the chain counts.
 public class PlayerMeleeTests
 {
     static (Player, Enemy) NextToEnemy(float distance = 1.2f)

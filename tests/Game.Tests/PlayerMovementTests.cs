@@ -4,7 +4,7 @@ using UnityEngine.InputSystem;
 using Xunit;
 using static PlayerFrames;
 
-// J6: movement through UserInput's actions: run, turn, jump, land, dodge, crouch, climb, ride a platform.
+// Movement through UserInput's actions: run, turn, jump, land, dodge, crouch, climb, ride a platform.
 public class PlayerMovementTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine.InputSystem;
 using Xunit;
 using static PlayerFrames;
 
-// J8: the player's side of ranged weapons: a gun picked up, shots from the pool, ammo and its HUD text.
+// The player's side of ranged weapons: a gun picked up, shots from the pool, ammo and its HUD text.
 public class PlayerRangedTests
 {
     static Player Armed()

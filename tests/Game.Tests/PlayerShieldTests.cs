@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static PlayerFrames;
 
-// J9: the shield: block and parry, the shield bash, the anomaly powers' bars, the coin and gravity powers.
+// The shield: block and parry, the shield bash, the anomaly powers' bars, the coin and gravity powers.
 public class PlayerShieldTests
 {
     /// <summary>An enemy's pistol bullet fired at the player from dx away.</summary>
@@ -163,7 +163,7 @@ public class PlayerShieldTests
         Assert.Empty(Object.FindObjectsOfType<VenomDodgeAttack>());
     }
 
-    // faults.md, "Player, input, shield": Shield.cs (disabled while open) and ShieldAttackController.cs (power given before Start)
+    // Shield.cs (disabled while open) and ShieldAttackController.cs (power given before Start)
     [Fact]
     public void A_shield_disabled_while_open_or_slowing_time_opens_again_at_full_speed_and_a_power_given_on_the_first_frame_is_kept()
     {

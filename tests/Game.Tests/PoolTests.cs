@@ -1,4 +1,4 @@
-// J8 (bullet flight and hit, the fire tutorial on the HUD), J28: pooled objects handed out and returned, blood, the screen flash, randomized effects.
+// Bullet flight and hit, the fire tutorial on the HUD; pooled objects handed out and returned, blood, the screen flash, randomized effects.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J19, J21: the upgrade save's rules that the shop and New Game+ rest on.
+// The upgrade save's rules that the shop and New Game+ rest on.
 public class SaveDataTests
 {
     [Fact]

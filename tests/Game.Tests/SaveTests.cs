@@ -1,4 +1,4 @@
-// J21: save and load: a file per save under the data folder, read back equal by a new run; delete all; New Game+.
+// Save and load: a file per save under the data folder, read back equal by a new run; delete all; New Game+.
 using System;
 using System.IO;
 using System.Linq;

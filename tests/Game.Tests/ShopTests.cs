@@ -1,4 +1,4 @@
-// J19: the upgrade shop (opened at the merchant through UpgradeMenuShortcut; bought with enough coins, refused without; saved and applied to the player) and the item popup.
+// The upgrade shop (opened at the merchant through UpgradeMenuShortcut; bought with enough coins, refused without; saved and applied to the player) and the item popup.
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;

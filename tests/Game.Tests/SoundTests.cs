@@ -1,4 +1,4 @@
-// J25: sound and music: the music of each scene, volumes from the audio settings, pause, ambience.
+// Sound and music: the music of each scene, volumes from the audio settings, pause, ambience.
 using System.Collections.Generic;
 using System.Reflection;
 using FMOD.Studio;

@@ -1,4 +1,4 @@
-// J30: the dialogue spreadsheet tool, run as its users run it (the host's excel verb) in a copy of the Assets folder.
+// The dialogue spreadsheet tool, run as its users run it (the host's excel verb) in a copy of the Assets folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
