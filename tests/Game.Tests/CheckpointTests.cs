@@ -67,7 +67,7 @@ public class CheckpointTests
             Make.AddTo(cpc, "listCpTrigger", u);
         });
         World.Load(Scenes.Splash);
-        World.Load(3);
+        World.Load(Scenes.NewGameLevel);
         Engine.RunFrame();
 
         Reach(Trigger(1));

@@ -107,7 +107,7 @@ public class CoinTests
         World.Start();
         SaveSystem.BuyUpgrade(UpgradeItemType.Coin_DropMultiplier);
         World.Load(Scenes.Splash);
-        World.Load(3);
+        World.Load(Scenes.NewGameLevel);
         var shortcut = Make.Obj("CoinShortcut").AddComponent<Coin_Shortcut>();
 
         // a scene event that grants coins before the scene has run its first update

@@ -24,7 +24,7 @@ public class LevelTests
     public void A_level_makes_its_missing_managers_plays_its_music_shows_its_number_and_goes_on_to_the_next()
     {
         World.Start();
-        World.Load(3);
+        World.Load(Scenes.NewGameLevel);
         Engine.RunFrame();
         var scene = World.Scene;
 

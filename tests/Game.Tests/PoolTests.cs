@@ -130,7 +130,7 @@ public class PoolTests
         World.Start();
         SaveSystem.Cache_Equipment(SaveData_Equipment_Key.RangedWeapon, true);
         World.Load(Scenes.Splash);
-        World.Load(3);
+        World.Load(Scenes.NewGameLevel);
         Engine.RunFrame();
         World.Player.TakePickup(PickupTypes.Pistol, 5);
         InputSystem.Press("fire");

@@ -87,7 +87,7 @@ public class SaveTests
         World.Start();
         SaveSystem.Save_Level_NewGamePlusStarted();
         World.Load(Scenes.Splash);
-        World.Load(3);
+        World.Load(Scenes.NewGameLevel);
         Engine.RunFrame();
         World.Scene.coinController.Coin_Increase(30);
 

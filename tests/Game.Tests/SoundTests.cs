@@ -24,7 +24,7 @@ public class SoundTests
         SaveSystem.Save_Settings_Audio(AudioType.Master, 0.8f);
         SaveSystem.Save_Settings_Audio(AudioType.Music, 0.5f);
         World.Load(Scenes.Splash);
-        World.Load(3);
+        World.Load(Scenes.NewGameLevel);
         Engine.RunFrame();
         var scene = World.Scene;
         var music = Music(scene.soundScript);
