@@ -319,7 +319,7 @@ public class Bullet : MonoBehaviour
             return;
         }
 
-        if (!enemyBullet && obj.layer == 11 && obj.CompareTag("Enemy"))
+        if (!enemyBullet && obj.layer == (int)LayerList.enemyLayer && obj.CompareTag("Enemy"))
         {
             OnTriggerEnter_Enemy(_coll);
             return;

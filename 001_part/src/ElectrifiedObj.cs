@@ -479,7 +479,7 @@ public class ElectrifiedObj : MonoBehaviour
 
         // player - check (layer 8 is player)
 
-        if (_coll.gameObject.layer == 8)
+        if (_coll.gameObject.layer == (int)LayerList.playerLayer)
         {
             if (_coll.gameObject.CompareTag("Player") == false)
             {
@@ -493,7 +493,7 @@ public class ElectrifiedObj : MonoBehaviour
         }
 
         // enemy - dodge check (layer 11 is enemy)
-        else if (_coll.gameObject.layer == 11)
+        else if (_coll.gameObject.layer == (int)LayerList.enemyLayer)
         {
             if (_coll.gameObject.CompareTag("Enemy") == false)
             {
@@ -522,7 +522,7 @@ public class ElectrifiedObj : MonoBehaviour
         //
 
         // player
-        if (_coll.gameObject.layer == 8)
+        if (_coll.gameObject.layer == (int)LayerList.playerLayer)
         {
             if (dodgeable == true && sceneController.pScript.dodgeMove == true)
             {
@@ -566,7 +566,7 @@ public class ElectrifiedObj : MonoBehaviour
         }
 
         // enemy
-        else if (_coll.gameObject.layer == 11)
+        else if (_coll.gameObject.layer == (int)LayerList.enemyLayer)
         {
             Enemy eScript = _coll.GetComponent<Enemy>();
 

@@ -398,7 +398,7 @@ public class Enemy_PlayerAwarenessMoves : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D _coll)
     {
-        if (_coll.gameObject.layer != 8)
+        if (_coll.gameObject.layer != (int)LayerList.playerLayer)
             return;
 
         if (!_coll.gameObject.CompareTag("Player"))

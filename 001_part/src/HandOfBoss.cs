@@ -293,7 +293,7 @@ public class HandOfBoss : MonoBehaviour
             ToAnim_Dash(false);
         }
         // Player
-        else if (coll.gameObject.layer == 8)
+        else if (coll.gameObject.layer == (int)LayerList.playerLayer)
         {
             if (!coll.gameObject.CompareTag("Player"))
                 return;
@@ -307,7 +307,7 @@ public class HandOfBoss : MonoBehaviour
             return;
         }
         // Enemy
-        else if (coll.gameObject.layer == 11)
+        else if (coll.gameObject.layer == (int)LayerList.enemyLayer)
         {
             if (!coll.gameObject.CompareTag("Enemy"))
                 return;

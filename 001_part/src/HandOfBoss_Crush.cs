@@ -462,7 +462,7 @@ public class HandOfBoss_Crush : MonoBehaviour
                 sceneController.soundScript.Play_EnemyDamaged_Electric(transform.position);
             }
         }
-        else if (coll.gameObject.layer == 8) // Player
+        else if (coll.gameObject.layer == (int)LayerList.playerLayer) // Player
         {
             // The player and enemies are damaged only while the hand moves toward its crush
             // target, not while it returns or waits.
@@ -479,7 +479,7 @@ public class HandOfBoss_Crush : MonoBehaviour
             sceneController.pScript.Damage(damage, DamageType.Default);
             sceneController.pScript.HitMelee(gameObject, damage, true, true);
         }
-        else if (coll.gameObject.layer == 11) // Enemy
+        else if (coll.gameObject.layer == (int)LayerList.enemyLayer) // Enemy
         {
             if (!crushing) { return; }
             //

@@ -78,7 +78,7 @@ public class Killzone : MonoBehaviour
         int layer = _coll.gameObject.layer;
 
         //first check layer, if layer matches, check whats player controller
-        if (layer == 8)
+        if (layer == (int)LayerList.playerLayer)
         {
             if (!ignorePlayer && _coll.CompareTag("Player"))
             {
@@ -90,7 +90,7 @@ public class Killzone : MonoBehaviour
                     pScript.sceneController.soundScript.Play_Killzone_Crush(_coll.transform.position);
             }
         }
-        else if (layer == 11)
+        else if (layer == (int)LayerList.enemyLayer)
         {
             if (_coll.CompareTag("Enemy"))
             {

@@ -110,7 +110,7 @@ public class Melee : MonoBehaviour
     protected void OnTriggerEnter2D(Collider2D _coll)
     {
         // Enemy bodies only: layer 11 with the Enemy tag, as MeleeRange reads them.
-        if (_coll.gameObject.layer != 11 || !_coll.gameObject.CompareTag("Enemy"))
+        if (_coll.gameObject.layer != (int)LayerList.enemyLayer || !_coll.gameObject.CompareTag("Enemy"))
             return;
 
         Enemy eScript = _coll.GetComponent<Enemy>();

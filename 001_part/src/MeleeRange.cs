@@ -36,13 +36,13 @@ public class MeleeRange : MonoBehaviour
     {
         // Only layers 11, 12 and 27 are handled; layers 11 and 12 must also carry the matching
         // tag, while layer 27 needs no tag.
-        if (coll.gameObject.layer != 11
+        if (coll.gameObject.layer != (int)LayerList.enemyLayer
             && coll.gameObject.layer != 12
             && coll.gameObject.layer != 27)
         {
             return;
         }
-        if (coll.gameObject.layer == 11 && !coll.gameObject.CompareTag("Enemy"))
+        if (coll.gameObject.layer == (int)LayerList.enemyLayer && !coll.gameObject.CompareTag("Enemy"))
         {
             return;
         }
@@ -52,7 +52,7 @@ public class MeleeRange : MonoBehaviour
         }
 
         UIMeleeRangeInput findedObj = null;
-        if (coll.gameObject.layer == 11)
+        if (coll.gameObject.layer == (int)LayerList.enemyLayer)
         {
             Enemy eScript = coll.gameObject.GetComponent<Enemy>();
             if (eScript != null)

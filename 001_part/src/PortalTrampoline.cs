@@ -193,7 +193,7 @@ public class PortalTrampoline : MonoBehaviour {
         SetInitials();
 
         // Accepts only player colliders: layer 8 or 25 together with tag Player or PlayerTrigger.
-        if(!(_col.gameObject.layer == 8 || _col.gameObject.layer == 25)) return;
+        if(!(_col.gameObject.layer == (int)LayerList.playerLayer || _col.gameObject.layer == 25)) return;
         if(!_col.CompareTag("Player") && !_col.CompareTag("PlayerTrigger")) return;
 
         // Without a dodge the pad is only marked as in range, presumably for an input prompt. A
@@ -214,7 +214,7 @@ public class PortalTrampoline : MonoBehaviour {
         if(triggered)return;
         SetInitials();
         
-        if(!(_col.gameObject.layer == 8 || _col.gameObject.layer == 25)) return;
+        if(!(_col.gameObject.layer == (int)LayerList.playerLayer || _col.gameObject.layer == 25)) return;
         if(!_col.CompareTag("Player") && !_col.CompareTag("PlayerTrigger")) return;
 
         if(sceneController.pScript.portalTrampolineInRange == this) sceneController.pScript.portalTrampolineInRange = null;

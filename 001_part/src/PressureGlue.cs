@@ -104,7 +104,7 @@ public class PressureGlue : MonoBehaviour {
     {
         // Layer 11 with tag Enemy counts as an enemy, and layer 8 with tag Player counts as the
         // player. Colliders without an Enemy component are ignored.
-        if(_coll.gameObject.layer == 11)
+        if(_coll.gameObject.layer == (int)LayerList.enemyLayer)
         {
             if(_coll.CompareTag("Enemy"))
             {
@@ -116,14 +116,14 @@ public class PressureGlue : MonoBehaviour {
                 }
             }
             
-        }else if(_coll.gameObject.layer == 8){
+        }else if(_coll.gameObject.layer == (int)LayerList.playerLayer){
             if(_coll.CompareTag("Player")) AddObj();
         }
     }
 
     protected void OnTriggerExit2D(Collider2D _coll)
     {
-        if(_coll.gameObject.layer == 11)
+        if(_coll.gameObject.layer == (int)LayerList.enemyLayer)
         {
             if(_coll.CompareTag("Enemy"))
             {
@@ -134,7 +134,7 @@ public class PressureGlue : MonoBehaviour {
                     return;
                 }
             }
-        }else if(_coll.gameObject.layer == 8){
+        }else if(_coll.gameObject.layer == (int)LayerList.playerLayer){
             if(_coll.CompareTag("Player")) RemoveObj();
         }
     }
