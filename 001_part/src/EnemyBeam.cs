@@ -158,9 +158,7 @@ public class EnemyBeam : MonoBehaviour
 
     void BeamHealth_Start(GameObject obj, Enemy eScriptInBeam)
     {
-        var temp = StartCoroutine(Coroutine_BeamHealth(eScriptInBeam));
-
-        dicOnBeamObj.Add(obj, temp);
+        dicOnBeamObj.Add(obj, StartCoroutine(Coroutine_BeamHealth(eScriptInBeam)));
 
         // The health start sound and loop play only when the first enemy enters, not for each
         // enemy.

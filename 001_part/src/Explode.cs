@@ -84,11 +84,8 @@ public class Explode : MonoBehaviour
 
     public int GetExplodeDamage(Vector3 hitPos)
     {
-        // Goes through a float and rounds, so hitPos is currently ignored and the result always
-        // equals explodeDamage.
-        float damage = explodeDamage;
-
-        return (Mathf.RoundToInt(damage));
+        // hitPos is currently ignored.
+        return explodeDamage;
     }
 
     public void ExplodeStartWithWarning()

@@ -548,11 +548,9 @@ public class PlayerAnimation : MonoBehaviour
 
     void EffectActive(AnimationEvent animEvent)
     {
-        int s_valueInt = animEvent.intParameter;
-
         bool activate = true;
         // Only a positive intParameter turns the effect on; 0 or a negative value turns it off.
-        if (s_valueInt <= 0) { activate = false; }
+        if (animEvent.intParameter <= 0) { activate = false; }
 
 
         if (animEvent.stringParameter == "hammer")

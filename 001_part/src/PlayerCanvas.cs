@@ -157,17 +157,13 @@ public class PlayerCanvas : MonoBehaviour
             return;
         }
 
-        string text = "";
-
-        text = dialogue;
-
         if (effectCoroutine != null)
         {
             StopCoroutine(effectCoroutine);
             effectCoroutine = null;
         }
 
-        effectCoroutine = StartCoroutine(EffectCoroutine(text, time));
+        effectCoroutine = StartCoroutine(EffectCoroutine(dialogue, time));
     }
 
     public IEnumerator EffectCoroutine (string effectStr, float time = 0f)

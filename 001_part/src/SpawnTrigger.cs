@@ -41,7 +41,7 @@ public class SpawnTrigger : MonoBehaviour
             if (allTargetsDead)
             {
                 triggered = true;
-                GameObject obj = Instantiate(spawnObj, new Vector3(0, 0, 0), Quaternion.identity);
+                Instantiate(spawnObj, new Vector3(0, 0, 0), Quaternion.identity);
             }
         }
 
