@@ -172,8 +172,8 @@ public class BossFunctions_GravityAnomaly : MonoBehaviour, IBossFunctions
         // the metal piece is not shown mirrored.
         if (pScript.transform.localScale.x < 0)
         {
-            metalPieceHolder.transform.localRotation = Quaternion.Euler(0, 180, 0); // cancel rotation
-            metalPieceHolder.transform.localScale = new Vector3(1, 1, -1);
+            metalPieceHolder.localRotation = Quaternion.Euler(0, 180, 0); // cancel rotation
+            metalPieceHolder.localScale = new Vector3(1, 1, -1);
         }
         metalPiece.SetActive(true);
         eScript.explode.DisableChild();

@@ -233,11 +233,11 @@ public class CameraController : MonoBehaviour
 
             float distY1 = 0;
             float distY2 = 0;
-            if (target.transform.position.y < borderUp.transform.position.y)
+            if (target.transform.position.y < borderUp.position.y)
             {
                 distY1 = Vector2.Distance(new Vector2(target.transform.position.x, borderUp.position.y), target.transform.position);
             }
-            if (target.transform.position.y > borderBottom.transform.position.y)
+            if (target.transform.position.y > borderBottom.position.y)
             {
                 distY2 = Vector2.Distance(new Vector2(target.transform.position.x, borderBottom.position.y), target.transform.position);
             }
@@ -537,22 +537,22 @@ public class CameraController : MonoBehaviour
     /// </summary>
     public void ChangeCamBorderLeft(float posX)
     {
-        borderLeft.transform.position = new Vector2(posX, borderLeft.transform.position.y);
+        borderLeft.position = new Vector2(posX, borderLeft.position.y);
     }
 
     public void ChangeCamBorderRight(float posX)
     {
-        borderRight.transform.position = new Vector2(posX, borderRight.transform.position.y);
+        borderRight.position = new Vector2(posX, borderRight.position.y);
     }
 
     public void ChangeCamBorderBottom(float posY)
     {
-        borderBottom.transform.position = new Vector2(borderBottom.transform.position.x, posY);
+        borderBottom.position = new Vector2(borderBottom.position.x, posY);
     }
 
     public void ChangeCamBorderUp(float posY)
     {
-        borderUp.transform.position = new Vector2(borderUp.transform.position.x, posY);
+        borderUp.position = new Vector2(borderUp.position.x, posY);
     }
 
     /// <summary>
@@ -561,9 +561,9 @@ public class CameraController : MonoBehaviour
     /// </summary>
     public void IncreaseCamBorder_X()
     {
-        borderXpos = new Vector2(borderLeft.transform.position.x, borderRight.transform.position.x);
-        ChangeCamBorderLeft(borderLeft.transform.position.x - 5);
-        ChangeCamBorderRight(borderRight.transform.position.x + 5);
+        borderXpos = new Vector2(borderLeft.position.x, borderRight.position.x);
+        ChangeCamBorderLeft(borderLeft.position.x - 5);
+        ChangeCamBorderRight(borderRight.position.x + 5);
     }
 
     public void ChangeCamBorder_XToDefault()
@@ -584,8 +584,8 @@ public class CameraController : MonoBehaviour
     /// </summary>
     public void ChangeCamBorder_ToInfinite()
     {
-        borderXpos = new Vector2(borderLeft.transform.position.x, borderRight.transform.position.x);
-        borderYpos = new Vector2(borderBottom.transform.position.y, borderUp.transform.position.y);
+        borderXpos = new Vector2(borderLeft.position.x, borderRight.position.x);
+        borderYpos = new Vector2(borderBottom.position.y, borderUp.position.y);
         ChangeCamBorderLeft(-9999);
         ChangeCamBorderRight(9999);
         ChangeCamBorderBottom(-9999);

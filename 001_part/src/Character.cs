@@ -46,7 +46,7 @@ public class Character : MonoBehaviour {
     /// </summary>
     protected IEnumerator Coroutine_LaunchFromPlatformForce(Vector2 force) {
         while (force.magnitude > 0.01f) {
-            rBody.AddForce(new Vector2(force.x, force.y), ForceMode2D.Impulse);
+            rBody.AddForce(force, ForceMode2D.Impulse);
             force *= 0.05f;
             yield return new WaitForFixedUpdate();
             if (rBody.velocity.y < 1f) {

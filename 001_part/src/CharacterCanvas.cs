@@ -17,7 +17,7 @@ public class CharacterCanvas : MonoBehaviour
             return;
         }
 
-        topParent = transform.parent.transform;
+        topParent = transform.parent;
     }
 
     /// <summary>

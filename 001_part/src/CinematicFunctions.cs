@@ -65,7 +65,7 @@ public class CinematicFunctions : MonoBehaviour
             return;
 
         pScript.CinematicMovementState(true);
-        StartCoroutine(Coroutine_PlayerMove(target.transform.position.x, true));
+        StartCoroutine(Coroutine_PlayerMove(target.position.x, true));
     }
 
     public void PlayerFall()

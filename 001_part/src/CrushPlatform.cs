@@ -163,7 +163,7 @@ public class CrushPlatform : MonoBehaviour
             // stays still while the platform moves.
             if (sceneScript.sceneName.Contains("Roof"))
             {
-                wallRemnant.gameObject.SetActive(false);
+                wallRemnant.SetActive(false);
                 return;
             }
             wallRemnant.transform.SetParent(null);
@@ -454,6 +454,6 @@ public class CrushPlatform : MonoBehaviour
     {
         if (wallTrigger == null) return;
 
-        wallTrigger.gameObject.SetActive(state);
+        wallTrigger.SetActive(state);
     }
 }

@@ -233,7 +233,7 @@ public class ElectrifiedObj : MonoBehaviour
         {
             if (obj == null) { continue; }
             
-            obj.gameObject.SetActive(false);
+            obj.SetActive(false);
         }
 
         // invoke event
@@ -299,7 +299,7 @@ public class ElectrifiedObj : MonoBehaviour
         {
             if (obj == null) { continue; }
 
-            obj.gameObject.SetActive(true);
+            obj.SetActive(true);
         }
 
         // ---

@@ -246,15 +246,15 @@ public class Elevator : MonoBehaviour
     {
         if (useWeightSystem == false) { return; }
 
-        greenLight.gameObject.SetActive(false);
-        redLight.gameObject.SetActive(true);
+        greenLight.SetActive(false);
+        redLight.SetActive(true);
     }
     void ChangeToGreenLight()
     {
         if (useWeightSystem == false) { return; }
 
-        redLight.gameObject.SetActive(false);
-        greenLight.gameObject.SetActive(true);
+        redLight.SetActive(false);
+        greenLight.SetActive(true);
     }
 
 

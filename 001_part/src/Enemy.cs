@@ -2069,7 +2069,7 @@ public class Enemy : Character
             if (animScript.coroutine_addForce == null
                 || stunActive)
             {
-                rBody.AddForce(new Vector2(newforce.x, newforce.y), ForceMode2D.Impulse);
+                rBody.AddForce(newforce, ForceMode2D.Impulse);
             }
         }
 

@@ -51,7 +51,7 @@ public class EnemyAttackDetail
     [Header("Jump Attack Detail")]
     public AnimationCurve animCurve_JumpAttackPosX;
     public AnimationCurve animCurve_JumpAttackPosY;
-    [Range((float)0, 1)] public float animDistanceSpeedDecreaseMultiplier;
+    [Range(0f, 1)] public float animDistanceSpeedDecreaseMultiplier;
     [Range(0f, 10f)] public float animMinDuration;
     [Range(0, 10f)] public float animMaxDuration = 10f;
     public bool dontStopAtWall;

@@ -43,7 +43,7 @@ public class FlashEffect : MonoBehaviour
         // only the newest flash survives.
         for (int i = 0; i < uiTouches.Length; i++)
         {
-            if (uiTouches[i].gameObject.name.Contains("Effect") && uiTouches[i] != gameObject)
+            if (uiTouches[i].name.Contains("Effect") && uiTouches[i] != gameObject)
             {
                 Destroy(uiTouches[i]);
             }

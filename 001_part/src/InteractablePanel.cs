@@ -102,7 +102,7 @@ public class InteractablePanel : MonoBehaviour
     public void ActivateInteractBtn()
     {
         if (interacted) return;
-        pickupObj.gameObject.SetActive(true);
+        pickupObj.SetActive(true);
     }
 
     public void PickupObj_Off()
@@ -111,6 +111,6 @@ public class InteractablePanel : MonoBehaviour
         {
             anim.SetTrigger("alarm_trigger");
         }
-        pickupObj.gameObject.SetActive(false);
+        pickupObj.SetActive(false);
     }
 }

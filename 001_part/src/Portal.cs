@@ -104,11 +104,11 @@ public class Portal : Trigger
         }
         else if (vacuum || fadeOut || !needNeon)
         {
-            neonParent.gameObject.SetActive(false);
+            neonParent.SetActive(false);
         }
         else if (needNeon && coll.enabled)
         {
-            neonParent.gameObject.SetActive(true);
+            neonParent.SetActive(true);
         }
 
         // Vacuum and fade-out portals move entry onto the pickup, so an enabled base trigger is
@@ -239,7 +239,7 @@ public class Portal : Trigger
 
         if (!vacuum && !fadeOut && needNeon)
         {
-            neonParent.gameObject.SetActive(true);
+            neonParent.SetActive(true);
         }
 
         // A negative world x scale is undone by flipping the local scale, so the opened portal

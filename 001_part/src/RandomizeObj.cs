@@ -31,7 +31,7 @@ public class RandomizeObj : MonoBehaviour {
 				}
 
 				foreach (GameObject g in listRandomizedObjs) {
-						g.gameObject.SetActive(g == newObj);
+						g.SetActive(g == newObj);
 				}
     }
 		#endregion

@@ -109,7 +109,7 @@ public class Reflection : MonoBehaviour
         {
             // Follows the parent's x and keeps y at the ground line, minus the offset that
             // ReflectionConnection sets.
-            transform.position = new Vector3(transform.parent.transform.position.x, groundPosY - groundPosYDiff, transform.position.z);
+            transform.position = new Vector3(transform.parent.position.x, groundPosY - groundPosYDiff, transform.position.z);
             yield return null;
         }
     }

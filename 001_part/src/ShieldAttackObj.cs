@@ -101,7 +101,7 @@ public class ShieldAttackObj : MonoBehaviour
 
                 // Turns an enemy that faces the same way as the bash, so it ends up facing the
                 // player.
-                if (base.transform.parent.transform.localScale.x < 0f && eGameObject.transform.localScale.x < 0f || base.transform.parent.transform.localScale.x > 0f && eGameObject.transform.localScale.x > 0f)
+                if (transform.parent.localScale.x < 0f && eGameObject.transform.localScale.x < 0f || transform.parent.localScale.x > 0f && eGameObject.transform.localScale.x > 0f)
                     eScript.Flip(0.1f);
             }
 

@@ -86,10 +86,10 @@ public class SplashScreenController : MonoBehaviour
         // loads after about 9 seconds.
         for (int i = 0; i < listLogo.Count; i++)
         {
-            listLogo[i].gameObject.SetActive(true);
+            listLogo[i].SetActive(true);
             animBlack.SetTrigger("fade");
             yield return new WaitForSeconds(2.5f);
-            listLogo[i].gameObject.SetActive(false);
+            listLogo[i].SetActive(false);
             yield return new WaitForSeconds(0.5f);
         }
 

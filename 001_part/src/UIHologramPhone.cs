@@ -42,7 +42,7 @@ public class UIHologramPhone : MonoBehaviour
 
         SetInitials();
 
-        holder.gameObject.SetActive(state);
+        holder.SetActive(state);
 
         if (state)
         {

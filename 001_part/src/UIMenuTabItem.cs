@@ -46,11 +46,11 @@ public class UIMenuTabItem : MonoBehaviour
 
             foreach (GameObject item in listEnable)
             {
-                item.gameObject.SetActive(true);
+                item.SetActive(true);
             }
             foreach (GameObject item in listDisable)
             {
-                item.gameObject.SetActive(false);
+                item.SetActive(false);
             }
         }
         catch (Exception e)

@@ -67,7 +67,7 @@ public class UITutorialText : MonoBehaviour
 					// The dodge prompt is shown a second after the attack prompt is cleared.
 					yield return new WaitForSeconds(1f);
 					sceneScript.pScript.dodgeCountActive = true;
-					dodgeTutorialObj.gameObject.SetActive(value: true);
+					dodgeTutorialObj.SetActive(value: true);
 				}
 			}
 			else if (type == TutorialType.Dodge)

@@ -183,7 +183,7 @@ public class UIUpgradeItem : MonoBehaviour
         // A count of 1 or 0 shows no number.
         if (count > 1)
         {
-            txtCount.SetText($"x{count.ToString()}", true);
+            txtCount.SetText($"x{count}", true);
             txtCount.gameObject.SetActive(true);
         }
 

@@ -312,7 +312,7 @@ public class UIUpgradeMenu : UIMenu, IMenu
                     menuGroup.confirmAllowed = true;
                 }
 
-                buyParent.gameObject.SetActive(active_BuyParent);
+                buyParent.SetActive(active_BuyParent);
                 txtBuyFromMerchant.gameObject.SetActive(!buyStateActive & active_BuyParent & active_BuyFromMerchant_Txt);
                 // active_BuyParent is still false here, so the buy parent and merchant text are
                 // always hidden on this path.
@@ -415,7 +415,7 @@ public class UIUpgradeMenu : UIMenu, IMenu
         //For equipment menu it has a button
         if (menuTabs.TabIndex > 0)
         {
-            buyParent.gameObject.SetActive(active_BuyParent);
+            buyParent.SetActive(active_BuyParent);
             txtBuyFromMerchant.gameObject.SetActive(!buyStateActive & active_BuyParent & active_BuyFromMerchant_Txt);
             return;
         }
@@ -434,7 +434,7 @@ public class UIUpgradeMenu : UIMenu, IMenu
         {
             active_BuyParent = false;
         }
-        buyParent.gameObject.SetActive(active_BuyParent);
+        buyParent.SetActive(active_BuyParent);
 
         //For Player Upgrade Item
         // If slider is full, and if can afford, let player confirm it

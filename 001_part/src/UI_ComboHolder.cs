@@ -59,7 +59,7 @@ public class UI_ComboHolder : MonoBehaviour
 
             UITextItem uiTextItem = comboObj.GetComponentInChildren<UITextItem>();
 
-            uiTextItem.SetText("" + "COMBO_" + comboType.ToString(), true);
+            uiTextItem.SetText("COMBO_" + comboType.ToString(), true);
 
             if (comboType == ComboType.SwordFinisher  ||
                 comboType == ComboType.HammerFinisher ||

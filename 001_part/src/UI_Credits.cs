@@ -124,7 +124,7 @@ public class UI_Credits : MonoBehaviour
         }
 
         sceneEnding = true;
-        skipSliderParent.gameObject.SetActive(false);
+        skipSliderParent.SetActive(false);
         StartCoroutine(Coroutine_EndScene());
     }
 	private IEnumerator Coroutine_EndScene()
@@ -149,7 +149,7 @@ public class UI_Credits : MonoBehaviour
     }
     private void SetSkipVisibility()
     {
-        skipSliderParent.gameObject.SetActive(true);
+        skipSliderParent.SetActive(true);
 		// Restarting the timer keeps the skip option visible for four seconds after the latest
 		// input.
 		Coroutine_CheckSkipVisibility_Stop();
@@ -158,7 +158,7 @@ public class UI_Credits : MonoBehaviour
     private IEnumerator Coroutine_CheckSkipVisibility()
     {
         yield return new WaitForSeconds(4);
-        skipSliderParent.gameObject.SetActive(false);
+        skipSliderParent.SetActive(false);
         coroutine_CheckSkipVisibility = null;
 	}
     private void Coroutine_CheckSkipVisibility_Stop()

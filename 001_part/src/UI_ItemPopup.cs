@@ -188,7 +188,7 @@ public class UI_ItemPopup : MonoBehaviour {
 				}
 
 				Pickup_Disable();
-				healthPacksParent.gameObject.SetActive(false);
+				healthPacksParent.SetActive(false);
 				videoPlayer.gameObject.SetActive(false);
 				rawImgVideo.gameObject.SetActive(false);
 				imgIcon.gameObject.SetActive(false);
@@ -220,7 +220,7 @@ public class UI_ItemPopup : MonoBehaviour {
 										listImgHealthPacks[i].sprite = spriteHealthEmpty;
 								}
 						}
-						healthPacksParent.gameObject.SetActive(true);
+						healthPacksParent.SetActive(true);
 
 						// A set is complete at exactly 3 pieces (first set) or when a later set
 						// reaches 4.

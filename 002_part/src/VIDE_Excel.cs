@@ -636,71 +636,71 @@ public class VIDE_Excel : MonoBehaviour
                         // Only comment 0 rows reach this. The Turkish comment count must exist for
                         // the id, and it is copied to every other language, overwriting their
                         // counts so all languages agree with Turkish.
-                        int hasComment = (int)(long)jsonDataLoc["Turkish_pd_comSize_" + token.id.ToString()];
+                        int hasComment = (int)(long)jsonDataLoc["Turkish_pd_comSize_" + token.id];
                         //3rd party and new keys
-                        if (jsonDataLoc.ContainsKey("English_pd_comSize_" + token.id.ToString()))
-                            jsonDataLoc["English_pd_comSize_" + token.id.ToString()] = hasComment;
+                        if (jsonDataLoc.ContainsKey("English_pd_comSize_" + token.id))
+                            jsonDataLoc["English_pd_comSize_" + token.id] = hasComment;
                         else
-                            jsonDataLoc.Add("English_pd_comSize_" + token.id.ToString(), hasComment);
+                            jsonDataLoc.Add("English_pd_comSize_" + token.id, hasComment);
 
-                        if (jsonDataLoc.ContainsKey("German_pd_comSize_" + token.id.ToString()))
-                            jsonDataLoc["German_pd_comSize_" + token.id.ToString()] = hasComment;
+                        if (jsonDataLoc.ContainsKey("German_pd_comSize_" + token.id))
+                            jsonDataLoc["German_pd_comSize_" + token.id] = hasComment;
                         else
-                            jsonDataLoc.Add("German_pd_comSize_" + token.id.ToString(), hasComment);
+                            jsonDataLoc.Add("German_pd_comSize_" + token.id, hasComment);
 
-                        if (jsonDataLoc.ContainsKey("LATAM_pd_comSize_" + token.id.ToString()))
-                            jsonDataLoc["LATAM_pd_comSize_" + token.id.ToString()] = hasComment;
+                        if (jsonDataLoc.ContainsKey("LATAM_pd_comSize_" + token.id))
+                            jsonDataLoc["LATAM_pd_comSize_" + token.id] = hasComment;
                         else
-                            jsonDataLoc.Add("LATAM_pd_comSize_" + token.id.ToString(), hasComment);
+                            jsonDataLoc.Add("LATAM_pd_comSize_" + token.id, hasComment);
 
-                        if (jsonDataLoc.ContainsKey("CastilianSpanish_pd_comSize_" + token.id.ToString()))
-                            jsonDataLoc["CastilianSpanish_pd_comSize_" + token.id.ToString()] = hasComment;
+                        if (jsonDataLoc.ContainsKey("CastilianSpanish_pd_comSize_" + token.id))
+                            jsonDataLoc["CastilianSpanish_pd_comSize_" + token.id] = hasComment;
                         else
-                            jsonDataLoc.Add("CastilianSpanish_pd_comSize_" + token.id.ToString(), hasComment);
+                            jsonDataLoc.Add("CastilianSpanish_pd_comSize_" + token.id, hasComment);
 
-                        if (jsonDataLoc.ContainsKey("BrazilianPortuguese_pd_comSize_" + token.id.ToString()))
-                            jsonDataLoc["BrazilianPortuguese_pd_comSize_" + token.id.ToString()] = hasComment;
+                        if (jsonDataLoc.ContainsKey("BrazilianPortuguese_pd_comSize_" + token.id))
+                            jsonDataLoc["BrazilianPortuguese_pd_comSize_" + token.id] = hasComment;
                         else
-                            jsonDataLoc.Add("BrazilianPortuguese_pd_comSize_" + token.id.ToString(), hasComment);
+                            jsonDataLoc.Add("BrazilianPortuguese_pd_comSize_" + token.id, hasComment);
 
-                        if (jsonDataLoc.ContainsKey("Russian_pd_comSize_" + token.id.ToString()))
-                            jsonDataLoc["Russian_pd_comSize_" + token.id.ToString()] = hasComment;
+                        if (jsonDataLoc.ContainsKey("Russian_pd_comSize_" + token.id))
+                            jsonDataLoc["Russian_pd_comSize_" + token.id] = hasComment;
                         else
-                            jsonDataLoc.Add("Russian_pd_comSize_" + token.id.ToString(), hasComment);
+                            jsonDataLoc.Add("Russian_pd_comSize_" + token.id, hasComment);
 
-                        if (jsonDataLoc.ContainsKey("French_pd_comSize_" + token.id.ToString()))
-                            jsonDataLoc["French_pd_comSize_" + token.id.ToString()] = hasComment;
+                        if (jsonDataLoc.ContainsKey("French_pd_comSize_" + token.id))
+                            jsonDataLoc["French_pd_comSize_" + token.id] = hasComment;
                         else
-                            jsonDataLoc.Add("French_pd_comSize_" + token.id.ToString(), hasComment);
+                            jsonDataLoc.Add("French_pd_comSize_" + token.id, hasComment);
 
-                        if (jsonDataLoc.ContainsKey("SimplifiedChinese_pd_comSize_" + token.id.ToString()))
-                            jsonDataLoc["SimplifiedChinese_pd_comSize_" + token.id.ToString()] = hasComment;
+                        if (jsonDataLoc.ContainsKey("SimplifiedChinese_pd_comSize_" + token.id))
+                            jsonDataLoc["SimplifiedChinese_pd_comSize_" + token.id] = hasComment;
                         else
-                            jsonDataLoc.Add("SimplifiedChinese_pd_comSize_" + token.id.ToString(), hasComment);
+                            jsonDataLoc.Add("SimplifiedChinese_pd_comSize_" + token.id, hasComment);
 
-                        if (jsonDataLoc.ContainsKey("Japanese_pd_comSize_" + token.id.ToString()))
-                            jsonDataLoc["Japanese_pd_comSize_" + token.id.ToString()] = hasComment;
+                        if (jsonDataLoc.ContainsKey("Japanese_pd_comSize_" + token.id))
+                            jsonDataLoc["Japanese_pd_comSize_" + token.id] = hasComment;
                         else
-                            jsonDataLoc.Add("Japanese_pd_comSize_" + token.id.ToString(), hasComment);
+                            jsonDataLoc.Add("Japanese_pd_comSize_" + token.id, hasComment);
 
-                        if (jsonDataLoc.ContainsKey("TraditionalChinese_pd_comSize_" + token.id.ToString()))
-                            jsonDataLoc["TraditionalChinese_pd_comSize_" + token.id.ToString()] = hasComment;
+                        if (jsonDataLoc.ContainsKey("TraditionalChinese_pd_comSize_" + token.id))
+                            jsonDataLoc["TraditionalChinese_pd_comSize_" + token.id] = hasComment;
                         else
-                            jsonDataLoc.Add("TraditionalChinese_pd_comSize_" + token.id.ToString(), hasComment);
+                            jsonDataLoc.Add("TraditionalChinese_pd_comSize_" + token.id, hasComment);
                     }
                     // The keys follow "<Language>_pd_<id>_com_<com>text". For example,
                     // "German_pd_7_com_1text".
-                    c1 = "Turkish_pd_" + token.id.ToString() + "_com_" + com + "text";
-                    c2 = "English_pd_" + token.id.ToString() + "_com_" + com + "text";
-                    c3 = "German_pd_" + token.id.ToString() + "_com_" + com + "text";
-                    c4 = "LATAM_pd_" + token.id.ToString() + "_com_" + com + "text";
-                    c5 = "CastilianSpanish_pd_" + token.id.ToString() + "_com_" + com + "text";
-                    c6 = "BrazilianPortuguese_pd_" + token.id.ToString() + "_com_" + com + "text";
-                    c7 = "Russian_pd_" + token.id.ToString() + "_com_" + com + "text";
-                    c8 = "French_pd_" + token.id.ToString() + "_com_" + com + "text";
-                    c9 = "SimplifiedChinese_pd_" + token.id.ToString() + "_com_" + com + "text";
-                    c10 = "Japanese_pd_" + token.id.ToString() + "_com_" + com + "text";
-                    c11 = "TraditionalChinese_pd_" + token.id.ToString() + "_com_" + com + "text";
+                    c1 = "Turkish_pd_" + token.id + "_com_" + com + "text";
+                    c2 = "English_pd_" + token.id + "_com_" + com + "text";
+                    c3 = "German_pd_" + token.id + "_com_" + com + "text";
+                    c4 = "LATAM_pd_" + token.id + "_com_" + com + "text";
+                    c5 = "CastilianSpanish_pd_" + token.id + "_com_" + com + "text";
+                    c6 = "BrazilianPortuguese_pd_" + token.id + "_com_" + com + "text";
+                    c7 = "Russian_pd_" + token.id + "_com_" + com + "text";
+                    c8 = "French_pd_" + token.id + "_com_" + com + "text";
+                    c9 = "SimplifiedChinese_pd_" + token.id + "_com_" + com + "text";
+                    c10 = "Japanese_pd_" + token.id + "_com_" + com + "text";
+                    c11 = "TraditionalChinese_pd_" + token.id + "_com_" + com + "text";
 
                     // remove quote
                     if (token.textTr.Length > 1)
@@ -851,17 +851,17 @@ public class VIDE_Excel : MonoBehaviour
 
                     // The speaker cell is written unchanged to every language's tag key, so all
                     // languages share one speaker value.
-                    c1 = "Turkish_pd_pTag_" + token.id.ToString();
-                    c2 = "English_pd_pTag_" + token.id.ToString();
-                    c3 = "German_pd_pTag_" + token.id.ToString();
-                    c4 = "LATAM_pd_pTag_" + token.id.ToString();
-                    c5 = "CastilianSpanish_pd_pTag_" + token.id.ToString();
-                    c6 = "BrazilianPortuguese_pd_pTag_" + token.id.ToString();
-                    c7 = "Russian_pd_pTag_" + token.id.ToString();
-                    c8 = "French_pd_pTag_" + token.id.ToString();
-                    c9 = "SimplifiedChinese_pd_pTag_" + token.id.ToString();
-                    c10 = "Japanese_pd_pTag_" + token.id.ToString();
-                    c11 = "TraditionalChinese_pd_pTag_" + token.id.ToString();
+                    c1 = "Turkish_pd_pTag_" + token.id;
+                    c2 = "English_pd_pTag_" + token.id;
+                    c3 = "German_pd_pTag_" + token.id;
+                    c4 = "LATAM_pd_pTag_" + token.id;
+                    c5 = "CastilianSpanish_pd_pTag_" + token.id;
+                    c6 = "BrazilianPortuguese_pd_pTag_" + token.id;
+                    c7 = "Russian_pd_pTag_" + token.id;
+                    c8 = "French_pd_pTag_" + token.id;
+                    c9 = "SimplifiedChinese_pd_pTag_" + token.id;
+                    c10 = "Japanese_pd_pTag_" + token.id;
+                    c11 = "TraditionalChinese_pd_pTag_" + token.id;
 
                     if (jsonDataLoc.ContainsKey(c1))
                         jsonDataLoc[c1] = token.speaker;
