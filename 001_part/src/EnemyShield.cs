@@ -301,15 +301,15 @@ public class EnemyShield : MonoBehaviour
 
         // Same math as GetAfterShieldDamage but on a local copy: shield 5 and damage 8 returns 3
         // with no state change.
-        float intLeft = shieldHealth - damage;
+        float shieldLeft = shieldHealth - damage;
 
         damage = 0;
-        if (intLeft <= 0)
+        if (shieldLeft <= 0)
         {
             // Value retention
-            if (intLeft < 0)
+            if (shieldLeft < 0)
             {
-                damage -= intLeft;
+                damage -= shieldLeft;
             }
         }
 

@@ -84,10 +84,10 @@ public class EnemySpawnZone : MonoBehaviour
     IEnumerator Coroutine_CreateEnemy(List<Enemy> list_enemyPrefab, float timeBetweenSpawn)
     {
         // Usse predetermined enemy if it is not null
-        List<Enemy> tmpstd_enemyPrefab = list_enemyPrefab;
-        if (tmpstd_enemyPrefab == null)
+        List<Enemy> enemyPrefabs = list_enemyPrefab;
+        if (enemyPrefabs == null)
         {
-            if (predetermined_Enemies != null) { tmpstd_enemyPrefab = predetermined_Enemies; }
+            if (predetermined_Enemies != null) { enemyPrefabs = predetermined_Enemies; }
         }
 
         while (true)
@@ -95,7 +95,7 @@ public class EnemySpawnZone : MonoBehaviour
             yield return new WaitForSeconds(timeBetweenSpawn);
 
             // Random.Range with ints excludes the max, so every index in the list can be picked.
-            Enemy enemy = tmpstd_enemyPrefab[Random.Range(0, tmpstd_enemyPrefab.Count)];
+            Enemy enemy = enemyPrefabs[Random.Range(0, enemyPrefabs.Count)];
             CreateEnemy(enemy);
         }
     }

@@ -121,16 +121,16 @@ public class HandOfBoss_Controller : MonoBehaviour
     }
     public void SetDetailsAccordingToHealth(HandOfBoss_Crush hand)
     {
-        foreach (HealthTrigger health in listHealthTrigger)
+        foreach (HealthTrigger healthTrigger in listHealthTrigger)
         {
             // With triggers at 100 and 50 and current health 40, both match and the 50 entry's
             // values are the ones kept, provided it comes later in the list.
-            if (health.health >= healthCur)
+            if (healthTrigger.health >= healthCur)
             {
-                hand.spawnCooldown = health.cooldown;
+                hand.spawnCooldown = healthTrigger.cooldown;
                 //
-                hand.waitBeforeCrush_First = health.waitBeforeCrush_First;
-                hand.waitBeforeMoveBack_Final = health.waitBeforeMoveBack_Final;
+                hand.waitBeforeCrush_First = healthTrigger.waitBeforeCrush_First;
+                hand.waitBeforeMoveBack_Final = healthTrigger.waitBeforeMoveBack_Final;
             }
         }
     }
@@ -295,10 +295,10 @@ public class HandOfBoss_Controller : MonoBehaviour
                     while (_platform == null && listTmp_Platforms.Count > 0)
                     {
 #pragma warning disable
-                        int indexPressure = UnityEngine.Random.Range(0, listTmp_Platforms.Count);
+                        int indexPlatform = UnityEngine.Random.Range(0, listTmp_Platforms.Count);
                         //
-                        _platform = listTmp_Platforms[indexPressure];
-                        listTmp_Platforms.RemoveAt(indexPressure);
+                        _platform = listTmp_Platforms[indexPlatform];
+                        listTmp_Platforms.RemoveAt(indexPlatform);
                         //
                         break;
 #pragma warning restore

@@ -442,8 +442,8 @@ public class HandOfBoss_Crush : MonoBehaviour
             }
             else if (coll.gameObject.name.Length >= 14 && coll.gameObject.name.Substring(0, 14) == "ElectrifiedObj")
             {
-                ElectrifiedObj sc = coll.GetComponent<ElectrifiedObj>();
-                if (sc == null) { return; }
+                ElectrifiedObj electrifiedObj = coll.GetComponent<ElectrifiedObj>();
+                if (electrifiedObj == null) { return; }
                 //
                 electricHit = true;
                 //

@@ -306,16 +306,16 @@ public static class InputHandler
 
     public static string GetBindingKey(InputBinding binding)
     {
-        string strInputAction = "";
+        string bindingKey = "";
 
         // Paths with a parenthesised part use the text inside it; otherwise the text after "/" is
         // used.
         if (binding.effectivePath.Contains("("))
-            strInputAction = StringCustom.GetStringBetweenTwoStrings(binding.effectivePath, "(", ")");
+            bindingKey = StringCustom.GetStringBetweenTwoStrings(binding.effectivePath, "(", ")");
         else
-            strInputAction = StringCustom.GetStringAfterString(binding.effectivePath, "/");
+            bindingKey = StringCustom.GetStringAfterString(binding.effectivePath, "/");
 
-        return strInputAction;
+        return bindingKey;
     }
 
     /// <summary>
@@ -323,13 +323,13 @@ public static class InputHandler
     /// </summary>
     public static string GetBindingKey(string effectivePath)
     {
-        string strInputAction = "";
+        string bindingKey = "";
 
         if (effectivePath.Contains("("))
-            strInputAction = StringCustom.GetStringBetweenTwoStrings(effectivePath, "(", ")");
+            bindingKey = StringCustom.GetStringBetweenTwoStrings(effectivePath, "(", ")");
         else
-            strInputAction = StringCustom.GetStringAfterString(effectivePath, "/");
+            bindingKey = StringCustom.GetStringAfterString(effectivePath, "/");
 
-        return strInputAction;
+        return bindingKey;
     }
 }

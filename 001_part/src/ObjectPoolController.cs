@@ -600,10 +600,10 @@ public class ObjectPoolController : MonoBehaviour
 			foreach (GameObject obj in dicPool_effects[key].listObjOnScene)
 			{
 				if (obj == null) continue;
-				EffectAnimation b = obj.GetComponent<EffectAnimation>();
-				if (b != null)
+				EffectAnimation effectAnim = obj.GetComponent<EffectAnimation>();
+				if (effectAnim != null)
 				{
-					b.ToObjectPool();
+					effectAnim.ToObjectPool();
 				}
 			}
 			dicPool_effects[key].listObjOnScene.Clear();
@@ -614,10 +614,10 @@ public class ObjectPoolController : MonoBehaviour
 			foreach (GameObject obj in dicPool_bloods[key].listObjOnScene)
 			{
 				if (obj == null) continue;
-				EffectAnimation b = obj.GetComponent<EffectAnimation>();
-				if (b != null)
+				EffectAnimation effectAnim = obj.GetComponent<EffectAnimation>();
+				if (effectAnim != null)
 				{
-					b.ToObjectPool();
+					effectAnim.ToObjectPool();
 				}
 			}
 			dicPool_bloods[key].listObjOnScene.Clear();
@@ -633,10 +633,10 @@ public class ObjectPoolController : MonoBehaviour
 				// just dropped from tracking and stay wherever they are.
 				if (key == UniqueAttackType.VenomDodge)
 				{
-					VenomDodgeAttack b = obj.GetComponent<VenomDodgeAttack>();
-					if (b != null)
+					VenomDodgeAttack venomAttack = obj.GetComponent<VenomDodgeAttack>();
+					if (venomAttack != null)
 					{
-						b.BackToObjPool();
+						venomAttack.BackToObjPool();
 					}
 				}
 			}
@@ -648,10 +648,10 @@ public class ObjectPoolController : MonoBehaviour
 			foreach (GameObject obj in dicPool_UI[key].listObjOnScene)
 			{
 				if (obj == null) continue;
-				ObjPool_UI b = obj.GetComponent<ObjPool_UI>();
-				if (b != null)
+				ObjPool_UI uiItem = obj.GetComponent<ObjPool_UI>();
+				if (uiItem != null)
 				{
-					b.ToObjectPool();
+					uiItem.ToObjectPool();
 				}
 			}
 			dicPool_UI[key].listObjOnScene.Clear();

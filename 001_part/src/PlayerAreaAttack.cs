@@ -118,7 +118,7 @@ public class PlayerAreaAttack : MonoBehaviour
 
         // With negative gravity, the vertical push is inverted so it still works against the
         // enemy's gravity.
-        bool isGravityNatural = eScript.rBody.gravityScale < 0;
+        bool isGravityInverted = eScript.rBody.gravityScale < 0;
 
         if (eScript.type == EnemyType.Boss)
         {
@@ -126,7 +126,7 @@ public class PlayerAreaAttack : MonoBehaviour
             if(eScript.bossType == BossType.GravityAnomaly) { return; }
         }
 
-        eScript.rBody.AddForce(new Vector2(13 * dirActive * flyValue, 40 * flyValue * (isGravityNatural ? -1 : 1)), ForceMode2D.Impulse);
+        eScript.rBody.AddForce(new Vector2(13 * dirActive * flyValue, 40 * flyValue * (isGravityInverted ? -1 : 1)), ForceMode2D.Impulse);
     }
 
     public void ElectrifiedObj_Set(bool state) { electrifiedObj.gameObject.SetActive(state); }

@@ -153,8 +153,8 @@ public class PlayerTrigger : MonoBehaviour
                 }
 
                 // The Explode script is expected on the trigger's parent.
-                Explode eScript = _coll.transform.parent.GetComponent<Explode>();
-                pScript.BlastDamage(eScript.GetExplodeDamage(pScript.transform.position), _coll.transform.position, eScript.explodeBlastKick);
+                Explode explode = _coll.transform.parent.GetComponent<Explode>();
+                pScript.BlastDamage(explode.GetExplodeDamage(pScript.transform.position), _coll.transform.position, explode.explodeBlastKick);
 
                 // When the blast kills the player the collider is never removed from the ignore
                 // list.
