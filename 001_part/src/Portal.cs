@@ -424,33 +424,33 @@ public class Portal : Trigger
     {
         TimeSpan t = TimeSpan.FromSeconds(timer);
 
-        string secText1 = t.Seconds.ToString();
-        string secText2 = t.Milliseconds.ToString("000");
+        string secondsText = t.Seconds.ToString();
+        string hundredthsText = t.Milliseconds.ToString("000");
 
-        if (secText1.Length < 1)
+        if (secondsText.Length < 1)
         {
-            secText1 = "00";
+            secondsText = "00";
         }
-        else if (secText1.Length < 2)
+        else if (secondsText.Length < 2)
         {
-            secText1 = "0" + secText1;
+            secondsText = "0" + secondsText;
         }
 
         // The three-digit millisecond string is cut to two digits, truncating instead of rounding.
-        if (secText2.Length > 2)
+        if (hundredthsText.Length > 2)
         {
-            secText2 = secText2.Substring(0, 2);
+            hundredthsText = hundredthsText.Substring(0, 2);
         }
-        else if (secText2.Length < 1)
+        else if (hundredthsText.Length < 1)
         {
-            secText2 = "00";
+            hundredthsText = "00";
         }
-        else if (secText2.Length < 2)
+        else if (hundredthsText.Length < 2)
         {
-            secText2 += "0";
+            hundredthsText += "0";
         }
 
-        string answer = secText1 + "." + secText2;
+        string answer = secondsText + "." + hundredthsText;
 
         sceneScript.uiController.txtTimerCountdown.text = answer;
     }

@@ -625,13 +625,13 @@ public class SoundController : MonoBehaviour
         while (animTime <= animDuration)
         {
             animTime += Time.fixedDeltaTime;
-            float animCurveTime = animCurve.Evaluate(animTime / animDuration);
+            float parameterValue = animCurve.Evaluate(animTime / animDuration);
 
             // Rechecked each step because the track may be stopped or replaced during the ramp. A
             // replacement track receives the remaining steps.
             if (musicInstance.isValid())
             {
-                musicInstance.setParameterByName(parameterName, animCurveTime);
+                musicInstance.setParameterByName(parameterName, parameterValue);
             }
             yield return new WaitForFixedUpdate();
         }
@@ -646,9 +646,9 @@ public class SoundController : MonoBehaviour
         Music_SetParameter("Transition", newTransition);
     }
 
-    public void Music_SetIntensity(float newTransition)
+    public void Music_SetIntensity(float newIntensity)
     {
-        Music_SetParameter("Intensity", newTransition);
+        Music_SetParameter("Intensity", newIntensity);
     }
     #endregion
 
@@ -1435,8 +1435,8 @@ public class SoundController : MonoBehaviour
     {
         // The int overload of Random.Range excludes the upper bound, so every index is valid. An
         // empty list still throws when indexed.
-        int randomCount = Random.Range(0, eventList_CarFly.Count);
-        return PlayOneShot(eventList_CarFly[randomCount], soundObj);
+        int randomIndex = Random.Range(0, eventList_CarFly.Count);
+        return PlayOneShot(eventList_CarFly[randomIndex], soundObj);
     }
 
     public FMOD.Studio.EventInstance Play_CarFly_Police(GameObject soundObj)

@@ -44,19 +44,19 @@ public class TriggerBy_PlayerEquipment : Trigger
 
     private System.Collections.IEnumerator CheckTargets(float time)
     {
-        bool allTargetsDead = false;
+        bool equipmentOwned = false;
 
-        while (!allTargetsDead)
+        while (!equipmentOwned)
         {
             yield return new WaitForSecondsRealtime(time);
 
-            allTargetsDead = true;
+            equipmentOwned = true;
 
             // Without hasShield no check applies and it fires after the first poll plus delay.
             if(hasShield)
             {
                 if (!SaveSystem.GetEquipmentResult(SaveData_Equipment_Key.Shield))
-                    allTargetsDead = false;
+                    equipmentOwned = false;
             }
         }
 

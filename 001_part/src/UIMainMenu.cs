@@ -41,8 +41,8 @@ public class UIMainMenu : UIMenu, IMenu
             return;
 
         // Continue loads the scene index stored in the level save.
-        int equippedUpgradeLvl = SaveSystem.Load_Level().lvlIndex;
-        LoadGame(equippedUpgradeLvl);
+        int savedLvlIndex = SaveSystem.Load_Level().lvlIndex;
+        LoadGame(savedLvlIndex);
     }
 
     public void Btn_NewGamePlusState(bool state)

@@ -603,11 +603,11 @@ public class UIMenuGroup : MonoBehaviour
 
         for (int i = 0; i < Get_SelectedMenuItems().Count; i++)
         {
-            float tmp = Vector2.Distance(tmp_selectedItem.transform.position, Get_SelectedMenuItems()[i].transform.position);
+            float distance = Vector2.Distance(tmp_selectedItem.transform.position, Get_SelectedMenuItems()[i].transform.position);
 
-            if (tmp < tmp_distance)
+            if (distance < tmp_distance)
             {
-                tmp_distance = tmp;
+                tmp_distance = distance;
                 tmp_index = i;
             }
         }
@@ -673,11 +673,11 @@ public class UIMenuGroup : MonoBehaviour
 
         for (int i = 0; i < Get_SelectedMenuItems().Count; i++)
         {
-            float tmp = Vector2.Distance(tmp_selectedItem.transform.position, Get_SelectedMenuItems()[i].transform.position);
+            float distance = Vector2.Distance(tmp_selectedItem.transform.position, Get_SelectedMenuItems()[i].transform.position);
 
-            if (tmp < tmp_distance)
+            if (distance < tmp_distance)
             {
-                tmp_distance = tmp;
+                tmp_distance = distance;
                 tmp_index = i;
             }
         }

@@ -155,7 +155,7 @@ public class UIUpgradeMenu : UIMenu, IMenu
             // therefore differ from the same tier's index in listMenuItems_Multiple.
             UIMenuGroup.UIMenuItems m = new UIMenuGroup.UIMenuItems();
             List<UIMenuItem> availableItems = new List<UIMenuItem>();
-            List<UIUpgradeItem> availableItems2 = new List<UIUpgradeItem>();
+            List<UIUpgradeItem> availableUpgradeItems = new List<UIUpgradeItem>();
             //for each item in list for current tear loop
             for (int i = 0; i < list_menuGroup[1].listMenuItems_Multiple[t].listMenuItems.Count; i++)
             {
@@ -164,7 +164,7 @@ public class UIUpgradeMenu : UIMenu, IMenu
                 if (uiUpgradeItem.playerHasUpgrade)
                 {
                     availableItems.Add(uiUpgradeItem.GetComponent<UIMenuItem>());
-                    availableItems2.Add(uiUpgradeItem);
+                    availableUpgradeItems.Add(uiUpgradeItem);
                 }
             }
             //if player has at least 1 upgrade
@@ -172,7 +172,7 @@ public class UIUpgradeMenu : UIMenu, IMenu
             {
                 m.listMenuItems = availableItems;
                 list_menuGroup[1].listMenuItems_Multiple_Override.Add(m);
-                listUpgradeItems_Skills_Available.Add(availableItems2);
+                listUpgradeItems_Skills_Available.Add(availableUpgradeItems);
             }
         }
         //if player has no upgrades, add the first item
@@ -184,10 +184,10 @@ public class UIUpgradeMenu : UIMenu, IMenu
             m.listMenuItems = availableItems;
             list_menuGroup[1].listMenuItems_Multiple_Override.Add(m);
             
-            List<UIUpgradeItem> availableItems2 = new List<UIUpgradeItem>();
+            List<UIUpgradeItem> availableUpgradeItems = new List<UIUpgradeItem>();
             UIUpgradeItem item = list_menuGroup[1].listMenuItems_Multiple[0].listMenuItems[0].GetComponent<UIUpgradeItem>();
-            availableItems2.Add(item);
-            listUpgradeItems_Skills_Available.Add(availableItems2);
+            availableUpgradeItems.Add(item);
+            listUpgradeItems_Skills_Available.Add(availableUpgradeItems);
         }
         #endregion
     }

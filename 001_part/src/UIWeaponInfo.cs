@@ -139,9 +139,9 @@ public class UIWeaponInfo : MonoBehaviour
 		}
 		imgWeaponIcon.rectTransform.sizeDelta = new Vector2(xScale, yScale);
 		imgWeaponIcon.gameObject.SetActive(value: true);
-		foreach (TextMeshProUGUI item2 in listTxtInput)
+		foreach (TextMeshProUGUI txtInput in listTxtInput)
 		{
-			item2.color = Color.white;
+			txtInput.color = Color.white;
 		}
 		if (dynamicColor)
 		{
@@ -183,12 +183,12 @@ public class UIWeaponInfo : MonoBehaviour
 	{
 		txtAmmo.text = txt;
 		// An empty string counts as no weapon and hides the info.
-		bool flag = txt.Length > 0;
+		bool hasText = txt.Length > 0;
 		if (hasAmmoCount)
 		{
-			txtAmmo.gameObject.SetActive(flag);
+			txtAmmo.gameObject.SetActive(hasText);
 		}
-		SetWeaponInfoVisibility(flag);
+		SetWeaponInfoVisibility(hasText);
 	}
 
 	public void SetAmmoText(int ammo, int clipSize, bool updateBar)

@@ -25,18 +25,18 @@ public class UI_WeaponInfoHolder : MonoBehaviour {
     }
 
 		/// <summary>
-		/// visibleCount actually counts hidden entries. The bar loses 110 per hidden entry: 512,
+		/// hiddenCount counts hidden entries. The bar loses 110 per hidden entry: 512,
 		/// 402, 292, then it is hidden when all 3 are hidden.
 		/// </summary>
 		public void SetBar_Width() {
-				int visibleCount = 0;
+				int hiddenCount = 0;
 
-				if (weaponInfo_Main_visibility == false) { visibleCount++; }
-				if (weaponInfo_Secondary_visibility == false) { visibleCount++; }
-				if (weaponInfo_Disguise_visibility == false) { visibleCount++; }
+				if (weaponInfo_Main_visibility == false) { hiddenCount++; }
+				if (weaponInfo_Secondary_visibility == false) { hiddenCount++; }
+				if (weaponInfo_Disguise_visibility == false) { hiddenCount++; }
 
-				imgBar.gameObject.SetActive(visibleCount < 3);
+				imgBar.gameObject.SetActive(hiddenCount < 3);
 
-				imgBar.rectTransform.sizeDelta = new Vector2(512 - 110 * visibleCount, imgBar.rectTransform.sizeDelta.y);
+				imgBar.rectTransform.sizeDelta = new Vector2(512 - 110 * hiddenCount, imgBar.rectTransform.sizeDelta.y);
 		}
 }

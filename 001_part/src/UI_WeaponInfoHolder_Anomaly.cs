@@ -33,15 +33,15 @@ public class UI_WeaponInfoHolder_Anomaly : MonoBehaviour {
     /// hidden gives 402), and the bar and input prompt are hidden when all three are hidden.
     /// </summary>
     public void SetBar_Width() {
-        int visibleCount = 0;
+        int hiddenCount = 0;
 
-        if (list_WeaponInfos_visibility[SaveData_Equipment_Key.AnomalyPower_Gravity] == false) { visibleCount++; }
-        if (list_WeaponInfos_visibility[SaveData_Equipment_Key.AnomalyPower_Wrestler] == false) { visibleCount++; }
-        if (list_WeaponInfos_visibility[SaveData_Equipment_Key.AnomalyPower_Coin] == false) { visibleCount++; }
+        if (list_WeaponInfos_visibility[SaveData_Equipment_Key.AnomalyPower_Gravity] == false) { hiddenCount++; }
+        if (list_WeaponInfos_visibility[SaveData_Equipment_Key.AnomalyPower_Wrestler] == false) { hiddenCount++; }
+        if (list_WeaponInfos_visibility[SaveData_Equipment_Key.AnomalyPower_Coin] == false) { hiddenCount++; }
 
-        imgBar.gameObject.SetActive(visibleCount < 3);
-        inputHolder.SetActive(visibleCount < 3);
+        imgBar.gameObject.SetActive(hiddenCount < 3);
+        inputHolder.SetActive(hiddenCount < 3);
 
-        imgBar.rectTransform.sizeDelta = new Vector2(512 - 110 * visibleCount, imgBar.rectTransform.sizeDelta.y);
+        imgBar.rectTransform.sizeDelta = new Vector2(512 - 110 * hiddenCount, imgBar.rectTransform.sizeDelta.y);
     }
 }

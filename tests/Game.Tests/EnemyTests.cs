@@ -386,8 +386,8 @@ public class EnemyTests
         Engine.Build(() =>
         {
             e = Scenes.Enemy(new Vector3(-3, 0, 0));
-            var kick = e.attackController.listAttackDetail[0];
-            e.attackController.listAttackDetail.Add(new EnemyAttackDetail { attackID = "kick", attackType = AttackType.Melee, meleeDamage = 20, comboList = kick.comboList, eventBeforeAttack = kick.eventBeforeAttack });
+            var melee = e.attackController.listAttackDetail[0];
+            e.attackController.listAttackDetail.Add(new EnemyAttackDetail { attackID = "kick", attackType = AttackType.Melee, meleeDamage = 20, comboList = melee.comboList, eventBeforeAttack = melee.eventBeforeAttack });
             e.attackController.canAttack = false;
         });
         World.Run(0.5f);
