@@ -42,8 +42,8 @@ public class BloodEffectController : MonoBehaviour {
     /// </summary>
     void SetInitials()
     {
-        GameObject mainCameraNext = GameObject.FindGameObjectWithTag("MainCameraParent");
-        sceneController = mainCameraNext.GetComponent<SceneController>();
+        GameObject mainCameraParent = GameObject.FindGameObjectWithTag("MainCameraParent");
+        sceneController = mainCameraParent.GetComponent<SceneController>();
 
         for (int i = 0; i < listBloodSpillHolders.Count; i++)
         {
@@ -109,11 +109,11 @@ public class BloodEffectController : MonoBehaviour {
         if (damage > 100)
             damage = 100;
 
-        float randomValue = spillCreationChangeByDamage.Evaluate(damage);
+        float spillChance = spillCreationChangeByDamage.Evaluate(damage);
 
         // The curve gives a percent chance; for example, a value of 30 lets roughly 31 of the 101
         // rolls through.
-        if (UnityEngine.Random.Range(0, 101) > randomValue)
+        if (UnityEngine.Random.Range(0, 101) > spillChance)
         {
             return;
         }

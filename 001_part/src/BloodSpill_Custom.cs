@@ -11,8 +11,8 @@ public class BloodSpill_Custom : MonoBehaviour {
         if (sceneController != null)
             return;
 
-        GameObject mainCameraNext = GameObject.FindGameObjectWithTag("MainCameraParent");
-        sceneController = mainCameraNext.GetComponent<SceneController>();
+        GameObject mainCameraParent = GameObject.FindGameObjectWithTag("MainCameraParent");
+        sceneController = mainCameraParent.GetComponent<SceneController>();
     }
 
 

@@ -187,17 +187,17 @@ public class BossFunctions_Shotgun : MonoBehaviour, IBossFunctions
                 // rises after each jump.
                 while (listPlatformToTeleportTmp.Count > 0 && platformToTeleport == null)
                 {
-                    int randomClock = Random.Range(0, listPlatformToTeleportTmp.Count);
-                    if (transform.position.y < listPlatformToTeleportTmp[randomClock].transform.position.y)
+                    int randomIndex = Random.Range(0, listPlatformToTeleportTmp.Count);
+                    if (transform.position.y < listPlatformToTeleportTmp[randomIndex].transform.position.y)
                     {
-                        platformToTeleport = listPlatformToTeleportTmp[randomClock];
+                        platformToTeleport = listPlatformToTeleportTmp[randomIndex];
 
                         listPlatformToTeleportTmp.Remove(platformToTeleport);
                         break;
                     }
                     else
                     {
-                        listPlatformToTeleportTmp.Remove(listPlatformToTeleportTmp[randomClock]);
+                        listPlatformToTeleportTmp.Remove(listPlatformToTeleportTmp[randomIndex]);
                         continue;
                     }
                 }
@@ -440,21 +440,21 @@ public class BossFunctions_Shotgun : MonoBehaviour, IBossFunctions
             yield break;
         }
 
-        Vector2 originalDir = bullet.direction;
+        Vector2 zigzagDir = bullet.direction;
         bullet.originObjPos = eScript.transform.position;
 
         // The horizontal direction is replaced by a 45-degree diagonal with a 0.5 component per
         // axis, keeping the original left or right sign.
-        if (originalDir.x >= 0)
+        if (zigzagDir.x >= 0)
         {
-            originalDir = new Vector2(0.5f, 0.5f);
+            zigzagDir = new Vector2(0.5f, 0.5f);
         }
         else
         {
-            originalDir = new Vector2(-0.5f, 0.5f);
+            zigzagDir = new Vector2(-0.5f, 0.5f);
         }
 
-        bullet.Direction_Update(originalDir);
+        bullet.Direction_Update(zigzagDir);
 
         // The vertical component flips at world heights 7.6 (top) and 3.5 (bottom). These checks
         // run once per physics step until the pooled bullet is deactivated.
@@ -470,7 +470,7 @@ public class BossFunctions_Shotgun : MonoBehaviour, IBossFunctions
             }
 
             bool changeDir = false;
-            if (originalDir.y > 0)
+            if (zigzagDir.y > 0)
             {
                 if (bullet.transform.position.y >= 7.6f)
                 {
@@ -487,10 +487,10 @@ public class BossFunctions_Shotgun : MonoBehaviour, IBossFunctions
 
             if (changeDir)
             {
-                originalDir.y = originalDir.y * (-1);
-                bullet.Direction_Update(originalDir);
+                zigzagDir.y = zigzagDir.y * (-1);
+                bullet.Direction_Update(zigzagDir);
 
-                if (originalDir.y < 0)
+                if (zigzagDir.y < 0)
                 {
                     bullet.spriteAnim.SetTrigger("to_down");
                     eScript.sceneController.pScript.pAnim.CamShake_Hammer_WithMultiplier(Vector2.up, 0.01f, 0.5f);
@@ -528,8 +528,8 @@ public class BossFunctions_Shotgun : MonoBehaviour, IBossFunctions
 
         while (true)
         {
-            int randomClock = Random.Range(0, listCoinSpawnPos.Count);
-            Transform chosenPoint = listCoinSpawnPos[randomClock];
+            int randomIndex = Random.Range(0, listCoinSpawnPos.Count);
+            Transform chosenPoint = listCoinSpawnPos[randomIndex];
 
             GameObject coinObj = eScript.sceneController.objectPool.GetObj_Bullet(BulletTypes.CoinsLong, chosenPoint.position.x, chosenPoint.position.y);
             Bullet bulletCoinScript = coinObj.GetComponent<Bullet>();

@@ -299,20 +299,20 @@ public class CameraController : MonoBehaviour
                 lastSpeed.x += flipToNormalSpeed;
             }
 
-            float z = lastSpeed.x;
+            float followSpeedX = lastSpeed.x;
             // camExtraSpeed of 0 means "no multiplier", not "freeze".
             if (pScript.camExtraSpeed != 0)
             {
-                z *= pScript.camExtraSpeed;
+                followSpeedX *= pScript.camExtraSpeed;
             }
             if (sceneScript.bossKilled)
             {
-                z *= 2;
+                followSpeedX *= 2;
             }
 
-            // The Lerp factor is clamped to 0..1, so z above 1 (after the multipliers) just snaps
+            // The Lerp factor is clamped to 0..1, so followSpeedX above 1 (after the multipliers) just snaps
             // to desPos.x.
-            float newPosX = Mathf.Lerp(transform.position.x, desPos.x, z);
+            float newPosX = Mathf.Lerp(transform.position.x, desPos.x, followSpeedX);
             float newPosY = Mathf.Lerp(transform.position.y, desPos.y, lastSpeed.y);
             Vector3 finalV3 = new Vector3(newPosX, newPosY, transform.position.z);
 
@@ -365,10 +365,10 @@ public class CameraController : MonoBehaviour
         float minSize = 0;
         float maxSize = 99;
 
-        float defaultZoom = sceneScript.main.UnitsSize;
-        if (defaultZoom != targetZoomSize)
+        float startZoom = sceneScript.main.UnitsSize;
+        if (startZoom != targetZoomSize)
         {
-            if (targetZoomSize > defaultZoom)
+            if (targetZoomSize > startZoom)
             {
                 maxSize = targetZoomSize + 0.05f;
             }
@@ -408,10 +408,10 @@ public class CameraController : MonoBehaviour
         float minSize = 0;
         float maxSize = 99;
 
-        float defaultZoom = sceneScript.main.UnitsSize;
-        if (defaultZoom != targetZoomSize)
+        float startZoom = sceneScript.main.UnitsSize;
+        if (startZoom != targetZoomSize)
         {
-            if (targetZoomSize > defaultZoom)
+            if (targetZoomSize > startZoom)
             {
                 maxSize = targetZoomSize + 0.05f;
             }
@@ -436,10 +436,10 @@ public class CameraController : MonoBehaviour
             }
 
             // The second leg returns to defaultUnitSize, starting from the size just reached.
-            defaultZoom = targetZoomSize;
+            startZoom = targetZoomSize;
             targetZoomSize = defaultUnitSize;
 
-            if (targetZoomSize > defaultZoom)
+            if (targetZoomSize > startZoom)
             {
                 maxSize = targetZoomSize + 0.05f;
             }

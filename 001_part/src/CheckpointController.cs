@@ -32,8 +32,8 @@ public class CheckpointController : MonoBehaviour
         if (sceneController != null)
             return;
 
-        GameObject cam = GameObject.FindGameObjectWithTag("MainCameraParent");
-        sceneController = cam.GetComponent<SceneController>();
+        GameObject mainCameraParent = GameObject.FindGameObjectWithTag("MainCameraParent");
+        sceneController = mainCameraParent.GetComponent<SceneController>();
 
         // Auto-Arrange checkpoint trigger objs
         for (int i = 0; i < listCpTrigger.Count; i++)

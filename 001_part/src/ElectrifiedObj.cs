@@ -647,10 +647,10 @@ public class ElectrifiedObj : MonoBehaviour
         if (effectOnChar == null) { return; }
 
         // play effect
-        GameObject propulsionEffect = sceneController.objectPool.GetObj_Effect(EffectType.ElectricHit, 1,
+        GameObject hitEffect = sceneController.objectPool.GetObj_Effect(EffectType.ElectricHit, 1,
             effectOnChar.transform.position.x, effectOnChar.transform.position.y, -5.9f);
 
-        effectOnChar.Add_DetachOnDisable(propulsionEffect);
+        effectOnChar.Add_DetachOnDisable(hitEffect);
     }
     void CreateHitEffect_Blood(Character character)
     {

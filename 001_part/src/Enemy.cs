@@ -450,12 +450,12 @@ public class Enemy : Character
             return;
         }
 
-        GameObject mainCamera = GameObject.FindGameObjectWithTag("MainCameraParent");
-        if (mainCamera == null)
+        GameObject mainCameraParent = GameObject.FindGameObjectWithTag("MainCameraParent");
+        if (mainCameraParent == null)
         {
             return;
         }
-        sceneController = mainCamera.GetComponent<SceneController>();
+        sceneController = mainCameraParent.GetComponent<SceneController>();
 
         if (player == null)
         {
@@ -1165,7 +1165,7 @@ public class Enemy : Character
         {
             if (erw.rangedWeapon.activeInHierarchy)
             {
-                Vector2 dir;
+                Vector2 aimPoint;
 
                 bool downOrUp = false;
                 // A weapon rotated within 45 degrees of vertical, in either direction, fires
@@ -1178,21 +1178,21 @@ public class Enemy : Character
                 // A point 1 unit from the muzzle, used below only to derive a unit direction.
                 if (downOrUp)
                 {
-                    dir = new Vector2(erw.rangedWeaponMuzzle.transform.position.x, erw.rangedWeaponMuzzle.transform.position.y - 1f);
+                    aimPoint = new Vector2(erw.rangedWeaponMuzzle.transform.position.x, erw.rangedWeaponMuzzle.transform.position.y - 1f);
                 }
                 else if ((transform.localScale.x > 0 && erw.forward) || (transform.localScale.x < 0 && !erw.forward))
                 {
-                    dir = new Vector2(erw.rangedWeaponMuzzle.transform.position.x + 1f, erw.rangedWeaponMuzzle.transform.position.y);
+                    aimPoint = new Vector2(erw.rangedWeaponMuzzle.transform.position.x + 1f, erw.rangedWeaponMuzzle.transform.position.y);
                 }
                 else
                 {
-                    dir = new Vector2(erw.rangedWeaponMuzzle.transform.position.x - 1f, erw.rangedWeaponMuzzle.transform.position.y);
+                    aimPoint = new Vector2(erw.rangedWeaponMuzzle.transform.position.x - 1f, erw.rangedWeaponMuzzle.transform.position.y);
                 }
 
-                GameObject nWeapon = sceneController.objectPool.GetObj_Bullet(erw.bulletType, erw.rangedWeaponMuzzle.transform.position.x, erw.rangedWeaponMuzzle.transform.position.y);
+                GameObject bulletObj = sceneController.objectPool.GetObj_Bullet(erw.bulletType, erw.rangedWeaponMuzzle.transform.position.x, erw.rangedWeaponMuzzle.transform.position.y);
                 // With no pooled bullet left, the remaining weapons in the list skip firing this
                 // call too.
-                if (nWeapon == null)
+                if (bulletObj == null)
                 {
                     return;
                 }
@@ -1204,9 +1204,9 @@ public class Enemy : Character
                 }
                 else
                 {
-                    direction = (dir - (Vector2)erw.rangedWeaponMuzzle.transform.position).normalized;
+                    direction = (aimPoint - (Vector2)erw.rangedWeaponMuzzle.transform.position).normalized;
                 }
-                Bullet bullet = nWeapon.GetComponent<Bullet>();
+                Bullet bullet = bulletObj.GetComponent<Bullet>();
                 bullet.direction = direction;
                 bullet.originObjPos = transform.position;
                 bullet.ChangeToEnemyBullet_Start();
@@ -1221,11 +1221,11 @@ public class Enemy : Character
                     amountY *= direction.y;
                     amountX *= direction.x;
 
-                    GameObject nWeaponRight = sceneController.objectPool.GetObj_Bullet(bulletType, erw.rangedWeaponMuzzle.transform.position.x, erw.rangedWeaponMuzzle.transform.position.y);
-                    GameObject nWeaponLeft = sceneController.objectPool.GetObj_Bullet(bulletType, erw.rangedWeaponMuzzle.transform.position.x, erw.rangedWeaponMuzzle.transform.position.y);
+                    GameObject bulletObjRight = sceneController.objectPool.GetObj_Bullet(bulletType, erw.rangedWeaponMuzzle.transform.position.x, erw.rangedWeaponMuzzle.transform.position.y);
+                    GameObject bulletObjLeft = sceneController.objectPool.GetObj_Bullet(bulletType, erw.rangedWeaponMuzzle.transform.position.x, erw.rangedWeaponMuzzle.transform.position.y);
 
-                    Bullet bulletRight = nWeaponRight.GetComponent<Bullet>();
-                    Bullet bulletLeft = nWeaponLeft.GetComponent<Bullet>();
+                    Bullet bulletRight = bulletObjRight.GetComponent<Bullet>();
+                    Bullet bulletLeft = bulletObjLeft.GetComponent<Bullet>();
 
                     // The side pellets are pushed 0.25 along the perpendicular of the main
                     // direction and not normalized. Example: direction (1,0) gives (1,0.25) and
@@ -2678,8 +2678,8 @@ public class Enemy : Character
                                 // in the scene (25 each) raise the bar the roll must beat.
                                 float chance = sceneController.pScript.HealthPercent;
 
-                                float chanceMultiplier = sceneController.HealthPickupsInScene_Count() * 25;
-                                chance += chanceMultiplier;
+                                float chanceBonus = sceneController.HealthPickupsInScene_Count() * 25;
+                                chance += chanceBonus;
 
                                 float chanceMaxLimit = DifficultyValues.Calculate_HealthDropRateMaxLimit();
                                 // The ceiling drops by a fixed step for every health pickup

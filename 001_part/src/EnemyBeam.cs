@@ -201,11 +201,11 @@ public class EnemyBeam : MonoBehaviour
 
             if (!dicOnBeamObj.ContainsKey(enemy))
             {
-                Enemy eScript = enemy.GetComponent<Enemy>();
+                Enemy enemyInBeam = enemy.GetComponent<Enemy>();
 
                 // Other FlyingRobot enemies are not healed.
-                if (eScript != null && eScript.type != EnemyType.FlyingRobot)
-                    BeamHealth_Start(enemy, eScript);
+                if (enemyInBeam != null && enemyInBeam.type != EnemyType.FlyingRobot)
+                    BeamHealth_Start(enemy, enemyInBeam);
             }
         }
     }

@@ -80,10 +80,10 @@ public class VIDE_Excel : MonoBehaviour
                         diag.ID = System.Convert.ToInt32(jsonData[rootName + "pd_ID_" + j.ToString()]);
                         diag.isPlayer = (bool)jsonData[rootName + "pd_isp_" + j.ToString()];
                         diag.playerTag = (string)jsonData[rootName + "pd_pTag_" + j.ToString()];
-                        int tagLen_0 = (int)(long)jsonData[rootName + "pd_comSize_" + j.ToString()];
+                        int commentCount = (int)(long)jsonData[rootName + "pd_comSize_" + j.ToString()];
                         // pd_comSize_<j> gives the number of comments on the node. Comment keys
                         // look like "pd_3_com_0text", "pd_3_com_1text" and so on.
-                        for (int k = 0; k < tagLen_0; k++)
+                        for (int k = 0; k < commentCount; k++)
                         {
                             diag.comment.Add(new VIDE_EditorDB.Comment());
                             diag.comment[k].text = (string)jsonData[rootName + "pd_" + j.ToString() + "_com_" + k.ToString() + "text"];
@@ -169,7 +169,7 @@ public class VIDE_Excel : MonoBehaviour
             if (File.Exists(VIDE_EditorDB.videRoot + "/Export/" + newFileName + ".txt"))
             {
                 //Open file
-                StreamReader w =  new StreamReader(VIDE_EditorDB.videRoot + "/Export/" + newFileName + ".txt");
+                StreamReader reader =  new StreamReader(VIDE_EditorDB.videRoot + "/Export/" + newFileName + ".txt");
                 //Get the localized data
                 Dictionary<string, object> jsonDataLoc =
                     new Dictionary<string, object>();
@@ -190,7 +190,7 @@ public class VIDE_Excel : MonoBehaviour
                     int nodeSubIndex = 0;
 
                     // Reading ends at end of file or at the #END# marker, whichever comes first.
-                    while ((line = w.ReadLine()) != null && line != "#END#")
+                    while ((line = reader.ReadLine()) != null && line != "#END#")
                     {
                         int nodeID = -1;
                         List<string> comments = new List<string>();
@@ -199,34 +199,34 @@ public class VIDE_Excel : MonoBehaviour
                             // This line is expected to be the node ID. If it does not parse,
                             // nodeID stays at -1 and the block is skipped without advancing the
                             // position index.
-                            line = w.ReadLine();
+                            line = reader.ReadLine();
                             int.TryParse(line, out nodeID);
                             // The tag marker and its value are consumed only to keep the reader
                             // aligned. The edited tag is discarded.
-                            line = w.ReadLine();
+                            line = reader.ReadLine();
                             if (line != null && line.Contains("#TAG#"))
                             {
-                                line = w.ReadLine();
+                                line = reader.ReadLine();
                             }
-                            line = w.ReadLine();
+                            line = reader.ReadLine();
                             if (line != null && line.Contains("#ISPLAYER#"))
                             {
                                 // The player flag is read and lower-cased, but it is not used
                                 // afterwards.
-                                line = w.ReadLine().ToLower();
+                                line = reader.ReadLine().ToLower();
                             }
                             // Reads the "---" separator line.
-                            line = w.ReadLine();
+                            line = reader.ReadLine();
                             // Reads the line after the separator: either the first #COMMENT#
                             // marker or the dashed end-of-node line.
-                            line = w.ReadLine();
+                            line = reader.ReadLine();
                             // Each pass consumes a marker's text line and then the next marker.
                             // The loop ends on the dashed line that closes the node.
                             while (line.Contains("#COMMENT#"))
                             {
-                                line = w.ReadLine();
+                                line = reader.ReadLine();
                                 comments.Add(line);
-                                line = w.ReadLine();
+                                line = reader.ReadLine();
                             }
 
                             // Only comment 0 and comment 1 are imported, and only when the key
@@ -254,7 +254,7 @@ public class VIDE_Excel : MonoBehaviour
                     }
                 }
 
-                w.Close();
+                reader.Close();
             }
             else
             {
@@ -636,57 +636,57 @@ public class VIDE_Excel : MonoBehaviour
                         // Only comment 0 rows reach this. The Turkish comment count must exist for
                         // the id, and it is copied to every other language, overwriting their
                         // counts so all languages agree with Turkish.
-                        int hasComment = (int)(long)jsonDataLoc["Turkish_pd_comSize_" + token.id];
+                        int commentCount = (int)(long)jsonDataLoc["Turkish_pd_comSize_" + token.id];
                         //3rd party and new keys
                         if (jsonDataLoc.ContainsKey("English_pd_comSize_" + token.id))
-                            jsonDataLoc["English_pd_comSize_" + token.id] = hasComment;
+                            jsonDataLoc["English_pd_comSize_" + token.id] = commentCount;
                         else
-                            jsonDataLoc.Add("English_pd_comSize_" + token.id, hasComment);
+                            jsonDataLoc.Add("English_pd_comSize_" + token.id, commentCount);
 
                         if (jsonDataLoc.ContainsKey("German_pd_comSize_" + token.id))
-                            jsonDataLoc["German_pd_comSize_" + token.id] = hasComment;
+                            jsonDataLoc["German_pd_comSize_" + token.id] = commentCount;
                         else
-                            jsonDataLoc.Add("German_pd_comSize_" + token.id, hasComment);
+                            jsonDataLoc.Add("German_pd_comSize_" + token.id, commentCount);
 
                         if (jsonDataLoc.ContainsKey("LATAM_pd_comSize_" + token.id))
-                            jsonDataLoc["LATAM_pd_comSize_" + token.id] = hasComment;
+                            jsonDataLoc["LATAM_pd_comSize_" + token.id] = commentCount;
                         else
-                            jsonDataLoc.Add("LATAM_pd_comSize_" + token.id, hasComment);
+                            jsonDataLoc.Add("LATAM_pd_comSize_" + token.id, commentCount);
 
                         if (jsonDataLoc.ContainsKey("CastilianSpanish_pd_comSize_" + token.id))
-                            jsonDataLoc["CastilianSpanish_pd_comSize_" + token.id] = hasComment;
+                            jsonDataLoc["CastilianSpanish_pd_comSize_" + token.id] = commentCount;
                         else
-                            jsonDataLoc.Add("CastilianSpanish_pd_comSize_" + token.id, hasComment);
+                            jsonDataLoc.Add("CastilianSpanish_pd_comSize_" + token.id, commentCount);
 
                         if (jsonDataLoc.ContainsKey("BrazilianPortuguese_pd_comSize_" + token.id))
-                            jsonDataLoc["BrazilianPortuguese_pd_comSize_" + token.id] = hasComment;
+                            jsonDataLoc["BrazilianPortuguese_pd_comSize_" + token.id] = commentCount;
                         else
-                            jsonDataLoc.Add("BrazilianPortuguese_pd_comSize_" + token.id, hasComment);
+                            jsonDataLoc.Add("BrazilianPortuguese_pd_comSize_" + token.id, commentCount);
 
                         if (jsonDataLoc.ContainsKey("Russian_pd_comSize_" + token.id))
-                            jsonDataLoc["Russian_pd_comSize_" + token.id] = hasComment;
+                            jsonDataLoc["Russian_pd_comSize_" + token.id] = commentCount;
                         else
-                            jsonDataLoc.Add("Russian_pd_comSize_" + token.id, hasComment);
+                            jsonDataLoc.Add("Russian_pd_comSize_" + token.id, commentCount);
 
                         if (jsonDataLoc.ContainsKey("French_pd_comSize_" + token.id))
-                            jsonDataLoc["French_pd_comSize_" + token.id] = hasComment;
+                            jsonDataLoc["French_pd_comSize_" + token.id] = commentCount;
                         else
-                            jsonDataLoc.Add("French_pd_comSize_" + token.id, hasComment);
+                            jsonDataLoc.Add("French_pd_comSize_" + token.id, commentCount);
 
                         if (jsonDataLoc.ContainsKey("SimplifiedChinese_pd_comSize_" + token.id))
-                            jsonDataLoc["SimplifiedChinese_pd_comSize_" + token.id] = hasComment;
+                            jsonDataLoc["SimplifiedChinese_pd_comSize_" + token.id] = commentCount;
                         else
-                            jsonDataLoc.Add("SimplifiedChinese_pd_comSize_" + token.id, hasComment);
+                            jsonDataLoc.Add("SimplifiedChinese_pd_comSize_" + token.id, commentCount);
 
                         if (jsonDataLoc.ContainsKey("Japanese_pd_comSize_" + token.id))
-                            jsonDataLoc["Japanese_pd_comSize_" + token.id] = hasComment;
+                            jsonDataLoc["Japanese_pd_comSize_" + token.id] = commentCount;
                         else
-                            jsonDataLoc.Add("Japanese_pd_comSize_" + token.id, hasComment);
+                            jsonDataLoc.Add("Japanese_pd_comSize_" + token.id, commentCount);
 
                         if (jsonDataLoc.ContainsKey("TraditionalChinese_pd_comSize_" + token.id))
-                            jsonDataLoc["TraditionalChinese_pd_comSize_" + token.id] = hasComment;
+                            jsonDataLoc["TraditionalChinese_pd_comSize_" + token.id] = commentCount;
                         else
-                            jsonDataLoc.Add("TraditionalChinese_pd_comSize_" + token.id, hasComment);
+                            jsonDataLoc.Add("TraditionalChinese_pd_comSize_" + token.id, commentCount);
                     }
                     // The keys follow "<Language>_pd_<id>_com_<com>text". For example,
                     // "German_pd_7_com_1text".
@@ -912,27 +912,27 @@ public class VIDE_Excel : MonoBehaviour
                 //3rd party and new keys
                 if (jsonDataLoc.ContainsKey("Turkish_playerDiags"))
                 {
-                    int hasComment = (int)(long)jsonDataLoc["Turkish_playerDiags"];
+                    int nodeCount = (int)(long)jsonDataLoc["Turkish_playerDiags"];
                     if (!jsonDataLoc.ContainsKey("English_playerDiags"))
-                        jsonDataLoc.Add("English_playerDiags", hasComment);
+                        jsonDataLoc.Add("English_playerDiags", nodeCount);
                     if (!jsonDataLoc.ContainsKey("German_playerDiags"))
-                        jsonDataLoc.Add("German_playerDiags", hasComment);
+                        jsonDataLoc.Add("German_playerDiags", nodeCount);
                     if (!jsonDataLoc.ContainsKey("LATAM_playerDiags"))
-                        jsonDataLoc.Add("LATAM_playerDiags", hasComment);
+                        jsonDataLoc.Add("LATAM_playerDiags", nodeCount);
                     if (!jsonDataLoc.ContainsKey("CastilianSpanish_playerDiags"))
-                        jsonDataLoc.Add("CastilianSpanish_playerDiags", hasComment);
+                        jsonDataLoc.Add("CastilianSpanish_playerDiags", nodeCount);
                     if (!jsonDataLoc.ContainsKey("BrazilianPortuguese_playerDiags"))
-                        jsonDataLoc.Add("BrazilianPortuguese_playerDiags", hasComment);
+                        jsonDataLoc.Add("BrazilianPortuguese_playerDiags", nodeCount);
                     if (!jsonDataLoc.ContainsKey("Russian_playerDiags"))
-                        jsonDataLoc.Add("Russian_playerDiags", hasComment);
+                        jsonDataLoc.Add("Russian_playerDiags", nodeCount);
                     if (!jsonDataLoc.ContainsKey("French_playerDiags"))
-                        jsonDataLoc.Add("French_playerDiags", hasComment);
+                        jsonDataLoc.Add("French_playerDiags", nodeCount);
                     if (!jsonDataLoc.ContainsKey("SimplifiedChinese_playerDiags"))
-                        jsonDataLoc.Add("SimplifiedChinese_playerDiags", hasComment);
+                        jsonDataLoc.Add("SimplifiedChinese_playerDiags", nodeCount);
                     if (!jsonDataLoc.ContainsKey("Japanese_playerDiags"))
-                        jsonDataLoc.Add("Japanese_playerDiags", hasComment);
+                        jsonDataLoc.Add("Japanese_playerDiags", nodeCount);
                     if (!jsonDataLoc.ContainsKey("TraditionalChinese_playerDiags"))
-                        jsonDataLoc.Add("TraditionalChinese_playerDiags", hasComment);
+                        jsonDataLoc.Add("TraditionalChinese_playerDiags", nodeCount);
                 }
 
                 //Write to json file
