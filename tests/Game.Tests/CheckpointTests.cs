@@ -29,7 +29,7 @@ public class CheckpointTests
         World.Scene.Scene_RestartCheckpoint();
         Engine.Run(0.1f);
 
-        Assert.Equal(3, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(Scenes.NewGameLevel, SceneManager.GetActiveScene().buildIndex);
         Assert.True(World.Scene.loadedFromCheckpoint);
         Assert.Equal(22f, World.Player.transform.position.x);
         Assert.Equal(40, World.Scene.coinController.Coin_Get());
@@ -53,7 +53,7 @@ public class CheckpointTests
     {
         World.Start();
         // the level with the host's checkpoint in order, and an unordered one before it that hands over a keycard
-        SceneManager.Register(3, "Level3", () =>
+        SceneManager.Register(Scenes.NewGameLevel, "Level3", () =>
         {
             Scenes.BuildLevel();
             var cpc = Object.FindObjectOfType<CheckpointController>();

@@ -62,7 +62,7 @@ public class MenuTests
         Press("menu.confirm");       // attack warning on: the load starts
         Press("menu.down");
         Press("menu.confirm");       // a second press during the load
-        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(Scenes.MainMenu, SceneManager.GetActiveScene().buildIndex);
 
         Engine.Run(1.5f);
         Assert.Equal(Scenes.NewGameLevel, SceneManager.GetActiveScene().buildIndex);
