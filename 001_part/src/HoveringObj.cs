@@ -97,9 +97,12 @@ public class HoveringObj : MonoBehaviour
         }
         while (true)
         {
-            // Speed is pushed back toward the rest height every physics step, so the object
+            // With any z rotation the bob runs along local x instead of local y; the exact float
+            // compare means only an unrotated object bobs vertically.
+            bool bobsVertically = idleMovementObj.localRotation.eulerAngles.z == 0.0f;
+            // Speed is pushed back toward the rest position every physics step, so the object
             // overshoots and oscillates instead of settling.
-            Vector3 bobAxis = idleMovementObj.localRotation.eulerAngles.z == 0.0f ? idleMovementObj.up : idleMovementObj.right;
+            Vector3 bobAxis = bobsVertically ? idleMovementObj.up : idleMovementObj.right;
             float bobOffset = Vector3.Dot(idleMovementObj.position - idleMovementOriginalPos, bobAxis);
             if (bobOffset > 0f)
             {
@@ -120,9 +123,7 @@ public class HoveringObj : MonoBehaviour
                     speed = maxSpeed;
                 }
             }
-            // With any z rotation the bob runs along local x instead of local y; the exact float
-            // compare means only an unrotated object bobs vertically.
-            if (idleMovementObj.localRotation.eulerAngles.z == 0.0f)
+            if (bobsVertically)
             {
                 movement = new Vector2(0f, speed);
             }
