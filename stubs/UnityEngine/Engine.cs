@@ -140,7 +140,7 @@ namespace UnityEngine
             if (c is Behaviour b && b.enableCalled)
             {
                 b.enableCalled = false;
-                if (b is MonoBehaviour m) foreach (var co in m.coroutines.ToArray()) StopCoroutine(co);
+                if (b is MonoBehaviour m) m.StopAllCoroutines();
                 Call(b, "OnDisable");
             }
         }
@@ -245,7 +245,7 @@ namespace UnityEngine
         {
             if (c.destroyed) return;
             if (c.gameObject.activeInHierarchy) Deactivate(c);
-            if (c is MonoBehaviour m) foreach (var co in m.coroutines.ToArray()) StopCoroutine(co);
+            if (c is MonoBehaviour m) m.StopAllCoroutines();
             if (c.awoken) Call(c, "OnDestroy");
             c.destroyed = true;
             behaviours.Remove(c);
