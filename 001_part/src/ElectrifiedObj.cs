@@ -127,6 +127,8 @@ public class ElectrifiedObj : MonoBehaviour
     private void OnDisable()
     {
         ClearDamagedObjList();
+        // A warning stopped by the disable is started again on enable, since active stays true.
+        coroutine_electricOn = null;
 
         if (soundOn == true)
         {
@@ -330,13 +332,16 @@ public class ElectrifiedObj : MonoBehaviour
         coll.enabled = false;
         light.gameObject.SetActive(false);
 
+        if (soundOn == true)
+        {
+            sceneController.soundScript.StopEventInstance(soundInstance_ElectricOn);
+        }
         if (soundOn == true && electricOffSoundOn == true)
         {
             // No off sound at scene start, where OnEnable switches off every inactive hazard.
             if (sceneController.IsAtSceneStart() == false)
             {
                 // sound
-                sceneController.soundScript.StopEventInstance(soundInstance_ElectricOn);
                 sceneController.soundScript.Play_ElectricOff(transform.position);
             }
 
