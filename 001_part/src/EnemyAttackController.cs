@@ -551,6 +551,7 @@ public class EnemyAttackController : MonoBehaviour
 
         eScript.animScript.MeleeEnd(); //To Disable Melee object and mask
         eScript.animScript.SharpStop(0);
+        coroutine_attack = null;
     }
     #endregion
 
