@@ -65,6 +65,7 @@ public class MovingObject : MonoBehaviour
     [Range(0.0f, 10.0f)] public float playerInitialStep_MovementSpeed;
     [Range(0.0f, 0.2f)] public float playerInitialStep_DirectionChangeTime;
     private Coroutine coroutine_playerInitialStep;
+    private float playerInitialStep_Depth;
 
     [SerializeField] private UnityEvent StartFunctions;
     [SerializeField] private UnityEvent events_StartMoving;
@@ -162,11 +163,11 @@ public class MovingObject : MonoBehaviour
             {
                 if (vertical == false)
                 {
-                    if (viewCenter.x <= teleportCamDiff) isWithinBounds = true;
+                    if (viewCenter.x <= 1 + teleportCamDiff) isWithinBounds = true;
                 }
                 else
                 {
-                    if (viewCenter.y <= teleportCamDiff) isWithinBounds = true;
+                    if (viewCenter.y <= 1 + teleportCamDiff) isWithinBounds = true;
                 }
             }
 
@@ -174,6 +175,7 @@ public class MovingObject : MonoBehaviour
 
             if (destroyAfterExit)
             {
+                Stop_Sound_Move();
                 gameObject.SetActive(false);
             }
             else if (teleportAfterExit)
@@ -644,6 +646,9 @@ public class MovingObject : MonoBehaviour
         if (coroutine_playerInitialStep != null)
         {
             StopCoroutine(coroutine_playerInitialStep);
+            // A dip cut short is undone first, so the new one starts from the rest height.
+            transform.Translate(Vector2.up * playerInitialStep_Depth);
+            playerInitialStep_Depth = 0;
         }
         if (fallWithGravity != null && fallWithGravity.fell)
         {
@@ -662,6 +667,7 @@ public class MovingObject : MonoBehaviour
         {
             frameCount++;
             transform.Translate(Vector2.down * playerInitialStep_MovementSpeed * Time.fixedDeltaTime);
+            playerInitialStep_Depth += playerInitialStep_MovementSpeed * Time.fixedDeltaTime;
             yield return new WaitForFixedUpdate();
         }
         yield return new WaitForSeconds(playerInitialStep_DirectionChangeTime);
@@ -670,6 +676,7 @@ public class MovingObject : MonoBehaviour
         {
             frameCount++;
             transform.Translate(Vector2.up * playerInitialStep_MovementSpeed * Time.fixedDeltaTime);
+            playerInitialStep_Depth -= playerInitialStep_MovementSpeed * Time.fixedDeltaTime;
             yield return new WaitForFixedUpdate();
         }
         if (coroutine_playerInitialStep != null)
@@ -725,13 +732,13 @@ public class MovingObject : MonoBehaviour
                     }
                     if (vertical)
                     {
-                        // Moving down places it below the target, moving up places it above, each
-                        // spaced by the objects' side extents.
+                        // Moving down places it above the target, moving up places it below, each
+                        // spaced by the objects' side extents; on x, moving left places it right.
                         transform.position = new Vector3(transform.position.x, teleportTarget.position.y + (diff < 0 ? teleportTargetSides.upHeight + objSides.upHeight : -(teleportTargetSides.bottomHeight + objSides.bottomHeight)), transform.position.z);
                     }
                     else
                     {
-                        transform.position = new Vector3(teleportTarget.position.x + teleportTargetSides.rightWidth + objSides.rightWidth, transform.position.y, transform.position.z);
+                        transform.position = new Vector3(teleportTarget.position.x + (diff < 0 ? teleportTargetSides.rightWidth + objSides.rightWidth : -(teleportTargetSides.leftWidth + objSides.leftWidth)), transform.position.y, transform.position.z);
                     }
                 }
                 else
@@ -747,6 +754,7 @@ public class MovingObject : MonoBehaviour
                 }
                 if (disableAfterTeleport)
                 {
+                    Stop_Sound_Move();
                     gameObject.SetActive(false);
                 }
                 if (events_AfterTeleport != null) events_AfterTeleport.Invoke();
