@@ -425,11 +425,10 @@ public class SaveData_Upgrade
         emotionPositiveBuys = data.emotionPositiveBuys;
         emotionNegativeBuys = data.emotionNegativeBuys;
 
-        // This stores the same dictionary objects as the source, not copies, so the defaults built
-        // above are discarded and a later BuyUpgrade or OpenChest on either instance shows up in
-        // both.
-        dicUpgrades = data.dicUpgrades;
-        dicChestOpened = data.dicChestOpened;
+        // Copies of the source's tables, so a later BuyUpgrade or OpenChest on either instance
+        // leaves the other as it was.
+        dicUpgrades = new Dictionary<UpgradeItemType, bool>(data.dicUpgrades);
+        dicChestOpened = new Dictionary<ChestLevelType, bool>(data.dicChestOpened);
 
         ngp_coins = data.ngp_coins;
         ngp_healthPieceCount = data.ngp_healthPieceCount;
@@ -439,10 +438,8 @@ public class SaveData_Upgrade
         ngp_emotionPositiveBuys = data.ngp_emotionPositiveBuys;
         ngp_emotionNegativeBuys = data.ngp_emotionNegativeBuys;
 
-        // The new-game-plus dictionaries are shared by reference with the source as well; only the
-        // int fields are independent after this constructor.
-        ngp_dicUpgrades = data.ngp_dicUpgrades;
-        ngp_dicChestOpened = data.ngp_dicChestOpened;
+        ngp_dicUpgrades = new Dictionary<UpgradeItemType, bool>(data.ngp_dicUpgrades);
+        ngp_dicChestOpened = new Dictionary<ChestLevelType, bool>(data.ngp_dicChestOpened);
     }
 
     public bool HasUpgrade(UpgradeItemType upgradeItemType)
