@@ -47,7 +47,7 @@ public class DontGoThroughThings : MonoBehaviour {
 
         // The smallest box extent sets the threshold; movement shorter than it cannot skip over a
         // collider.
-        minimumExtent = Mathf.Min(Mathf.Min(myCollider.bounds.extents.x, myCollider.bounds.extents.y), myCollider.bounds.extents.z);
+        minimumExtent = Mathf.Min(myCollider.bounds.extents.x, myCollider.bounds.extents.y);
 		// With minimumExtent 0.5 and skinWidth 0.1, the object stops 0.45 units short of the hit
 		// point.
 		partialExtent = minimumExtent * (1.0f - skinWidth);
