@@ -219,8 +219,8 @@ public class HandOfBoss_Crush : MonoBehaviour
                         {
                             // For follow-up crushes the base moves toward the target, so later
                             // slams cover only the given percentage of the range. With range -10
-                            // and 30%, the base moves 7 down and the travel is -3.
-                            tmp_basePos = new Vector3(basePos.x, basePos.y + (moveRange - (moveRange * rangePercentageDecreaseOnConsecutive / 100f)), basePos.z);
+                            // and 30%, the base moves 7 toward the target and the travel is -3.
+                            tmp_basePos = basePos + (horizontal ? Vector3.right : Vector3.up) * (moveRange - (moveRange * rangePercentageDecreaseOnConsecutive / 100f));
                             tmpMoveRange = moveRange * rangePercentageDecreaseOnConsecutive / 100f;
                         }
                         //
