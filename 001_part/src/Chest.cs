@@ -27,7 +27,7 @@ public class Chest : MonoBehaviour
         GameObject camParent = GameObject.FindGameObjectWithTag("MainCameraParent");
         sceneController = camParent.GetComponent<SceneController>();
 
-        // Chests typed NULL are never persisted, so they appear closed on every load.
+        // Chests typed Empty are never persisted, so they appear closed on every load.
         if (chestLevelType != ChestLevelType.Empty)
         {
             if (SaveSystem.Load_Upgrade().HasChestOpened(chestLevelType))

@@ -195,7 +195,7 @@ public class Explode : MonoBehaviour
         }
 
 
-        // Kept outside the else-if chain below, so the Normal sound is checked on its own.
+        // Kept outside the else-if chain below, so the Default sound is checked on its own.
         if (soundOn && soundType == ExplodeSoundType.Default)
         {
             sceneController.soundScript.PlayEnemyExplode(transform.position);
