@@ -280,14 +280,18 @@ public class BossTests
     public void A_hand_turned_minus_90_degrees_slams_sideways_and_waits_its_own_time_before_the_next_slam()
     {
         World.StartLevel();
-        HandOfBoss_Crush hand = null;
+        HandOfBoss_Crush hand = null, half = null;
         Engine.Build(() =>
         {
             hand = Scenes.HandCrush(new Vector3(-20, 5, 0), -3, -90);
             Make.Set(hand, "consecutiveCrushes", 2);
             Make.Set(hand, "waitBeforeCrush_Consecutive", 1f);
+            // a second one whose follow-up slam covers half the range from a base moved toward the target
+            half = Scenes.HandCrush(new Vector3(-20, 10, 0), -3, -90);
+            Make.Set(half, "consecutiveCrushes", 2);
+            Make.Set(half, "rangePercentageDecreaseOnConsecutive", 50f);
         });
-        float minX = -20, minY = 5;
+        float minX = -20, minY = 5, halfMinX = -20, halfMinY = 10;
         int atBase = 0, phase = 0;
         for (int i = 0; i < 150; i++)
         {
@@ -295,6 +299,8 @@ public class BossTests
             float x = hand.transform.position.x;
             minX = Mathf.Min(minX, x);
             minY = Mathf.Min(minY, hand.transform.position.y);
+            halfMinX = Mathf.Min(halfMinX, half.transform.position.x);
+            halfMinY = Mathf.Min(halfMinY, half.transform.position.y);
             if (phase == 0 && x < -22.9f) phase = 1;
             else if (phase == 1 && x == -20f) { phase = 2; atBase = 1; }
             else if (phase == 2) { if (x == -20f) atBase++; else phase = 3; }
@@ -303,5 +309,8 @@ public class BossTests
         Assert.Equal(5f, minY, 2);
         Assert.Equal(3, phase);
         Assert.InRange(atBase / 60f, 0.9f, 1.2f);
+        // its follow-up slam and returns stay on its sideways line too
+        Assert.Equal(-23f, halfMinX, 2);
+        Assert.Equal(10f, halfMinY, 2);
     }
 }

@@ -12,7 +12,12 @@ public class HazardTests
         var p = World.Player;
         var e = World.Enemies()[0];
         ElectrifiedObj floor = null;
-        Engine.Build(() => Scenes.Cable(new Vector3(6, 0, 0), floor = Scenes.Electrified(new Vector3(2, 0, 0), new Vector2(3, 2))));
+        Engine.Build(() =>
+        {
+            floor = Scenes.Electrified(new Vector3(2, 0, 0), new Vector2(3, 2));
+            Make.Set(floor, "soundOn", true);   // with a looping on-sound but no off sound
+            Scenes.Cable(new Vector3(6, 0, 0), floor);
+        });
         SaveSystem.Cache_Equipment(SaveData_Equipment_Key.RangedWeapon, true);
         p.TakePickup(PickupTypes.Pistol, 5);
         World.Run(0.5f);
@@ -21,6 +26,7 @@ public class HazardTests
         World.Run(0.05f);
         Assert.Equal(80, p.health);
         Assert.True(e.health < 100);
+        Assert.True(Make.Get<FMOD.Studio.EventInstance>(floor, "soundInstance_ElectricOn").isValid());
 
         Frames.Put(p, -1);
         Frames.Put(e, 20);
@@ -28,6 +34,8 @@ public class HazardTests
         InputSystem.Press("fire");
         World.Run(0.5f);
         Assert.False(floor.active);
+        // switched off by the cut, its on-sound stops
+        Assert.False(Make.Get<FMOD.Studio.EventInstance>(floor, "soundInstance_ElectricOn").isValid());
         Frames.Put(p, 2);
         World.Run(0.5f);
         Assert.Equal(80, p.health);
@@ -47,6 +55,26 @@ public class HazardTests
         floor.ElectricToggle();
         World.Run(2f / 60f);
         Assert.True(e.health < 100);
+    }
+
+    [Fact]
+    public void A_warned_hazard_disabled_during_its_warning_switches_on_when_enabled_again()
+    {
+        World.StartLevel();
+        ElectrifiedObj floor = null;
+        Engine.Build(() =>
+        {
+            floor = Scenes.Electrified(new Vector3(10, 0, 0), new Vector2(2, 2), false);
+            Make.Set(floor, "warnBeforeElectric", true);
+        });
+        World.Run(0.5f);
+        floor.ElectricToggle();
+        World.Run(0.5f);
+        // disabled and enabled again halfway through its one-second warning
+        floor.gameObject.SetActive(false);
+        floor.gameObject.SetActive(true);
+        World.Run(1.5f);
+        Assert.True(floor.GetComponent<BoxCollider2D>().enabled);
     }
 
     [Fact]
