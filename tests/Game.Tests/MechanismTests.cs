@@ -30,10 +30,10 @@ public class MechanismTests
     }
 
     [Fact]
-    public void A_platform_leaving_the_view_comes_back_beside_its_target_by_both_their_sides()
+    public void Platforms_leaving_the_view_or_meeting_their_trigger_come_back_beside_their_targets_by_both_their_sides()
     {
         World.StartLevel();
-        MovingObject m = null;
+        MovingObject m = null, back = null;
         Engine.Build(() =>
         {
             m = Scenes.Platform(new Vector3(-8, 2, 0), -10, Vector2.zero);
@@ -42,10 +42,52 @@ public class MechanismTests
             target.AddComponent<ObjectWithSides>().rightWidth = 3;
             m.teleportAfterExit = true;
             m.teleportTarget = target.transform;
+
+            // a reverse one moving right comes back left of its target, past the view's right edge or at its trigger
+            back = Scenes.Platform(new Vector3(0, 4, 0), 20, Vector2.zero);
+            back.gameObject.AddComponent<ObjectWithSides>().leftWidth = 1;
+            var backTarget = Scenes.Marker("BackTarget", null, new Vector2(-30, 4));
+            backTarget.AddComponent<ObjectWithSides>().leftWidth = 3;
+            back.teleportAfterExit = back.teleportAfterExit_Reverse = true;
+            back.teleportTarget = backTarget.transform;
+            Make.Set(back, "teleportByTrigger", true);
+            Make.Set(back, "teleportByTrigger_Sides", true);
+            back.teleportTriggerTarget = Scenes.Marker("Trigger", null, new Vector2(60, 4)).AddComponent<BoxCollider2D>().transform;
         });
-        float maxX = -8;
-        for (int i = 0; i < 60; i++) { World.Run(1f / 60f); maxX = Mathf.Max(maxX, m.transform.position.x); }
+        float maxX = -8, backMaxX = 0, backMinX = 0;
+        for (int i = 0; i < 60; i++)
+        {
+            World.Run(1f / 60f);
+            maxX = Mathf.Max(maxX, m.transform.position.x);
+            backMaxX = Mathf.Max(backMaxX, back.transform.position.x);
+            backMinX = Mathf.Min(backMinX, back.transform.position.x);
+        }
         Assert.Equal(34f, maxX);
+        Assert.True(Camera.main.WorldToViewportPoint(new Vector3(backMaxX, 4, 0)).x > 1);   // out of the view before it came back
+        Assert.Equal(-34f, backMinX);
+
+        back.SendMessage("OnTriggerEnter2D", back.teleportTriggerTarget.GetComponent<Collider2D>());
+        Assert.Equal(-34f, back.transform.position.x);
+    }
+
+    [Fact]
+    public void A_platform_leaving_the_view_for_good_is_put_away_with_its_move_sound_stopped()
+    {
+        World.StartLevel();
+        MovingObject m = null;
+        Engine.Build(() =>
+        {
+            m = Scenes.Platform(new Vector3(-8, 2, 0), -10, Vector2.zero);
+            m.destroyAfterExit = true;
+            Make.Set(m, "soundType", PlatformSoundType.Container);
+            Make.Set(m, "soundParent", Make.Obj("Sound", m.transform).AddComponent<SoundParent>());
+        });
+        World.Run(0.1f);
+        var sound = Make.Get<FMOD.Studio.EventInstance>(m, "soundInstance_Move");
+        Assert.True(sound.isValid());
+        World.Run(1f);
+        Assert.False(m.gameObject.activeSelf);
+        Assert.False(sound.isValid());
     }
 
     [Fact]

@@ -170,4 +170,21 @@ public class PlayerMovementTests
         World.Run(0.2f);
         Assert.Equal(x, p.transform.position.x, 2);
     }
+
+    [Fact]
+    public void A_platform_landed_on_again_during_its_dip_comes_back_to_its_height()
+    {
+        Level();
+        MovingObject platform = null;
+        Engine.Build(() =>
+        {
+            platform = Scenes.Platform(new Vector3(0, -0.85f, 0), 0, Vector2.zero);   // under his feet
+            platform.playerInitialStep_FrameCount = 60;   // a dip of 0.6 down and up, 1.2 s each way
+            platform.playerInitialStep_MovementSpeed = 0.5f;
+        });
+        World.Run(1f);
+        InputSystem.Press("jump");   // he lands again while it is on its way back up
+        World.Run(4f);
+        Assert.Equal(-0.85f, platform.transform.position.y, 3);
+    }
 }
