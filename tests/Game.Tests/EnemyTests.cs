@@ -405,6 +405,24 @@ public class EnemyTests
     }
 
     [Fact]
+    public void After_a_jump_attack_that_lands_in_reach_it_swings_again()
+    {
+        World.StartLevel();
+        var e = Frames.FirstEnemy();
+        var ac = e.attackController;
+        World.Run(1.5f);   // its first swing
+        for (int i = 0; i < 300 && ac.IsAnyAttackActive(); i++) World.Run(1f / 60f);
+        var jump = ac.listAttackDetail[0];
+        jump.animMinDuration = 0.5f;      // a half-second leap
+        jump.distanceMultiplier = 0.5f;   // landing halfway to the player, in its reach
+        Frames.Put(e, World.Player.transform.position.x + 2);
+        float health = World.Player.health;
+        e.animScript.JumpAttack();   // as the jump clip's event does
+        World.Run(2.5f);   // the leap, its recovery, the next preparation and swing
+        Assert.Equal(health - 10, World.Player.health);
+    }
+
+    [Fact]
     public void Enemies_talk_again_after_a_daily_talk_ended()
     {
         World.StartLevel();

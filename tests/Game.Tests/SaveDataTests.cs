@@ -43,6 +43,14 @@ public class SaveDataTests
         save.OpenChest(ChestLevelType.Lvl_Metro);
         Assert.True(save.IsNewGamePlusDataEmpty());
 
+        // a copy, as the new-game menu takes before its wipe, buys and opens on its own tables
+        var copy = new SaveData_Upgrade(save);
+        copy.BuyUpgrade(UpgradeItemType.Pistol_Poison);
+        copy.OpenChest(ChestLevelType.Lvl_Metro3);
+        Assert.True(copy.HasUpgrade(UpgradeItemType.Shotgun_Poison));
+        Assert.False(save.HasUpgrade(UpgradeItemType.Pistol_Poison));
+        Assert.Equal(1, save.TotalChestCount());
+
         save.TransferDataToNewGamePlus();
         save.ClearDataForNewGame();
         Assert.Equal(0, save.coins);
